@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RoomRules  {
+
+	public static bool CanPlaceTreasureRoom()
+	{
+		return false;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Tuning for a slash attack.
+/// </summary>
+public class SlashSettings : MonoBehaviour
+{
+    public float SwipeDelaySecs = 0.25f;
+}
