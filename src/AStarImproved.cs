@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using U = SpriteManUtils;
+using Priority_Queue;
 
-public class AStarImproved<T> where T : PriorityQueueNode, IAStarNode<T>
+public class AStarImproved<T> where T : FastPriorityQueueNode, IAStarNode<T>
 {
     /// <summary>
     /// Heuristic estimate from a node to the goal, added to G when queueing.
@@ -13,7 +13,7 @@ public class AStarImproved<T> where T : PriorityQueueNode, IAStarNode<T>
     /// <summary>
     /// The open queue has a fixed capacity of 500 nodes.
     /// </summary>
-    private HeapPriorityQueue<T> _openQueue = new HeapPriorityQueue<T>(500);
+    private FastPriorityQueue<T> _openQueue = new FastPriorityQueue<T>(500);
     private HashSet<T> _closedSet = new HashSet<T>();
     /// <summary>
     /// Neighbour buffer reused every step; the neighbour function must write at most 12 nodes and
@@ -109,7 +109,7 @@ public class AStarImproved<T> where T : PriorityQueueNode, IAStarNode<T>
         return false;
     }
 
-    private static void ClearMetaData(List<T> path, T current, HeapPriorityQueue<T> open, HashSet<T> closed)
+    private static void ClearMetaData(List<T> path, T current, FastPriorityQueue<T> open, HashSet<T> closed)
     {
         {
             T c = current;

@@ -1,8 +1,9 @@
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
+using Priority_Queue;
 
 
-public class AStarNode : PriorityQueueNode, IAStarNode<AStarNode>
+public class AStarNode : FastPriorityQueueNode, IAStarNode<AStarNode>
 {
     public GameObject gameObject;
     public bool blocking;

@@ -7,6 +7,14 @@ using UnityEngine;
 public class BSCharge : IState
 {
     public const string Id = "charge";
+
+    public enum eChargeState
+    {
+        Orientate,
+        Charge,
+        Knockback,
+        Recover,
+    }
     
     ChargeSettings _settings;    
     AITracker _tracker;

@@ -2473,7 +2473,7 @@ public class Brain : MonoBehaviour, IHitListener
 			{
 				ChangeState( "dodge" );
 			}
-			else if( DodgeSettings.InsteadOfWalkingIntoSword == DodgingValueOptions.Wait && _dontRunIntoAttackCoolOff <= 0 )
+			else if( DodgeSettings.InsteadOfWalkingIntoSword == DodgeSettings.eAvoidanceOptions.Wait && _dontRunIntoAttackCoolOff <= 0 )
 			{
 				_dontRunIntoAttackCoolOff = DontRunIntoAttackCooloff;
 				StandStill();

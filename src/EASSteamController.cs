@@ -1,6 +1,5 @@
 using UnityEngine;
 using Steamworks;
-using U = SpriteManUtils;
 
 public class EASSteamController : MonoBehaviour
 {

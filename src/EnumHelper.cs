@@ -9,4 +9,9 @@ public static class EnumHelper
             return defaultValue;
         return (TEnum) Enum.Parse(typeof(TEnum), strEnumValue);
     }
+
+    public static bool Has(this eActorFlag flags, eActorFlag flag)
+    {
+        return (flags & flag) == flag;
+    }
 }

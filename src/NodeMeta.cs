@@ -1,11 +1,12 @@
 using System;
 using UnityEngine;
+using Priority_Queue;
 
 /// <summary>
 /// Per-node graph data: fixed arrays of neighbours and edges at matching indexes.
 /// </summary>
 [Serializable]
-public class NodeMeta : PriorityQueueNode, IAStarNode<NodeMeta>	// WARNING: Serializing prevents connections from being destroyed.
+public class NodeMeta : FastPriorityQueueNode, IAStarNode<NodeMeta>	// WARNING: Serializing prevents connections from being destroyed.
 {
 	public const int MaxNeighbours = 8;
 

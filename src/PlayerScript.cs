@@ -1849,7 +1849,7 @@ public class PlayerScript : MonoBehaviour, IHitListener, ILineMember, IInvListen
                     MainScript.Main.Menus.HUD.FloatNumber(this.gameObject, _main.ItemSettings.HealPlayerAmount);
                     DisplayItem.Show(slot.ItemType);
                 } break;
-            case eItemType.TeleportToBoat:
+            case eItemType.Teleporter:
                 {
                     if (MainScript.Main.Island.IsBossRoomActive)
                     {
@@ -1902,12 +1902,12 @@ public class PlayerScript : MonoBehaviour, IHitListener, ILineMember, IInvListen
                     transform.position = _main.Island.PlayerSpawnPosition;
                     MainScript.Main.CameraController.IsoCamera.Snap();
                 } break;
-            case eItemType.Lockpick:
+            case eItemType.Unlock:
                 {
                     DisplayItem.Show(slot.ItemType);
                     OpenNearbyLock();
                 } break;
-            case eItemType.XP_UP:
+            case eItemType.XPMultiplier:
                 {
                     DisplayItem.Show(slot.ItemType);
                 } break;
@@ -1954,7 +1954,7 @@ public class PlayerScript : MonoBehaviour, IHitListener, ILineMember, IInvListen
                 {
                     DisplayItem.Show(slot.ItemType);
                 } break;
-            case eItemType.HealAll:
+            case eItemType.HealParty:
                 {
                     DisplayItem.Show(slot.ItemType);
                     HealAll(_main.ItemSettings.HealAllAmount);

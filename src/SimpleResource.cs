@@ -365,7 +365,7 @@ public class SimpleResource : MonoBehaviour
     {
         int extraMulti = 1;
         // The XP_UP item doubles the value of the pickup, e.g. a large one gives 200.
-        if(MainScript.Main.PlayerScript.IsItemInEffect(eItemType.XP_UP))
+        if(MainScript.Main.PlayerScript.IsItemInEffect(eItemType.XPMultiplier))
         {
             extraMulti = 2;
         }

@@ -741,7 +741,7 @@ public class LoopingSound {
     }
 
     public void TurnOn(eGender gender, float delay, bool forceRestart = false) {
-        if (gender == eGender.MALE) {
+        if (gender == eGender.Male) {
             _soundFemale.enabled = false;
             _currentSound = _soundMale;
         } else {

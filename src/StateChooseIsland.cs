@@ -225,7 +225,7 @@ public class StateChooseIsland:IState
 		}
 		// Zone None means the journey has not started. Index 0 regenerates the current journey,
 		// and any other choice starts in the Jungle.
-		if (MainScript.Main.JourneyData.Zone == eZone.None)
+		if (MainScript.Main.JourneyData.Zone == eZone.Tutorial)
 		{
 			if (_cursorPosition==0)
 			{
@@ -236,7 +236,7 @@ public class StateChooseIsland:IState
 				MainScript.Main.States.Push(sg);
 				return;
 			}
-			else if (MainScript.Main.JourneyData.Zone == eZone.None)
+			else if (MainScript.Main.JourneyData.Zone == eZone.Tutorial)
 			{
 				MainScript.Main.JourneyData.Zone = eZone.Jungle;
 			}
@@ -291,7 +291,7 @@ public class StateChooseIsland:IState
 		}
 
 		//do not require player to roll to stay on same island this is for after boss
-		if(_journeyData.Zone!=eZone.None&&_rollData.Count==0&&index==_journeyData.Position)
+		if(_journeyData.Zone!=eZone.Tutorial&&_rollData.Count==0&&index==_journeyData.Position)
 		{
 			return true;
 		}
@@ -300,7 +300,7 @@ public class StateChooseIsland:IState
 		{
 			return true;
 		}
-		if(_journeyData.Zone==eZone.None)
+		if(_journeyData.Zone==eZone.Tutorial)
 		{
 			if(index==0)
 			{
@@ -374,7 +374,7 @@ public class StateChooseIsland:IState
 		_settings.DressingDesert.SetActive(MainScript.Main.JourneyData.Zone == eZone.Desert);
 		_settings.DressingSnow.SetActive(MainScript.Main.JourneyData.Zone == eZone.Snow);
 		_settings.DressingSwamp.SetActive(MainScript.Main.JourneyData.Zone == eZone.Swamp);
-		_settings.DressingJungle.SetActive(MainScript.Main.JourneyData.Zone == eZone.None || MainScript.Main.JourneyData.Zone == eZone.Jungle);
+		_settings.DressingJungle.SetActive(MainScript.Main.JourneyData.Zone == eZone.Tutorial || MainScript.Main.JourneyData.Zone == eZone.Jungle);
 
 		_settings.StateChooseIsland = this;
 		_settings.MainCamera.SetActive(false);
@@ -383,7 +383,7 @@ public class StateChooseIsland:IState
 		int tabletCount = MainScript.Main.PlayerScript.TabletAmount;
 		// At most three tablets are shown.
 		tabletCount = Mathf.Min(3, tabletCount);//only if cheated
-		if (MainScript.Main.JourneyData.Zone==eZone.None)
+		if (MainScript.Main.JourneyData.Zone==eZone.Tutorial)
 		{
 			MainScript.Main.JourneyData.Position = 1;
 		}

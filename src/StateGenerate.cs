@@ -113,7 +113,7 @@ public class StateGenerate : IState
 
         // Zone materials are cleared only when moving from one real zone to a different one; the
         // first island (zone NONE) and repeats of the same zone keep them.
-        if (_zone != eZone.NONE && zone != _zone)
+        if (_zone != eZone.Tutorial && zone != _zone)
         {
             _main.Island.ClearMaterials();
         }

@@ -772,6 +772,21 @@ public partial class StateMap : IState
         _playerIcon.gameObject.transform.up = up;
     }
 
+    /// <summary>
+    /// World-space bounds of the map tiles under MapParent; returns their width and height.
+    /// </summary>
+    private Vector2 DiscoverWorldSpaceWidthHeight(out Vector2 max, out Vector2 min)
+    {
+        max = new Vector2(float.MinValue, float.MinValue);
+        min = new Vector2(float.MaxValue, float.MaxValue);
+        foreach (Transform child in _screen.MapParent.transform)
+        {
+            max = Vector2.Max(max, child.position);
+            min = Vector2.Min(min, child.position);
+        }
+        return max - min;
+    }
+
     private void SetNavbarForMap()
     {
         _main.Menus.Navbar.Reset();

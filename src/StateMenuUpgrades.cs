@@ -557,7 +557,7 @@ public class StateMenuUpgrades : IState
 					return false;
 				}
 			}
-			else if (upgradeData.RequirementType == eUpgradeRequireType.AtLeastOne)
+			else if (upgradeData.RequirementType == eUpgradeRequireType.Any)
 			{
 				if ( _player.HasUpgrade( upgradeData.Requirements[i] ) )
 				{

@@ -59,7 +59,7 @@ public class StateSail : IState
 
                 // The first zone at position 0 moves on to the Jungle and shows the tutorial
                 // island chooser above the real one.
-                if (_journeyData.Zone == eZone.First && _journeyData.Position == 0)
+                if (_journeyData.Zone == eZone.Tutorial && _journeyData.Position == 0)
                 {
                     _journeyData.Zone = eZone.Jungle;
                     StateChooseIsland island = new StateChooseIsland(MainScript.Main.ChooseIslandSettings);

@@ -1,4 +1,3 @@
-using FiringSquad.Data;
 using UnityEngine;
 /// <summary>
 /// Menu state for audio volume, vibration and links to the controls, credits and graphics screens.

@@ -1,4 +1,3 @@
-using FiringSquad.Data;
 using System;
 using UnityEngine;
 /// <summary>

@@ -321,7 +321,7 @@ public class StateStart : IState
 
 
         // FIX zone
-        if (MainScript.Main.JourneyData.Zone == eZone.NONE)
+        if (MainScript.Main.JourneyData.Zone == eZone.Tutorial)
         {
             // Default to jungle
             MainScript.Main.JourneyData.Zone = eZone.Jungle;

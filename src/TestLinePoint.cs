@@ -1,5 +1,4 @@
 using UnityEngine;
-using U = SpriteManUtils;
 
 public class TestLinePoint : MonoBehaviour
 {

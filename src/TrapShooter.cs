@@ -1,5 +1,4 @@
 using UnityEngine;
-using U = SpriteManUtils;
 
 [SelectionBase]
 public class TrapShooter : MonoBehaviour 

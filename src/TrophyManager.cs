@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using UnityEngine;
 using System;
-using U = SpriteManUtils;
 
 public class TrophyManager
 {

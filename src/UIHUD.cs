@@ -84,7 +84,7 @@ public class UIHUD : MonoBehaviour
         GameObject to_use = null;
         GameObject to_go = XPIcon.gameObject;
 
-        if (resource == eResource.Gold)
+        if (resource == eResource.Coin)
         {
             to_use = _pool.ScreenCoin();
             to_go = CoinIcon.gameObject;

@@ -1,7 +1,4 @@
 using System;
-using MmoTools;
-using MmoTools.Input.Controllers;
-using MmoTools.Input.Triggers;
 using UnityEngine;
 
 namespace CutSceneOps

@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The engine's part of loading the game scene: the objects that MainScript and the managers it
+/// looks up read, and the prefabs the code copies and then looks up components on. Art is a blank
+/// placeholder; a serialized reference set by nothing here is filled by the engine stand-in
+/// (EngineLoop.FillMissingReferences) before its owner's Awake.
+/// </summary>
+public static class GameScene
+{
+	/// <summary>The folder the game's data files are read from (the host's output Data/ folder).</summary>
+	public static string DefaultDataFolder
+	{
+		get { return Path.Combine(AppContext.BaseDirectory, "Data"); }
+	}
+
+	/// <summary>Clears the engine, then loads the scene for startUp (Awake has run on return).</summary>
+	public static MainScript Build(eStartUp startUp, string dataFolder = null)
+	{
+		EngineLoop.Reset();
+		return Create(startUp, dataFolder);
+	}
+
+	/// <summary>Loads the scene into the engine as it stands (used again by Application.LoadLevel).</summary>
+	public static MainScript Create(eStartUp startUp, string dataFolder)
+	{
+		string data = dataFolder ?? DefaultDataFolder;
+
+		// Everything is built under an inactive root, then the root is activated so that Awake runs
+		// as in a scene load. Children wake in the order they are made here.
+		GameObject root = new GameObject("Scene");
+		root.SetActive(false);
+
+		// ---- Services that MainScript.Awake reads ----
+		GameObject steam = Child(root, "Steam");
+		steam.AddComponent<SteamManager>();
+		steam.AddComponent<EASSteamController>();
+
+		Child(root, "SoundEffectManager").AddComponent<SoundEffectManager>();
+		Child(root, "ParticleEffectManager").AddComponent<ParticleEffectManager>();
+		Child(root, "DebugClosestTabletLabel").AddComponent<DebugClosestTabletLabel>();
+		Child(root, "LocationMonitor").AddComponent<LocationMonitor>();
+		NavManager nav = Child(root, "NavManager").AddComponent<NavManager>();
+		Child(root, "Pool").AddComponent<PoolScript>();
+		Child(root, "CritterPool").AddComponent<CritterPoolScript>();
+
+		GameObject actorPoolObj = Child(root, "ActorPool");
+		ActorPoolScript actorPool = actorPoolObj.AddComponent<ActorPoolScript>();
+		actorPoolObj.AddComponent<BulletManager>();
+
+		// MainScript wakes after the services above and before the objects below, whose Awake uses
+		// MainScript.Main.
+		GameObject mainObj = Child(root, "Main");
+		mainObj.AddComponent<CrewTraitSettings>();
+		mainObj.AddComponent<ItemSettings>();
+		MainScript main = mainObj.AddComponent<MainScript>();
+
+		// ---- The island and its generator ----
+		Island island = Child(root, "Island").AddComponent<Island>();
+		MapGenerator generator = Child(root, "MapGenerator").AddComponent<MapGenerator>();
+		generator.IslandObject = island;
+		generator.NavManager = nav;
+
+		// ---- The player ----
+		GameObject player = Child(root, "Player");
+		player.tag = "Player";
+		player.AddComponent<CharacterController>();
+		player.AddComponent<CrewStats>();
+		player.AddComponent<BuffController>();
+		player.AddComponent<TouchBendingPlayerListener>();
+		player.AddComponent<Line>();
+		player.AddComponent<ApproachRadius>();
+		player.AddComponent<PlayerUpgradeData>();
+		Child(player, "Mesh").AddComponent<Animator>();
+		Child(player, "Swipe").AddComponent<Swipe>();
+		Child(player, "Targeting").AddComponent<Targeting>();
+		Child(player, "Lantern").AddComponent<Light>();
+		Child(player, "Skin").AddComponent<SkinnedMeshRenderer>();
+		Child(player, "HitMeta").AddComponent<HitMeta>();
+		PlayerScript playerScript = player.AddComponent<PlayerScript>();
+
+		// ---- The camera ----
+		GameObject rig = Child(root, "CameraRig");
+		GameObject cameraObj = Child(rig, "MainCamera");
+		cameraObj.tag = "MainCamera";
+		Camera camera = cameraObj.AddComponent<Camera>();
+		cameraObj.AddComponent<IsoCamera>();
+		cameraObj.AddComponent<ImageEffectsBridge>();
+		cameraObj.AddComponent<EdgeDetectEffectNormalsPS4>();
+		CameraControlScript cameraControl = rig.AddComponent<CameraControlScript>();
+		cameraControl.Camera = camera;
+		cameraControl.Player = playerScript;
+
+		MovementMain movement = player.AddComponent<MovementMain>();
+		movement.Player = playerScript;
+		movement.CameraControls = cameraControl;
+
+		// ---- The menus ----
+		GameObject ui = Child(root, "UI");
+		Camera uiCamera = ui.AddComponent<Camera>();
+		ui.AddComponent<dfGUICamera>();
+		Menus menus = Child(ui, "Menus").AddComponent<Menus>();
+		menus.UICamera = uiCamera;
+		menus.StartMenu = BuildStartScreen(ui);
+
+		// ---- MainScript ----
+		main.StartUp = startUp;
+		main.MapGenerator = generator;
+		main.CameraController = cameraControl;
+		main.PlayerObject = player;
+		main.Menus = menus;
+		main.LocalisationFile = new TextAsset(File.ReadAllText(Path.Combine(data, "Localisation.txt")));
+		main.KeyboardSettings = new TextAsset(File.ReadAllText(Path.Combine(data, "KeyboardSettings.yaml")));
+		main.PrefabDodgeTrail = Prefab("DodgeTrail", typeof(FlatTrail));
+		main.PrefabHuddler = Prefab("Huddler", typeof(Huddle));
+
+		root.SetActive(true);
+		return main;
+	}
+
+	static ScreenStart BuildStartScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "StartMenu");
+		ScreenStart screen = obj.AddComponent<ScreenStart>();
+		screen.Logo = Child(obj, "Logo").AddComponent<dfControl>();
+		screen.Logo.gameObject.AddComponent<LogoController>();
+		screen.StartMenuLabelsNormal = Labels(obj, "Normal", 5);
+		screen.StartMenuLabelsContinue = Labels(obj, "Continue", 6);
+		screen.WarpMenuLabels = Labels(obj, "Warp", 4);
+		screen.ButtonsNormal = Buttons(obj, "ButtonNormal", 5);
+		screen.ButtonsContinue = Buttons(obj, "ButtonContinue", 6);
+		screen.WarpButtons = Buttons(obj, "ButtonWarp", 4);
+		screen.FrontEndCamera = Child(obj, "FrontEndCamera");
+		screen.FrontEndCamera.AddComponent<Camera>();
+		return screen;
+	}
+
+	static dfLabel[] Labels(GameObject parent, string name, int count)
+	{
+		dfLabel[] labels = new dfLabel[count];
+		for (int i = 0; i < count; i++)
+		{
+			labels[i] = Child(parent, name + "Label" + i).AddComponent<dfLabel>();
+		}
+		return labels;
+	}
+
+	static LogoController[] Buttons(GameObject parent, string name, int count)
+	{
+		LogoController[] buttons = new LogoController[count];
+		for (int i = 0; i < count; i++)
+		{
+			buttons[i] = Child(parent, name + i).AddComponent<LogoController>();
+		}
+		return buttons;
+	}
+
+	/// <summary>A new object under parent.</summary>
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	/// <summary>A prefab asset (not in the scene) carrying the given components.</summary>
+	static GameObject Prefab(string name, params Type[] components)
+	{
+		GameObject go = EngineLoop.NewPrefab(name);
+		foreach (Type t in components)
+		{
+			go.AddComponent(t);
+		}
+		return go;
+	}
+}

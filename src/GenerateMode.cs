@@ -1,0 +1,7 @@
+/// <summary>
+/// How MapGenerator lays out an island.
+/// </summary>
+public enum GenerateMode
+{
+	Normal,
+}

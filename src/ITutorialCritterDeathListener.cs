@@ -1,0 +1,7 @@
+/// <summary>
+/// Told when the tutorial critter spawned near the guide dies.
+/// </summary>
+public interface ITutorialCritterDeathListener
+{
+    void OnCritterDeath();
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// What NavManager draws as gizmos.
+/// </summary>
+public enum NavManagerDebug
+{
+	None,
+	Placement,
+	GeneratedGraph,
+}

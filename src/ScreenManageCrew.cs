@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Crew management: four cards to browse, and a larger CrewCard that flies to CrewCardPos to show
+/// one crew member with their traits.
+/// </summary>
+public class ScreenManageCrew : MonoBehaviour
+{
+	public dfControl Control;
+	public dfPanel BackingPanel;
+	/// <summary>Parent of the dismiss yes/no box.</summary>
+	public dfControl OverlayPanel;
+	public UINavbar Navbar;
+	public UICrewCard2[] Cards;
+	public UICrewCard2 CrewCard;
+	public dfControl CrewDetails;
+	public dfLabel TitleTraitH2;
+	public dfLabel[] TraitNames;
+	public dfLabel[] TraitDescriptions;
+	public float CardScaleDefault = 1.0f;
+	public float CardScaleFocus = 1.15f;
+	public float CardScaleSpeed = 8.0f;
+	public float CardZRotFocus = 0.0f;
+	public Vector3 CrewCardPos;
+	public Quaternion CrewCardRot = Quaternion.identity;
+	public float CrewCardScale = 1.5f;
+
+	/// <summary>
+	/// One name and description row per trait slot; empty slots are hidden.
+	/// </summary>
+	public void FillTraits(eCrewTrait[] traits)
+	{
+		CrewTraitSettings settings = MainScript.Main.CrewTraitSettings;
+		for (int i = 0; i < TraitNames.Length; i++)
+		{
+			bool used = i < traits.Length && traits[i] != eCrewTrait.None;
+			TraitNames[i].IsVisible = used;
+			TraitDescriptions[i].IsVisible = used;
+			if (used)
+			{
+				TraitNames[i].Text = settings.GetTraitName(traits[i]);
+				TraitNames[i].Color = settings.GetTraitColor(traits[i]);
+				TraitDescriptions[i].Text = settings.GetTraitDescription(traits[i]);
+			}
+		}
+	}
+
+	public void SetCrewDetailsOpacity(float opacity)
+	{
+		CrewDetails.Opacity = opacity;
+		TitleTraitH2.Opacity = opacity;
+	}
+
+	public void HideTraitDetails()
+	{
+		SetCrewDetailsOpacity(0);
+	}
+}

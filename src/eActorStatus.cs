@@ -1,0 +1,23 @@
+public enum eActorStatus
+{
+	Awake,
+	Waking,
+	Alert,
+	Attacking,
+	Cooloff,
+	Special,
+	SpecialAlt,
+	Flank,
+	Flinch,
+	Knockback,
+	Recovering,
+	RunAway,
+	Huddle,
+	Jump,
+	Tablet,
+	OpeningCrewLock,
+	BeingCharmed,
+	Paused,
+	Wait,
+	Dead,
+}

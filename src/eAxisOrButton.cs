@@ -1,0 +1,6 @@
+public enum eAxisOrButton
+{
+	Button,
+	HalfAxisPlus,
+	HalfAxisMinus,
+}

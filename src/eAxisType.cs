@@ -1,0 +1,7 @@
+public enum eAxisType
+{
+	Dpad,
+	Move,
+	Rotate,
+	Trigger,
+}

@@ -1,0 +1,5 @@
+public enum eBoardSquare
+{
+	Island,
+	Trap,
+}

@@ -1,0 +1,9 @@
+public enum eBulletType
+{
+	Normal,
+	Gun,
+	Fish,
+	Scatter,
+	Drain,
+	Boss,
+}

@@ -1,0 +1,8 @@
+public enum eCarryTabletState
+{
+	SuckTablet,
+	WaitForPickupCallback,
+	WaitForPickUpAnimToFinish,
+	Carrying,
+	WaitForDropCallback,
+}

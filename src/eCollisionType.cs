@@ -1,0 +1,5 @@
+public enum eCollisionType
+{
+	NothingToWorryAbout,
+	HitWall,
+}

@@ -1,0 +1,10 @@
+public enum eCombatTestMobs
+{
+	Caveman,
+	Mini,
+	Frog,
+	Pigman,
+	Dodo,
+	GroupA,
+	GroupB,
+}

@@ -1,0 +1,5 @@
+public enum eControlScreen
+{
+	Keyboard,
+	Gamepad,
+}

@@ -1,0 +1,7 @@
+public enum eCreditType
+{
+	Default,
+	Copyright,
+	SpecialThanks,
+	SonyLocalisation,
+}

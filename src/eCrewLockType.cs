@@ -1,0 +1,6 @@
+public enum eCrewLockType
+{
+	Standard,
+	Chest,
+	Bridge,
+}

@@ -1,0 +1,6 @@
+public enum eCrewState
+{
+	Following,
+	Huddled,
+	Lost,
+}

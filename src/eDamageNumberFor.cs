@@ -1,0 +1,6 @@
+public enum eDamageNumberFor
+{
+	Player,
+	Crew,
+	Enemy,
+}

@@ -1,0 +1,7 @@
+public enum eDeathOut
+{
+	FromDefaultHit,
+	FromSitDizzyLoop,
+	FromSpinDizzyLoop,
+	FromFloorDazeLoop,
+}

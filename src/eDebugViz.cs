@@ -1,0 +1,13 @@
+public enum eDebugViz
+{
+	None,
+	MoveState,
+	Attack,
+	Steering,
+	Push,
+	ApproachRadius,
+	Sight,
+	WanderLine,
+	BrainState,
+	Slam,
+}

@@ -1,0 +1,7 @@
+public enum eDpadDisplay
+{
+	Hidden,
+	NotDisplayed,
+	Showing,
+	Shown,
+}

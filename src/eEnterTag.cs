@@ -1,0 +1,5 @@
+public enum eEnterTag
+{
+	FromIntro,
+	FromCycle,
+}

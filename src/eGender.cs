@@ -1,0 +1,5 @@
+public enum eGender
+{
+	Male,
+	Female,
+}

@@ -1,0 +1,13 @@
+public enum eHitType
+{
+	Default,
+	WalkInto,
+	CrewAttacking,
+	CrewCalledHit,
+	Dash,
+	Spin,
+	PlayerBullet,
+	PlayerBomb,
+	Acid,
+	Stealing,
+}

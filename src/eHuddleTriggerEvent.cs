@@ -1,0 +1,6 @@
+public enum eHuddleTriggerEvent
+{
+	EnemyLocksOnPlayer,
+	EnemyNearCrew,
+	EnemyNearPlayer,
+}

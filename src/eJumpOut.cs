@@ -1,0 +1,6 @@
+public enum eJumpOut
+{
+	FromDefaultHit,
+	FromStand,
+	FromFloor,
+}

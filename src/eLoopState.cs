@@ -1,0 +1,6 @@
+public enum eLoopState
+{
+	Ignore,
+	In,
+	Out,
+}

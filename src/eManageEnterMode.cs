@@ -1,0 +1,5 @@
+public enum eManageEnterMode
+{
+	Normal,
+	FromHire,
+}

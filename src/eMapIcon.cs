@@ -1,0 +1,8 @@
+public enum eMapIcon
+{
+	Player,
+	Tablet,
+	Crew,
+	Door,
+	Lock,
+}

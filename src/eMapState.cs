@@ -1,0 +1,5 @@
+public enum eMapState
+{
+	Default,
+	Tutorial,
+}

@@ -1,0 +1,6 @@
+public enum ePartyMode
+{
+	None,
+	LineUp,
+	Huddle,
+}

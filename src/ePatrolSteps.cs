@@ -1,0 +1,6 @@
+public enum ePatrolSteps
+{
+	FindJoinPoint,
+	MoveToJoinPoint,
+	FollowPath,
+}

@@ -1,0 +1,6 @@
+public enum ePipOperation
+{
+	Nothing,
+	Adding,
+	Removing,
+}

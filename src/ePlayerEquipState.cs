@@ -1,0 +1,9 @@
+public enum ePlayerEquipState
+{
+	None,
+	HandsFree,
+	Machete,
+	Lantern,
+	MacheteAndLantern,
+	Carrying,
+}

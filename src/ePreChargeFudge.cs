@@ -1,0 +1,6 @@
+public enum ePreChargeFudge
+{
+	ALittle,
+	ALot,
+	AlwaysAlign,
+}

@@ -1,0 +1,6 @@
+public enum eResource
+{
+	Coin,
+	XP,
+	HP,
+}

@@ -1,0 +1,5 @@
+public enum eRoomActivity
+{
+	Normal,
+	FightingBoss,
+}

@@ -1,0 +1,9 @@
+public enum eRoomState
+{
+	Unknown,
+	Clear,
+	TreasureLocked,
+	TreasureOpened,
+	TrapAmbushedSet,
+	TrapAmbushTrigggered,
+}

@@ -1,0 +1,6 @@
+public enum eShootStyle
+{
+	Single,
+	ThreeShot,
+	Scatter,
+}

@@ -1,0 +1,9 @@
+public enum eSimpleResourceState
+{
+	Off,
+	Sleep,
+	Falling,
+	WaitCheck,
+	ReadyToCollect,
+	Attract,
+}

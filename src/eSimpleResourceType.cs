@@ -1,0 +1,5 @@
+public enum eSimpleResourceType
+{
+	Collectable,
+	Thrown,
+}

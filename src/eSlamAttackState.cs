@@ -1,0 +1,6 @@
+public enum eSlamAttackState
+{
+	WaitForCallback,
+	CallbackOccurred,
+	PerformSlam,
+}

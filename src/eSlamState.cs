@@ -1,0 +1,7 @@
+public enum eSlamState
+{
+	Orientate,
+	Approach,
+	Slam,
+	Recover,
+}

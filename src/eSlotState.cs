@@ -1,0 +1,6 @@
+public enum eSlotState
+{
+	Empty,
+	Full,
+	Timer,
+}

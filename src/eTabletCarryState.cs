@@ -1,0 +1,8 @@
+public enum eTabletCarryState
+{
+	Grounded,
+	Uncarried,
+	Carried,
+	Falling,
+	Deposit,
+}

@@ -1,0 +1,4 @@
+public enum eTrackType
+{
+	FacePlayer,
+}

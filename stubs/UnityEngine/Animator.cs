@@ -1,0 +1,134 @@
+// Stand-in for Unity's UnityEngine.Animator: keeps its parameters and, per layer, the state last played or
+// cross-faded and the time spent in it; no animation runs and no transition is taken on its own.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Animator : Behaviour
+	{
+		private struct LayerState
+		{
+			public int hash;
+			/// <summary>Time in the state, in lengths of the state (taken as 1 s, scaled by speed).</summary>
+			public float normalizedTime;
+			public float lastTime;
+			public float transitionEnd;
+		}
+
+		private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
+		private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+		private readonly HashSet<int> _triggers = new HashSet<int>();
+		private readonly Dictionary<int, LayerState> _layers = new Dictionary<int, LayerState>();
+		private float _speed = 1f;
+
+		/// <summary>A stable hash of the name (32-bit FNV-1a).</summary>
+		public static int StringToHash(string name)
+		{
+			uint hash = 2166136261;
+			foreach (char c in name)
+			{
+				hash ^= c;
+				hash *= 16777619;
+			}
+			return (int)hash;
+		}
+
+		public float speed
+		{
+			get { return _speed; }
+			set
+			{
+				foreach (int layer in new List<int>(_layers.Keys))
+					Advance(layer);
+				_speed = value;
+			}
+		}
+
+		/// <summary>The number of layers that states have been played on.</summary>
+		public int layerCount
+		{
+			get
+			{
+				int count = 0;
+				foreach (int layer in _layers.Keys)
+					count = Mathf.Max(count, layer + 1);
+				return count;
+			}
+		}
+
+		public void SetFloat(int id, float value) { _floats[id] = value; }
+
+		public float GetFloat(int id)
+		{
+			float value;
+			return _floats.TryGetValue(id, out value) ? value : 0f;
+		}
+
+		public void SetBool(int id, bool value) { _bools[id] = value; }
+
+		public void SetTrigger(int id) { _triggers.Add(id); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+
+		public void ResetTrigger(int id) { _triggers.Remove(id); }
+		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+
+		/// <summary>Enters the state at normalizedTime; without a time, a state already playing goes on and any
+		/// other starts from its beginning.</summary>
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+			layer = Mathf.Max(layer, 0);
+			if (float.IsNegativeInfinity(normalizedTime))
+			{
+				normalizedTime = 0f;
+				if (_layers.ContainsKey(layer) && _layers[layer].hash == stateNameHash)
+					normalizedTime = Advance(layer).normalizedTime;
+			}
+			Enter(layer, stateNameHash, normalizedTime, float.NegativeInfinity);
+		}
+
+		public void PlayInFixedTime(int stateNameHash, int layer = -1, float fixedTime = float.NegativeInfinity)
+		{
+			// With states 1 s long, a time in seconds is the normalized time.
+			Play(stateNameHash, layer, fixedTime);
+		}
+
+		/// <summary>Enters the state at normalizedTimeOffset (else its beginning) and counts as in transition
+		/// for normalizedTransitionDuration lengths of a state.</summary>
+		public void CrossFade(int stateNameHash, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
+		{
+			float start = float.IsNegativeInfinity(normalizedTimeOffset) ? 0f : normalizedTimeOffset;
+			Enter(Mathf.Max(layer, 0), stateNameHash, start, Time.time + normalizedTransitionDuration / Mathf.Max(Mathf.Abs(_speed), 0.0001f));
+		}
+
+		public bool IsInTransition(int layerIndex)
+		{
+			LayerState state;
+			return _layers.TryGetValue(layerIndex, out state) && Time.time < state.transitionEnd;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			if (!_layers.ContainsKey(layerIndex))
+				return new AnimatorStateInfo(0, 0f);
+			LayerState state = Advance(layerIndex);
+			return new AnimatorStateInfo(state.hash, state.normalizedTime);
+		}
+
+		/// <summary>Puts the layer in the state; a layer of -1 given to Play or CrossFade means layer 0.</summary>
+		private void Enter(int layer, int hash, float normalizedTime, float transitionEnd)
+		{
+			_layers[layer] = new LayerState { hash = hash, normalizedTime = normalizedTime, lastTime = Time.time, transitionEnd = transitionEnd };
+		}
+
+		/// <summary>Adds the time passed since the layer was last looked at, scaled by speed, while enabled.</summary>
+		private LayerState Advance(int layer)
+		{
+			LayerState state = _layers[layer];
+			if (enabled)
+				state.normalizedTime += (Time.time - state.lastTime) * _speed;
+			state.lastTime = Time.time;
+			_layers[layer] = state;
+			return state;
+		}
+	}
+}
