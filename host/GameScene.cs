@@ -63,6 +63,7 @@ public static class GameScene
 		MapGenerator generator = Child(root, "MapGenerator").AddComponent<MapGenerator>();
 		generator.IslandObject = island;
 		generator.NavManager = nav;
+		BuildGeneratorPrefabs(generator);
 
 		// ---- The player ----
 		GameObject player = Child(root, "Player");
@@ -105,6 +106,9 @@ public static class GameScene
 		Menus menus = Child(ui, "Menus").AddComponent<Menus>();
 		menus.UICamera = uiCamera;
 		menus.StartMenu = BuildStartScreen(ui);
+		menus.ScreenCharacterSelect = BuildCharacterSelect(ui);
+		menus.ScreenSettings = BuildSettingsScreen(ui);
+		menus.ScreenCredits = BuildCreditsScreen(ui);
 
 		// ---- MainScript ----
 		main.StartUp = startUp;
@@ -116,6 +120,8 @@ public static class GameScene
 		main.KeyboardSettings = new TextAsset(File.ReadAllText(Path.Combine(data, "KeyboardSettings.yaml")));
 		main.PrefabDodgeTrail = Prefab("DodgeTrail", typeof(FlatTrail));
 		main.PrefabHuddler = Prefab("Huddler", typeof(Huddle));
+		main.BoatPrefab = Prefab("Boat", typeof(DockScript));
+		main.WorkbenchPrefab = Prefab("Workbench", typeof(WorkbenchScript));
 
 		root.SetActive(true);
 		return main;
@@ -136,6 +142,122 @@ public static class GameScene
 		screen.FrontEndCamera = Child(obj, "FrontEndCamera");
 		screen.FrontEndCamera.AddComponent<Camera>();
 		return screen;
+	}
+
+	static ScreenCharSelect BuildCharacterSelect(GameObject ui)
+	{
+		GameObject obj = Child(ui, "CharacterSelect");
+		ScreenCharSelect screen = obj.AddComponent<ScreenCharSelect>();
+		GameObject scenery = Child(obj, "Scenery");
+		screen.BackingScenery = scenery.AddComponent<SelectCharScene>();
+		screen.BackingScenery.Camera = Child(scenery, "Camera").AddComponent<Camera>();
+		// The two characters the scene walks on and off are copies of this prefab.
+		GameObject character = Prefab("SelectorCharacter");
+		Child(character, "Mesh").AddComponent<Animator>();
+		character.AddComponent<ClothesChanger>();
+		screen.BackingScenery.PrefabSelectorCharacter = character;
+		return screen;
+	}
+
+	static readonly UISetting.eSettingType[] SettingRows =
+	{
+		UISetting.eSettingType.Music,
+		UISetting.eSettingType.SFX,
+		UISetting.eSettingType.Vibration,
+		UISetting.eSettingType.Controls,
+		UISetting.eSettingType.Graphics,
+		UISetting.eSettingType.Credits,
+	};
+
+	static ScreenSettings BuildSettingsScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "Settings");
+		ScreenSettings screen = obj.AddComponent<ScreenSettings>();
+		screen.SettingList = new UISetting[SettingRows.Length];
+		for (int i = 0; i < SettingRows.Length; i++)
+		{
+			UISetting row = Child(obj, "Setting" + SettingRows[i]).AddComponent<UISetting>();
+			row.SettingType = SettingRows[i];
+			row.NameKey = SettingRows[i] == UISetting.eSettingType.Credits ? "TITLE_CREDITS" : SettingRows[i].ToString().ToUpperInvariant();
+			screen.SettingList[i] = row;
+		}
+		return screen;
+	}
+
+	static ScreenCredits BuildCreditsScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "Credits");
+		ScreenCredits screen = obj.AddComponent<ScreenCredits>();
+		GameObject credit = Prefab("Credit");
+		dfLabel title = Child(credit, "Title").AddComponent<dfLabel>();
+		dfLabel name = Child(credit, "Name").AddComponent<dfLabel>();
+		CreditScript script = credit.AddComponent<CreditScript>();
+		script.Title = title;
+		script.Name = new[] { name };
+		screen.PrefabCredit = credit;
+		// The names themselves are scene data that is not here: each entry shows the credits title.
+		screen.Credits = new Credit[4];
+		for (int i = 0; i < screen.Credits.Length; i++)
+		{
+			screen.Credits[i] = new Credit { Title = "TITLE_CREDITS", Name = "TITLE_CREDITS", LocaliseName = true };
+		}
+		return screen;
+	}
+
+	/// <summary>
+	/// The room pieces and the other prefabs the generator copies. The hex pool holds one blank room
+	/// for each set of walls that no turn of another piece gives, so that every room fits.
+	/// </summary>
+	static void BuildGeneratorPrefabs(MapGenerator generator)
+	{
+		System.Collections.Generic.List<HexMetadata> pool = new System.Collections.Generic.List<HexMetadata>();
+		for (int walls = 0; walls < 64; walls++)
+		{
+			if (walls != LeastTurn(walls))
+			{
+				continue;
+			}
+			GameObject room = Prefab("room_room_" + walls);
+			GameObject tabletSpot = Child(room, "TabletSpawn");
+			GameObject treasureSpot = Child(room, "TreasureSpawn");
+			Child(room, "NavNode").AddComponent<NavNode>();
+			HexMetadata md = room.AddComponent<HexMetadata>();
+			md.Walls = (Wall)walls;
+			md.TabletAndKeySpawnLocators = new[] { tabletSpot };
+			md.TreasureSpawnLocators = new[] { treasureSpot };
+			pool.Add(md);
+		}
+
+		generator.Zones = new ZoneData[(int)eZone.Atlantis + 1];
+		for (int z = 0; z < generator.Zones.Length; z++)
+		{
+			generator.Zones[z] = new ZoneData();
+			generator.Zones[z].HexPool = pool.ToArray();
+			generator.Zones[z].MaterialSwaps = new MaterialSwap[0];
+		}
+
+		generator.NullHex = Prefab("NullHex", typeof(HexMetadata)).GetComponent<HexMetadata>();
+		GameObject cap = Prefab("EmbarkCap");
+		Child(cap, "NavNode").AddComponent<NavNode>();
+		generator.PrefabEmbarkCap = cap.AddComponent<CapMetadata>();
+		generator.PrefabKey = Prefab("Key");
+		generator.PrefabTablet = Prefab("Tablet", typeof(TabletScript));
+		generator.PrefabTreasure = Prefab("Treasure", typeof(FloorTreasure));
+		generator.PrefabStoneDoor = Prefab("StoneDoor", typeof(StoneDoor)).GetComponent<StoneDoor>();
+		generator.BlockerPrefab = Prefab("Blocker", typeof(Blocker)).GetComponent<Blocker>();
+	}
+
+	/// <summary>The smallest of the six turns of a wall set (HexMetadata.GetRotations moves bit i to i+1).</summary>
+	static int LeastTurn(int walls)
+	{
+		int least = walls;
+		int turned = walls;
+		for (int i = 1; i < 6; i++)
+		{
+			turned = ((turned << 1) | (turned >> 5)) & 63;
+			least = Math.Min(least, turned);
+		}
+		return least;
 	}
 
 	static dfLabel[] Labels(GameObject parent, string name, int count)

@@ -336,6 +336,7 @@ public class MainScript : MonoBehaviour
 	public float ResourceDropEjectForce = 15.0f;
 	
 	private StateGenerate _generate;
+	private StateSplash _splash;
 
 	//==============================
 	//	Private Variables
@@ -542,6 +543,11 @@ public class MainScript : MonoBehaviour
 		switch (StartUp)
 		{
 			case eStartUp.Full:
+				if (!HasPlayedSplash)
+				{
+					HasPlayedSplash = true;
+					_splash = new StateSplash(Menus.Splash);
+				}
 				_states.Push(new StateStart(_states, Menus.StartMenu, Controller));
 				Main.Menus.StartMenu.Trigger();
 				break;
@@ -776,6 +782,18 @@ public class MainScript : MonoBehaviour
 			// Runs before the state stack updates, so the states see the location data from this
 			// frame.
 			Island.LocationMonitor.ManualUpdate();
+		}
+
+		// The opening logos play once, before the start menu takes input.
+		if (_splash != null)
+		{
+			_splash.ManualUpdate();
+			if (!_splash.IsFinished())
+			{
+				return;
+			}
+			Menus.Splash.gameObject.SetActive(false);
+			_splash = null;
 		}
 
 		_states.Update();

@@ -80,7 +80,7 @@ public class StateCharacterSelect : IState
         if(_screen.BackingScenery.CanReplace((eAvatar)ShuffledCharOrder[_npcIndex]))
         {
             _screen.BackingScenery.Replace((eAvatar)ShuffledCharOrder[_npcIndex], _lastDir);
-            _screen.Navbar.SetTip(1, eControlIcon.Accept, "CONFIRM", visible: true);
+            _screen.Navbar.SetTip(1, eControlIcon.Accept, "CONFIRM", enabled: true);
         }
 
         switch (_state)
@@ -188,11 +188,11 @@ public class StateCharacterSelect : IState
         _screen.Navbar.Reset();
         _screen.Navbar.SetLegend("LEGEND_CHOOSE_CHARACTER");
         var pos = 0;
-        _screen.Navbar.SetTip(pos, eControlIcon.Decline, "BACK", visible: true);
+        _screen.Navbar.SetTip(pos, eControlIcon.Decline, "BACK", enabled: true);
         pos++;
-        _screen.Navbar.SetTip(pos, eControlIcon.Accept, "CONFIRM", visible: true);
+        _screen.Navbar.SetTip(pos, eControlIcon.Accept, "CONFIRM", enabled: true);
         pos++;
-        _screen.Navbar.SetTip(pos, eControlIcon.LeftStick, "SELECT", visible: true);
+        _screen.Navbar.SetTip(pos, eControlIcon.LeftStick, "SELECT", enabled: true);
         _screen.Navbar.TurnOn();
 
         _screen.Backing.Opacity = 0f;

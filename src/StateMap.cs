@@ -470,9 +470,9 @@ public partial class StateMap : IState
 
         if (_state == eMapState.Tutorial)
         {
-            MainScript.Main.Cutscene.Cutscene = new CutSceneOps.CutScene(
+            MainScript.Main.Cutscene.Cutscene = new CutSceneOps.CutScene(new ICutSceneOp[] {
                 new CutSceneOps.MessageBox(MainScript.Main.TutorialIsland.OpenMapMessage, CutSceneOps.MessageBox.eLocalise.Localise, eControlIcon.Accept)
-            );
+            });
 
             MainScript.Main.States.Push(MainScript.Main.Cutscene);
         }
@@ -1006,9 +1006,9 @@ public partial class StateMap : IState
 
         if (_state == eMapState.Tutorial)
         {
-            MainScript.Main.Cutscene.Cutscene = new CutSceneOps.CutScene(
+            MainScript.Main.Cutscene.Cutscene = new CutSceneOps.CutScene(new ICutSceneOp[] {
                 new CutSceneOps.MessageBox(MainScript.Main.TutorialIsland.CloseMapMessage, CutSceneOps.MessageBox.eLocalise.Localise, eControlIcon.Accept)
-            );
+            });
 
             MainScript.Main.States.Push(MainScript.Main.Cutscene);
         }

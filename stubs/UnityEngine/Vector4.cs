@@ -45,6 +45,17 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z + w * w); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
 
+		public Vector4 normalized { get { return Normalize(this); } }
+
+		public void Normalize() { this = Normalize(this); }
+
+		public static Vector4 Normalize(Vector4 a)
+		{
+			float mag = a.magnitude;
+			if (mag > 1e-5f) return a / mag;
+			return zero;
+		}
+
 		public static float Dot(Vector4 a, Vector4 b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static Vector4 Lerp(Vector4 a, Vector4 b, float t)
 		{

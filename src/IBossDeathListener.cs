@@ -1,0 +1,7 @@
+/// <summary>
+/// Told when a boss dies.
+/// </summary>
+public interface IBossDeathListener
+{
+	void OnDeath();
+}
