@@ -165,7 +165,7 @@ public class BSJumpAttack : IState {
             break;
 
 
-            case eState.JumpDown:
+            case eState.JumpDown: {
                 _jumpTween.Update(Time.deltaTime);
 
                 // Dive interpolates straight from the hang point to the ground hit point, using
@@ -218,6 +218,7 @@ public class BSJumpAttack : IState {
 
                     _state = eState.JumpVunerableWindow;
                 }
+            }
                 break;
 
             case eState.JumpVunerableWindow:{

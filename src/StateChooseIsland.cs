@@ -367,7 +367,7 @@ public class StateChooseIsland:IState
 
 	
 	}
-	public void OnEnter(object data = null)
+	public void OnEnter(object enterData = null)
 	{
 		_havePlayedSound = false;
 		_settings.DressingAtlantis.SetActive(MainScript.Main.JourneyData.Zone == eZone.Atlantis);

@@ -81,6 +81,24 @@ namespace UnityEngine
 		/// <summary>Runs one frame.</summary>
 		public static void Step()
 		{
+			s_InStep = true;
+			try
+			{
+				RunFrame();
+			}
+			finally
+			{
+				s_InStep = false;
+			}
+		}
+
+		/// <summary>True while Step runs the game's code (a component added then is added by the game at run time).</summary>
+		internal static bool InStep { get { return s_InStep; } }
+
+		static bool s_InStep;
+
+		static void RunFrame()
+		{
 			Compact();
 			Input.BeginFrame();
 			Time.Advance();
@@ -462,7 +480,16 @@ namespace UnityEngine
 				DestroyNow(go);
 			}
 			Time.timeSinceLevelLoad = 0f;
-			if (SceneLoader != null) SceneLoader(index);
+			if (SceneLoader == null) return;
+			s_InStep = false;
+			try
+			{
+				SceneLoader(index);
+			}
+			finally
+			{
+				s_InStep = true;
+			}
 		}
 
 		// ---- Messages by reflection ----
@@ -555,6 +582,7 @@ namespace UnityEngine
 		internal static bool SendMessageTo(GameObject go, string methodName, object value)
 		{
 			bool received = false;
+			if (!go.activeInHierarchy) return false;
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;

@@ -124,6 +124,8 @@ namespace UnityEngine
 				}
 			}
 			Component c = CreateComponent(componentType);
+			MonoBehaviour mb = c as MonoBehaviour;
+			if ((object)mb != null) mb.m_AddedAtRuntime = EngineLoop.InStep;
 			EngineLoop.ComponentAdded(c);
 			return c;
 		}

@@ -9,6 +9,7 @@ namespace UnityEngine
 	{
 		internal bool m_Awoken;
 		internal bool m_Started;
+		internal bool m_AddedAtRuntime;
 		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 		internal readonly List<EngineLoop.InvokeEntry> m_Invokes = new List<EngineLoop.InvokeEntry>();
 

@@ -103,7 +103,7 @@ namespace UnityEngine
 			a %= 360f;
 			if (a < 0f) a += 360f;
 			if (a >= 360f) a -= 360f;
-			return a;
+			return a + 0f;
 		}
 
 		static Vector3 ToEuler(Quaternion q)
@@ -111,11 +111,15 @@ namespace UnityEngine
 			q = Normalize(q);
 			// Rotation matrix elements of q (R = Ry * Rx * Rz).
 			float m12 = 2f * (q.y * q.z - q.w * q.x);
+			float m02 = 2f * (q.x * q.z + q.w * q.y);
+			float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
 			float sinX = -m12;
-			float ex, ey, ez;
-			if (Math.Abs(sinX) > 0.9999f)
+			float cosX = (float)Math.Sqrt(m02 * m02 + m22 * m22);
+			float ex = (float)Math.Atan2(sinX, cosX) * Mathf.Rad2Deg;
+			float ey, ez;
+			if (cosX < 1e-5f)
 			{
-				ex = (float)Math.Asin(Math.Sign(sinX)) * Mathf.Rad2Deg;
+				// Gimbal lock: put the whole turn about the vertical into y.
 				float m20 = 2f * (q.x * q.z - q.w * q.y);
 				float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
 				ey = (float)Math.Atan2(-m20, m00) * Mathf.Rad2Deg;
@@ -123,9 +127,6 @@ namespace UnityEngine
 			}
 			else
 			{
-				ex = (float)Math.Asin(Mathf.Clamp(sinX, -1f, 1f)) * Mathf.Rad2Deg;
-				float m02 = 2f * (q.x * q.z + q.w * q.y);
-				float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
 				float m10 = 2f * (q.x * q.y + q.w * q.z);
 				float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
 				ey = (float)Math.Atan2(m02, m22) * Mathf.Rad2Deg;

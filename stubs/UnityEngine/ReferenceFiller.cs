@@ -3,8 +3,11 @@
 // object (named after the field) carrying a component of the field's type, a GameObject field a blank child, a
 // Transform field that child's transform; arrays start empty, List<T> empty, strings "", [Serializable] classes
 // new (their own fields filled the same way). Abstract and interface types stay null, as do assets (Material...).
+// A null owner below means: make no objects, fill only strings, arrays, lists and [Serializable] classes.
 // Only the game's own classes (outside the Stubs assembly) are filled; blank objects made here are filled in turn,
 // down to MaxLevels (counted on the blank objects), so cycles end. EngineLoop.FillMissingReferences turns it off.
+// A component that the game itself adds with AddComponent while EngineLoop.Step runs has no scene behind it: as in
+// Unity, its strings, arrays, lists and [Serializable] classes are made but its object references stay null.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -21,10 +24,11 @@ namespace UnityEngine
 
 		internal static void Fill(MonoBehaviour mb)
 		{
-			if (mb.GetType().Assembly == s_StubAssembly || mb.m_GameObject.m_FillLevel >= MaxLevels) return;
+			if (mb.GetType().Assembly == s_StubAssembly) return;
+			GameObject owner = mb.m_AddedAtRuntime || mb.m_GameObject.m_FillLevel >= MaxLevels ? null : mb.m_GameObject;
 			try
 			{
-				FillFields(mb, mb.GetType(), mb.m_GameObject, 0);
+				FillFields(mb, mb.GetType(), owner, 0);
 			}
 			catch (Exception e)
 			{
@@ -65,6 +69,7 @@ namespace UnityEngine
 			}
 			if (typeof(Object).IsAssignableFrom(ft))
 			{
+				if ((object)owner == null) return null;
 				if (ft == typeof(GameObject)) return BlankChild(fieldName, owner);
 				if (ft == typeof(Transform)) return BlankChild(fieldName, owner).transform;
 				if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.IsInterface) return null;
