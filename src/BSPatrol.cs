@@ -45,7 +45,7 @@ public class BSPatrol : IState
                 // patrol moves on even if the walk failed.
                 if (_actorController.Destination == ActorController.ResetPosition)
                 {
-                    if (_actorController.StopReason != ActorController.Reason.TargetReached)
+                    if (_actorController.StopReason != ActorController.Reason.NotDone)
                     {
                         Debug.Log("Tried to walk to the path, it didn't really work out.");
                     }

@@ -330,7 +330,7 @@ public class EASSteamController : MonoBehaviour
         {
             if (param.m_eResult == EResult.k_EResultOK)
             {
-                // Evaluation hook run after a successful store; its body is empty.
+                // Hands the stored counts to TrophyManager after a successful store.
                 CheckForCounterAchievements();
             }
             else if (param.m_eResult == EResult.k_EResultInvalidParam)
@@ -395,6 +395,19 @@ public class EASSteamController : MonoBehaviour
 
     private void CheckForCounterAchievements()
     {
+        // Each counter's count, read from the stat it is kept in, goes to TrophyManager, whose Update
+        // awards the trophies that reached their thresholds.
+        var counters = new int[System.Enum.GetValues(typeof(eTrophyCount)).Length];
+        for (var i = 0; i < counters.Length; i++)
+        {
+            var statName = CounterToStatName((eTrophyCount)i);
+            foreach (Stat_t stat in m_Stats)
+            {
+                if (stat.Id == statName)
+                    counters[i] = stat.Amount;
+            }
+        }
+        MainScript.TrophyManager.ApplyTrophyCounterData(counters);
     }
 
     private void OnGameOverlayActivated(GameOverlayActivated_t param)
@@ -509,8 +522,30 @@ public class EASSteamController : MonoBehaviour
     public void IncrementCounter(eTrophyCount counter, int amount)
     {
 
-        // Counters with no matching stat leave through the default branch without changing
-        // anything.
+        // Counters with no matching stat (null) leave without changing anything.
+        var statName = CounterToStatName(counter);
+        if (statName == null)
+            return;
+
+        for (var i = 0; i < m_Stats.Length; i++)
+        {
+            if (m_Stats[i].Id == statName)
+            {
+                // Adds to the local copy only; Update pushes it to Steam on a later frame.
+                m_Stats[i].Amount += amount;
+                m_bStoreStats = true;
+                return;
+            }
+        }
+
+        Debug.LogWarning("Couldnt find stat:" + statName);
+    }
+
+    /// <summary>
+    /// The id of the stat that keeps each counter; null for a counter that has none.
+    /// </summary>
+    private string CounterToStatName(eTrophyCount counter)
+    {
         var statName = string.Empty;
         switch (counter)
         {
@@ -575,21 +610,10 @@ public class EASSteamController : MonoBehaviour
                 statName = StatToString(eStatOrder.XPAmount);
                 break;
             default:
-                return;
+                return null;
         }
 
-        for (var i = 0; i < m_Stats.Length; i++)
-        {
-            if (m_Stats[i].Id == statName)
-            {
-                // Adds to the local copy only; Update pushes it to Steam on a later frame.
-                m_Stats[i].Amount += amount;
-                m_bStoreStats = true;
-                return;
-            }
-        }
-
-        Debug.LogWarning("Couldnt find stat:" + statName);
+        return statName;
     }
 
     private string StatToString(eStatOrder id)

@@ -135,6 +135,14 @@ public class TrophyManager
 
     public void Update()
     {
+        // A counter without a trophy (eTrophy.END) also has no threshold (0), so it is skipped
+        // before its count is compared.
+        for (var i = 0; i < _trophyCounters.Length; i++)
+        {
+            var trophy = TrophyCounterToTrophy((eTrophyCount)i);
+            if (trophy != eTrophy.END && _trophyCounters[i] >= MaxValueForCounter((eTrophyCount)i))
+                AwardTrophy(trophy);
+        }
     }
 
     public bool AwardTrophy(eTrophy trophy)

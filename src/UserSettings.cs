@@ -30,6 +30,8 @@ public class UserSettings
 	/// Highest zone the start menu may warp to; 1 until the first boss is beaten.
 	/// </summary>
 	public int ZoneUnlocked = 1;
+	// Not serialized: it comes only from the preferences file, and null means none saved yet.
+	[System.NonSerialized]
 	public bool[] TreasureFound;
 	/// <summary>
 	/// Tablets delivered in the last session, paid out as a bonus on the next island.

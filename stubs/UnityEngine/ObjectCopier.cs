@@ -125,6 +125,7 @@ namespace UnityEngine
 			catch (MissingMethodException)
 			{
 				copy = (Object)RuntimeHelpers.GetUninitializedObject(type);
+				typeof(Object).GetConstructor(Type.EmptyTypes).Invoke(copy, null);
 			}
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			map[original] = copy;
@@ -137,6 +138,9 @@ namespace UnityEngine
 		{
 			Behaviour sb = src as Behaviour;
 			if ((object)sb != null) ((Behaviour)dst).m_Enabled = sb.m_Enabled;
+			// A copy of a component already filled (or added by the game) keeps its nulls: only prefabs get filled.
+			MonoBehaviour smb = src as MonoBehaviour;
+			if ((object)smb != null) ((MonoBehaviour)dst).m_AddedAtRuntime = smb.m_AddedAtRuntime || smb.m_Awoken;
 			CopyFields(src, dst, src.GetType(), typeof(Component), map);
 		}
 

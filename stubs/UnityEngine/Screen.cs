@@ -26,9 +26,14 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; } = true;
 		public static float dpi { get { return 96f; } }
 
+		/// <summary>As in Unity: the screen's mode when full screen, else the desktop's (taken as 1920 x 1080).</summary>
 		public static Resolution currentResolution
 		{
-			get { return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 }; }
+			get
+			{
+				if (fullScreen) return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 };
+				return new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+			}
 		}
 
 		public static Resolution[] resolutions
