@@ -359,7 +359,8 @@ public static class GameScene
 			GameObject room = Prefab("room_room_" + walls);
 			GameObject tabletSpot = Child(room, "TabletSpawn");
 			GameObject treasureSpot = Child(room, "TreasureSpawn");
-			Child(room, "NavNode").AddComponent<NavNode>();
+			// The island finds a room from its nav node two levels down.
+			Child(Child(room, "Nav"), "NavNode").AddComponent<NavNode>();
 			room.AddComponent<MeshRenderer>();
 			HexMetadata md = room.AddComponent<HexMetadata>();
 			md.Walls = (Wall)walls;

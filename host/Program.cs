@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The start: builds the scene for the start mode given as the first argument (an eStartUp name,
 /// Full by default), then runs the engine's loop with no window, driven by commands typed on
-/// standard input, one a line: a KeyCode name held for one frame, a number of frames to run, an
+/// standard input, one a line: a KeyCode name held for one frame (then released for one), a number
+/// of frames to run, an
 /// empty line for one frame, or quit. Prints the id of the top state each time it changes.
 /// </summary>
 public static class Program
@@ -41,7 +42,7 @@ public static class Program
 			else if (int.TryParse(line, out frames))
 			{
 			}
-			else if (Enum.TryParse(line, true, out key) && !int.TryParse(line, out _))
+			else if (Enum.TryParse(line, true, out key))
 			{
 				frames = 1;
 			}
@@ -51,11 +52,18 @@ public static class Program
 				continue;
 			}
 
+			if (key != KeyCode.None)
+			{
+				// Held for one frame, then released for one, so that the same key typed twice makes
+				// two presses.
+				Input.SetKey(key, true);
+				EngineLoop.Step();
+				Input.SetKey(key, false);
+				shownState = ShowState(shownState);
+			}
 			for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++)
 			{
-				if (key != KeyCode.None) Input.SetKey(key, true);
 				EngineLoop.Step();
-				if (key != KeyCode.None) Input.SetKey(key, false);
 				shownState = ShowState(shownState);
 			}
 		}

@@ -125,7 +125,8 @@ namespace UnityEngine
 			}
 			Component c = CreateComponent(componentType);
 			MonoBehaviour mb = c as MonoBehaviour;
-			if ((object)mb != null) mb.m_AddedAtRuntime = EngineLoop.InStep;
+			// A blank object made by ReferenceFiller (m_FillLevel > 0) stands for scene content, not for the game's AddComponent.
+			if ((object)mb != null) mb.m_AddedAtRuntime = EngineLoop.InStep && m_FillLevel == 0;
 			EngineLoop.ComponentAdded(c);
 			return c;
 		}
