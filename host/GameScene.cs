@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 /// placeholder; a serialized reference set by nothing here is filled by the engine stand-in
 /// (EngineLoop.FillMissingReferences) before its owner's Awake.
 /// </summary>
-public static class GameScene
+public static partial class GameScene
 {
 	/// <summary>The folder the game's data files are read from (the host's output Data/ folder).</summary>
 	public static string DefaultDataFolder
@@ -47,11 +47,11 @@ public static class GameScene
 		Child(root, "DebugClosestTabletLabel").AddComponent<DebugClosestTabletLabel>();
 		Child(root, "LocationMonitor").AddComponent<LocationMonitor>();
 		NavManager nav = Child(root, "NavManager").AddComponent<NavManager>();
-		Child(root, "Pool").AddComponent<PoolScript>();
-		Child(root, "CritterPool").AddComponent<CritterPoolScript>();
+		BuildPool(Child(root, "Pool").AddComponent<PoolScript>());
+		BuildCritterPrefabs(Child(root, "CritterPool").AddComponent<CritterPoolScript>());
 
 		GameObject actorPoolObj = Child(root, "ActorPool");
-		actorPoolObj.AddComponent<ActorPoolScript>();
+		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = BuildCrewPrefab();
 		actorPoolObj.AddComponent<BulletManager>();
 
 		// ---- The island and its generator ----
@@ -60,8 +60,11 @@ public static class GameScene
 		generator.IslandObject = island;
 		generator.NavManager = nav;
 		BuildGeneratorPrefabs(generator);
+		BuildTutorialIsland(generator);
 		// The tutorial's assistant is the crew member its spawner makes.
 		LeaveNull(island, "Assistant", Prefab("NoAssistant", typeof(CrewStats)).GetComponent<CrewStats>());
+		// The ship is made when the first island is (StateGenerate reuses it after).
+		LeaveNull(island, "Ship", Prefab("NoShip", typeof(DockScript)).GetComponent<DockScript>());
 
 		// ---- The menus ----
 		GameObject ui = Child(root, "UI");
@@ -71,16 +74,31 @@ public static class GameScene
 		menus.UICamera = uiCamera;
 		menus.Navbar = BuildNavbar(ui);
 		menus.HUD = BuildHUD(ui);
+		menus.PrefabFloater = BuildFloaterPrefab();
+		menus.ScreenCrewHire = BuildCrewHireScreen(ui);
 		menus.StartMenu = BuildStartScreen(ui);
 		menus.ScreenCharacterSelect = BuildCharacterSelect(ui);
 		menus.ScreenSettings = BuildSettingsScreen(ui);
 		menus.ScreenCredits = BuildCreditsScreen(ui);
 		menus.ScreenPause = Child(ui, "Pause").AddComponent<ScreenPause>();
 		menus.ScreenPause.PauseOptions = Labels(menus.ScreenPause.gameObject, "PauseOption", 4);
+		menus.ScreenMap = BuildMapScreen(ui);
+		menus.ScreenWorkbench = Child(ui, "Workbench").AddComponent<ScreenWorkbench>();
+		menus.ScreenWorkbench.Navbar = BuildNavbar(menus.ScreenWorkbench.gameObject);
+		menus.ScreenUpgrade = BuildUpgradeScreen(ui);
+		menus.ScreenSettingsGraphicsWin = BuildGraphicsScreen(ui);
+		menus.ScreenVault = BuildVaultScreen(ui);
+		menus.ScreenTreasureFound = BuildTreasureFoundScreen(ui);
+		menus.PrefabMessageBox = MessageBoxPrefab(ui, "MessageBox");
+		menus.PrefabMessageBoxLeft = MessageBoxPrefab(ui, "MessageBoxLeft");
+		menus.PrefabTalkBox = MessageBoxPrefab(ui, "TalkBox");
+		menus.PrefabTalkBoxSmall = MessageBoxPrefab(ui, "TalkBoxSmall");
+		menus.PrefabMessageBoxYesNo = YesNoBoxPrefab();
 
 		// ---- The player ----
 		GameObject player = Child(root, "Player");
 		player.tag = "Player";
+		player.layer = LayerMask.NameToLayer("Player");
 		player.AddComponent<CharacterController>();
 		CrewStats playerStats = player.AddComponent<CrewStats>();
 		player.AddComponent<BuffController>();
@@ -91,14 +109,30 @@ public static class GameScene
 		player.AddComponent<RollData>();
 		player.AddComponent<DashAttackData>();
 		player.AddComponent<SpinAttackData>();
-		Child(player, "Mesh").AddComponent<Animator>();
+		AddTutorialExits(Child(player, "Mesh").AddComponent<Animator>());
+		AddPlayerAnimEvents(player);
 		Child(player, "Swipe").AddComponent<Swipe>();
 		Child(player, "Targeting").AddComponent<Targeting>();
 		Child(player, "Lantern").AddComponent<Light>();
-		Child(player, "Skin").AddComponent<SkinnedMeshRenderer>();
-		Child(player, "HitMeta").AddComponent<HitMeta>();
+		// The hero's skin flashes through its material while invincible.
+		Child(player, "Skin").AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
+		// The hero's hit zones and the master collider the roll shrinks while it lasts.
+		GameObject hitMeta = Child(player, "HitMeta");
+		hitMeta.AddComponent<SphereCollider>();
+		hitMeta.AddComponent<HitMeta>();
 		PlayerScript playerScript = player.AddComponent<PlayerScript>();
 		playerScript.DisplayItem = BuildDisplayItem(player);
+		// The hero's second mesh flashes with the skin while invincible.
+		playerScript._invincibility = new Invincibility();
+		playerScript._invincibility.SecondaryMesh = Child(player, "SecondaryMesh").AddComponent<MeshRenderer>();
+		playerScript._invincibility.SecondaryMesh.sharedMaterial = new Material();
+		playerScript.Avatars = BuildAvatars();
+		// The HUD's four item slots, one for each d-pad direction.
+		playerScript.ItemSlotList = new ItemSlot[4];
+		for (int i = 0; i < playerScript.ItemSlotList.Length; i++)
+		{
+			playerScript.ItemSlotList[i] = Child(menus.HUD.gameObject, "ItemSlot" + i).AddComponent<ItemSlot>();
+		}
 		// A scene leaves the player outside any room until an island is made, and the hero has no
 		// crew interaction of its own.
 		LeaveNull(playerScript, "CurrentHex", generator.NullHex);
@@ -110,22 +144,30 @@ public static class GameScene
 		mainObj.AddComponent<ItemSettings>();
 		MainScript main = mainObj.AddComponent<MainScript>();
 		main.StartUp = startUp;
+		// The scene spawns critters and crew (the field's own default is the debug option that stops them).
+		main.DebugSpawnOptions = eDebugSpawnOptions.Normal;
 		main.MapGenerator = generator;
 		main.PlayerObject = player;
 		main.Menus = menus;
+		// The day and night clock is the one on the HUD.
+		main.DayNightUIElement = menus.HUD.DayNightUI;
 		main.LocalisationFile = new TextAsset(File.ReadAllText(Path.Combine(data, "Localisation.txt")));
 		main.KeyboardSettings = new TextAsset(File.ReadAllText(Path.Combine(data, "KeyboardSettings.yaml")));
 		main.PrefabDodgeTrail = Prefab("DodgeTrail", typeof(FlatTrail));
 		main.PrefabHuddler = BuildHuddlerPrefab();
-		main.BoatPrefab = Prefab("Boat", typeof(DockScript));
-		main.WorkbenchPrefab = Prefab("Workbench", typeof(WorkbenchScript));
+		main.BoatPrefab = BuildBoatPrefab();
+		main.WorkbenchPrefab = BuildWorkbenchPrefab();
+		AddMapTable(main.WorkbenchPrefab);
+		main.ChooseIslandSettings = BuildChooseIslandSettings(root);
+		main.TutorialIsland = BuildTutorialDescription();
 
 		// ---- The camera ----
 		GameObject rig = Child(root, "CameraRig");
 		GameObject cameraObj = Child(rig, "MainCamera");
 		cameraObj.tag = "MainCamera";
 		Camera camera = cameraObj.AddComponent<Camera>();
-		cameraObj.AddComponent<IsoCamera>();
+		// The camera follows the hero.
+		cameraObj.AddComponent<IsoCamera>().Focus = player;
 		cameraObj.AddComponent<ImageEffectsBridge>();
 		cameraObj.AddComponent<EdgeDetectEffectNormalsPS4>();
 		cameraObj.AddComponent<UnityStandardAssets.ImageEffects.ScreenSpaceAmbientOcclusionPC>();
@@ -134,10 +176,6 @@ public static class GameScene
 		cameraControl.Camera = camera;
 		cameraControl.Player = playerScript;
 		main.CameraController = cameraControl;
-
-		MovementMain movement = player.AddComponent<MovementMain>();
-		movement.Player = playerScript;
-		movement.CameraControls = cameraControl;
 
 		root.SetActive(true);
 
@@ -160,6 +198,16 @@ public static class GameScene
 		System.Reflection.FieldInfo f = owner.GetType().GetField(field);
 		f.SetValue(owner, standIn);
 		s_LeftNull.Add(() => f.SetValue(owner, null));
+	}
+
+	/// <summary>The ship at the dock: its deck, level with its origin, is where the hero lands.</summary>
+	static GameObject BuildBoatPrefab()
+	{
+		GameObject boat = Prefab("Boat", typeof(DockScript));
+		BoxCollider deck = boat.AddComponent<BoxCollider>();
+		deck.size = new Vector3(10f, 1f, 10f);
+		deck.center = new Vector3(0f, -0.5f, 0f);
+		return boat;
 	}
 
 	/// <summary>The huddle ring: its projector shows the huddle radius.</summary>
@@ -235,10 +283,46 @@ public static class GameScene
 		hud.DpadEnabled = Sprites(obj, "DpadEnabled", 4);
 		hud.DpadDisabled = Sprites(obj, "DpadDisabled", 4);
 		hud.DamageNumberList = Labels(obj, "DamageNumber", 10);
-		hud.PrefabMenuButton = Prefab("MenuButton", typeof(dfControl));
+		// Each damage number bounces up from where the hit landed.
+		foreach (dfLabel number in hud.DamageNumberList)
+		{
+			number.gameObject.AddComponent<NumberBounce>();
+		}
+		hud.PrefabMenuButton = MenuButtonPrefab();
 		hud.HPBar = BuildPipbar(obj, "HPBar");
 		hud.StaminaBar = BuildPipbar(obj, "StaminaBar");
+		hud.DayNightUI = Child(obj, "DayNight").AddComponent<DayNightUIScript>();
 		return hud;
+	}
+
+	/// <summary>A workbench menu option: its control and its label.</summary>
+	static GameObject MenuButtonPrefab()
+	{
+		GameObject button = Prefab("MenuButton");
+		dfLabel label = Child(button, "Label").AddComponent<dfLabel>();
+		MenuOptionScript option = button.AddComponent<MenuOptionScript>();
+		option.Control = button.AddComponent<dfControl>();
+		option.Label = label;
+		return button;
+	}
+
+	/// <summary>
+	/// The upgrade shop: its navbar and the prefab of one upgrade in the grid. The upgrades on sale
+	/// (PlayerUpgrades, ShipUpgrades) are scene data that is not here: the lists start empty.
+	/// </summary>
+	static ScreenUpgrade BuildUpgradeScreen(GameObject ui)
+	{
+		ScreenUpgrade screen = Child(ui, "Upgrades").AddComponent<ScreenUpgrade>();
+		screen.Navbar = BuildNavbar(screen.gameObject);
+		GameObject item = Prefab("UpgradeItem");
+		UIUpgradeItem upgrade = item.AddComponent<UIUpgradeItem>();
+		upgrade.TextLabel = Child(item, "Text").AddComponent<dfLabel>();
+		upgrade.Focus = Child(item, "Focus").AddComponent<dfControl>();
+		upgrade.LockIcon = Child(item, "Lock").AddComponent<dfControl>();
+		upgrade.UnlockedIcon = Child(item, "Unlocked").AddComponent<dfControl>();
+		upgrade.Control = item.AddComponent<dfControl>();
+		screen.PrefabUpgradeItem = item;
+		return screen;
 	}
 
 	/// <summary>A button bar with room for four tips (label and button icon each).</summary>
@@ -293,9 +377,23 @@ public static class GameScene
 		// The two characters the scene walks on and off are copies of this prefab.
 		GameObject character = Prefab("SelectorCharacter");
 		Child(character, "Mesh").AddComponent<Animator>();
-		character.AddComponent<ClothesChanger>();
+		character.AddComponent<ClothesChanger>().Avatars = BuildAvatars();
 		screen.BackingScenery.PrefabSelectorCharacter = character;
 		return screen;
+	}
+
+	/// <summary>One look for each eAvatar, in its order: a blank skinned mesh and material (the gender is scene data that is not here).</summary>
+	static AvatarData[] BuildAvatars()
+	{
+		string[] names = Enum.GetNames(typeof(eAvatar));
+		AvatarData[] avatars = new AvatarData[names.Length];
+		for (int i = 0; i < avatars.Length; i++)
+		{
+			GameObject look = Prefab("Avatar" + names[i]);
+			look.AddComponent<SkinnedMeshRenderer>().material = new Material();
+			avatars[i] = new AvatarData { AvatarObj = look };
+		}
+		return avatars;
 	}
 
 	static readonly UISetting.eSettingType[] SettingRows =
@@ -320,6 +418,134 @@ public static class GameScene
 			row.NameKey = SettingRows[i] == UISetting.eSettingType.Credits ? "TITLE_CREDITS" : SettingRows[i].ToString().ToUpperInvariant();
 			screen.SettingList[i] = row;
 		}
+		return screen;
+	}
+
+	static readonly UISetting.eSettingType[] GraphicsRows =
+	{
+		UISetting.eSettingType.FullScreen,
+		UISetting.eSettingType.Resolution,
+		UISetting.eSettingType.VSync,
+		UISetting.eSettingType.AA,
+		UISetting.eSettingType.ShadowQuality,
+	};
+
+	/// <summary>The graphics rows and the entry prefab of their drop-down lists.</summary>
+	static ScreenSettingsGraphics BuildGraphicsScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "SettingsGraphics");
+		ScreenSettingsGraphics screen = obj.AddComponent<ScreenSettingsGraphics>();
+		screen.SettingList = new UISetting[GraphicsRows.Length];
+		for (int i = 0; i < GraphicsRows.Length; i++)
+		{
+			UISetting row = Child(obj, "Setting" + GraphicsRows[i]).AddComponent<UISetting>();
+			row.SettingType = GraphicsRows[i];
+			row.NameKey = GraphicsRows[i].ToString().ToUpperInvariant();
+			screen.SettingList[i] = row;
+		}
+		GameObject entry = Prefab("TextEntry");
+		dfLabel text = Child(entry, "Text").AddComponent<dfLabel>();
+		UISettingText entryScript = entry.AddComponent<UISettingText>();
+		entryScript.TextControl = entry.AddComponent<dfControl>();
+		entryScript.Text = text;
+		screen.PrefabTextEntry = entry;
+		return screen;
+	}
+
+	/// <summary>A set's row: its name and three slots (the sets hold three treasures each).</summary>
+	static UITreasureCollection BuildTreasureCollection(GameObject parent, string name)
+	{
+		GameObject obj = Child(parent, name);
+		UITreasureCollection collection = obj.AddComponent<UITreasureCollection>();
+		collection.Control = obj.AddComponent<dfControl>();
+		collection.Label = Child(obj, "Label").AddComponent<dfLabel>();
+		collection.Backgrounds = Sprites(obj, "Background", 3);
+		collection.Foregrounds = Sprites(obj, "Foreground", 3);
+		return collection;
+	}
+
+	/// <summary>The vault: one row for each of the six treasure sets.</summary>
+	static ScreenVault BuildVaultScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "Vault");
+		ScreenVault screen = obj.AddComponent<ScreenVault>();
+		screen.CollectionList = new UITreasureCollection[6];
+		for (int i = 0; i < screen.CollectionList.Length; i++)
+		{
+			screen.CollectionList[i] = BuildTreasureCollection(obj, "Collection" + i);
+		}
+		return screen;
+	}
+
+	/// <summary>The reveal of a found treasure: its set's row, a sparkle per slot and a mesh per treasure.</summary>
+	static ScreenTreasureFound BuildTreasureFoundScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "TreasureFound");
+		ScreenTreasureFound screen = obj.AddComponent<ScreenTreasureFound>();
+		screen.Collection = BuildTreasureCollection(obj, "Collection");
+		screen.RevealSparkles = new GameObject[3];
+		for (int i = 0; i < screen.RevealSparkles.Length; i++)
+		{
+			screen.RevealSparkles[i] = Child(obj, "RevealSparkle" + i);
+		}
+		GameObject mesh = Child(obj, "TreasureMesh");
+		UI3DTreasure treasure = mesh.AddComponent<UI3DTreasure>();
+		treasure.Treasures = new GameObject[18];
+		for (int i = 0; i < treasure.Treasures.Length; i++)
+		{
+			treasure.Treasures[i] = Child(mesh, "Treasure" + i);
+		}
+		screen.TreasureMesh = treasure;
+		return screen;
+	}
+
+	/// <summary>A message or talk box prefab: its text, the next label and the accept button icon.</summary>
+	static UIMessageBox MessageBoxPrefab(GameObject ui, string name)
+	{
+		GameObject obj = Prefab(name);
+		dfLabel text = Child(obj, "Text").AddComponent<dfLabel>();
+		dfLabel next = Child(obj, "NextLabel").AddComponent<dfLabel>();
+		dfSprite button = Child(obj, "Button").AddComponent<dfSprite>();
+		button.Atlas = IconAtlas(ui);
+		button.SpriteName = UINavbar.ControlIconDict[eControlIcon.Accept];
+		UIMessageBox box = obj.AddComponent<UIMessageBox>();
+		box.Control = obj.AddComponent<dfControl>();
+		box.Text = text;
+		box.NextLabel = next;
+		box.Button = button;
+		return box;
+	}
+
+	/// <summary>The yes/no box prefab: the question and its two answers.</summary>
+	static UIYesNoBox YesNoBoxPrefab()
+	{
+		GameObject obj = Prefab("MessageBoxYesNo");
+		dfLabel text = Child(obj, "Text").AddComponent<dfLabel>();
+		dfLabel yes = Child(obj, "YesLabel").AddComponent<dfLabel>();
+		dfLabel no = Child(obj, "NoLabel").AddComponent<dfLabel>();
+		UIYesNoBox box = obj.AddComponent<UIYesNoBox>();
+		box.Control = obj.AddComponent<dfControl>();
+		box.Text = text;
+		box.YesLabel = yes;
+		box.NoLabel = no;
+		return box;
+	}
+
+	/// <summary>The island map: a legend row for each of StateMap.LabelKeys, and the icon it copies.</summary>
+	static ScreenMap BuildMapScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "Map");
+		ScreenMap screen = obj.AddComponent<ScreenMap>();
+		screen.KeyEntryList = new ScreenMap.KeyEntry[StateMap.LabelKeys.Length];
+		for (int i = 0; i < screen.KeyEntryList.Length; i++)
+		{
+			screen.KeyEntryList[i] = new ScreenMap.KeyEntry
+			{
+				Label = Child(obj, "KeyLabel" + i).AddComponent<dfLabel>(),
+				Count = Child(obj, "KeyCount" + i).AddComponent<dfLabel>(),
+			};
+		}
+		screen.PrefabMapIcon = Prefab("MapIcon", typeof(dfSprite), typeof(MapIcon)).GetComponent<MapIcon>();
 		return screen;
 	}
 
@@ -357,14 +583,26 @@ public static class GameScene
 				continue;
 			}
 			GameObject room = Prefab("room_room_" + walls);
+			// Two spots for tablets and keys, apart, as a key is kept off the one nearest its door.
 			GameObject tabletSpot = Child(room, "TabletSpawn");
+			tabletSpot.transform.localPosition = new Vector3(-10f, 0f, 0f);
+			GameObject tabletSpot2 = Child(room, "TabletSpawn2");
+			tabletSpot2.transform.localPosition = new Vector3(10f, 0f, 0f);
 			GameObject treasureSpot = Child(room, "TreasureSpawn");
 			// The island finds a room from its nav node two levels down.
-			Child(Child(room, "Nav"), "NavNode").AddComponent<NavNode>();
+			NavNode roomNode = Child(Child(room, "Nav"), "NavNode").AddComponent<NavNode>();
+			// The node covers the room, so that neighbouring rooms' nodes overlap (rooms are 76 apart).
+			roomNode.Radius = 40f;
+			AddRoomSpawners(room, roomNode);
+			AddRoomCrate(room, generator.ActualHexThickness);
 			room.AddComponent<MeshRenderer>();
+			// The room's floor, a hex's thickness from its base, that the hero's controller stands on.
+			BoxCollider floor = room.AddComponent<BoxCollider>();
+			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.HexRadius);
+			floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
 			HexMetadata md = room.AddComponent<HexMetadata>();
 			md.Walls = (Wall)walls;
-			md.TabletAndKeySpawnLocators = new[] { tabletSpot };
+			md.TabletAndKeySpawnLocators = new[] { tabletSpot, tabletSpot2 };
 			md.TreasureSpawnLocators = new[] { treasureSpot };
 			pool.Add(md);
 		}

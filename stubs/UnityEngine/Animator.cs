@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Animator: keeps its parameters and, per layer, the state last played or
-// cross-faded and the time spent in it; no animation runs and no transition is taken on its own.
+// cross-faded and the time spent in it; no animation runs. The only transitions taken on their own are the exits
+// the scene gives it (ExitsTo), standing in for the controller asset's.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,6 +21,10 @@ namespace UnityEngine
 		private readonly HashSet<int> _triggers = new HashSet<int>();
 		private readonly Dictionary<int, LayerState> _layers = new Dictionary<int, LayerState>();
 		private float _speed = 1f;
+
+		/// <summary>The controller's exit transitions, as the scene gives them: a state listed here hands over to
+		/// the state it maps to once one length of it has passed.</summary>
+		public Dictionary<int, int> ExitsTo = new Dictionary<int, int>();
 
 		/// <summary>A stable hash of the name (32-bit FNV-1a).</summary>
 		public static int StringToHash(string name)
@@ -127,6 +132,12 @@ namespace UnityEngine
 			if (enabled)
 				state.normalizedTime += (Time.time - state.lastTime) * _speed;
 			state.lastTime = Time.time;
+			int next;
+			if (state.normalizedTime >= 1f && ExitsTo.TryGetValue(state.hash, out next))
+			{
+				state.hash = next;
+				state.normalizedTime -= 1f;
+			}
 			_layers[layer] = state;
 			return state;
 		}

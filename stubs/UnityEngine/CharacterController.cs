@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.CharacterController: Move shifts the transform by the motion (nothing blocks it)
-// and sends trigger messages for the trigger colliders its sphere enters and leaves.
+// Stand-in for Unity's UnityEngine.CharacterController: Move shifts the transform by the motion; a downward move
+// stops on the top of a solid box collider below (the floor), nothing else blocks it. It sends trigger messages
+// for the trigger colliders its sphere enters and leaves.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,10 +20,38 @@ namespace UnityEngine
 		{
 			if (!enabled)
 				return CollisionFlags.None;
-			transform.position += motion;
-			_velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+			Vector3 from = transform.position;
+			Vector3 to = from + motion;
+			CollisionFlags flags = CollisionFlags.None;
+			float floor;
+			if (motion.y < 0f && FloorBelow(to, from.y, out floor))
+			{
+				to.y = floor;
+				flags = CollisionFlags.Below;
+			}
+			transform.position = to;
+			_velocity = Time.deltaTime > 0f ? (to - from) / Time.deltaTime : Vector3.zero;
 			UpdateTriggers();
-			return CollisionFlags.Below;
+			return flags;
+		}
+
+		/// <summary>The highest top of a solid box collider under point whose top lies between point.y and fromY.</summary>
+		private bool FloorBelow(Vector3 point, float fromY, out float floor)
+		{
+			bool found = false;
+			floor = float.NegativeInfinity;
+			foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+			{
+				if (!box.enabled || box.isTrigger || !box.gameObject.activeInHierarchy || box.transform.IsChildOf(transform))
+					continue;
+				float top;
+				if (box.TopAt(point, out top) && top <= fromY && top >= point.y && top > floor)
+				{
+					floor = top;
+					found = true;
+				}
+			}
+			return found;
 		}
 
 		/// <summary>Checks this controller's sphere against every enabled trigger on an active object and sends

@@ -13,6 +13,9 @@ class GameRun : IDisposable
 
 	public GameRun(eStartUp startUp)
 	{
+		// As in a new run of the program: MainScript's statics start over.
+		MainScript.HasPlayedSplash = false;
+		MainScript.TrophyManager = null;
 		Main = GameScene.Build(startUp);
 	}
 

@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class Job02NewGameTests
+{
+	static string Action(GameRun run)
+	{
+		return run.Main.PlayState.PlayerAction.Current.IdForCompare;
+	}
+
+	/// <summary>Presses Return (dismissing message boxes) until the condition holds.</summary>
+	static bool AcceptUntil(GameRun run, System.Func<bool> condition)
+	{
+		for (int i = 0; i < 20 && !condition(); i++)
+		{
+			run.Press(KeyCode.Return, 30);
+		}
+		return condition();
+	}
+
+	[Fact]
+	public void ANewGamePlaysTheTutorialFromTheWakeUpToTheGuidesTalkAtTheDock()
+	{
+		using (GameRun run = new GameRun(eStartUp.Full))
+		{
+			Assert.True(run.RunUntil(() => !run.Main.Menus.Splash.gameObject.activeSelf, 1200));
+			run.Press(KeyCode.Return, 30);
+			Assert.Equal(StateCharacterSelect.Id, run.Top);
+			run.Press(KeyCode.Return, 0);
+			Assert.True(run.RunUntil(() => run.Top == StateGenerate.Id, 600));
+			Assert.Equal(eZone.Tutorial, run.Main.JourneyData.Zone);
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 1200));
+
+			// The wake-up, without the machete, ends in the hero's control.
+			Assert.Equal(StateTutorialWakeUp.Id, Action(run));
+			Assert.False(run.Main.PlayerScript.HasUpgrade(eUpgrade.Player_Machete));
+			Assert.True(AcceptUntil(run, () => Action(run) == StateFreeControl.Id));
+
+			Transform hero = run.Main.PlayerObject.transform;
+			hero.position = Object.FindObjectOfType<TriggerMachetePickUp>().transform.position;
+			run.Frames(5);
+			Assert.Equal(StatePickUpMachete.Id, Action(run));
+			Assert.True(AcceptUntil(run, () => Action(run) == StateFreeControl.Id));
+			Assert.True(run.Main.PlayerScript.HasUpgrade(eUpgrade.Player_Machete));
+			Assert.Null(Object.FindObjectOfType<TriggerMachetePickUp>());
+
+			// Heading out wakes the critter beside the guide; its death sets the guide walking.
+			hero.position = Object.FindObjectOfType<TriggerTutorialCreatureSpawn>().transform.position;
+			run.Frames(3);
+			Assert.Equal(StateMessageBox.Id, run.Top);
+			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
+			Brain critter = Object.FindObjectOfType<TutorialCritterNearFoolSpawner>().GameObject.GetComponent<Brain>();
+			Assert.True(critter.gameObject.activeInHierarchy);
+			critter.OnHit(Vector3.forward, critter.transform.position, 1000, run.Main.PlayerObject, eHitType.Default);
+			Assert.True(run.RunUntil(() => run.Top == StateRunCutscene.Id, 120));
+			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
+
+			// At the dock the guide can be talked to; the talk brings out the assistant.
+			IPlayerTrigger guide = Object.FindObjectOfType<TriggerFool>();
+			Assert.True(run.RunUntil(() => guide.IsActive, 600));
+			Assert.False(run.Main.Island.Assistant.gameObject.activeSelf);
+			hero.position = guide.TriggerPosition;
+			Assert.True(run.RunUntil(() => run.Main.TriggerSet.CalcNearest() != null, 120));
+			run.Press(KeyCode.E, 30);
+			Assert.Equal(StateRunCutscene.Id, run.Top);
+			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
+			Assert.True(run.Main.Island.Assistant.gameObject.activeSelf);
+
+			// Sailing from the tutorial island shows its tip over the choice of the first Jungle island.
+			run.Main.WarpNext();
+			Assert.True(run.RunUntil(() => run.Top == "s_tut_cis", 1200));
+			Assert.Equal(eZone.Jungle, run.Main.JourneyData.Zone);
+			Assert.True(AcceptUntil(run, () => run.Top == StateChooseIsland.Id));
+		}
+	}
+}

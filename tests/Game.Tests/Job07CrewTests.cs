@@ -1,0 +1,35 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class Job07CrewTests
+{
+	/// <summary>
+	/// A stranded crew member on the first island is talked to (its IPlayerTrigger.OnUse, which the
+	/// talk button calls for the nearest trigger), the hire screen opens, and accepting hires it
+	/// into the hero's line.
+	/// </summary>
+	[Fact]
+	public void AStrandedCrewMemberIsHiredIntoTheHerosLine()
+	{
+		Random.InitState(3);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			CrewStats crew = run.Main.Island.GetComponentsInChildren<CrewStats>().First();
+			Assert.True(crew.IsActive);
+
+			crew.OnUse();
+			run.Frames(30);
+			Assert.Equal(StateCrewHire.Id, run.Top);
+			run.Press(KeyCode.Return, 60);
+
+			Assert.Equal(StatePlay.Id, run.Top);
+			Assert.True(crew.GetComponent<AITracker>().Hired);
+			Assert.True(run.Main.PlayerScript.Line.Contains(crew));
+			Assert.Equal(eCrewState.Following, crew.State);
+			Assert.False(crew.IsActive);
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class Job16DeathTests
+{
+	[Fact]
+	public void AKillingBlowEndsTheRunAndItsStatsJoinTheLifetimeOnes()
+	{
+		PlayerPrefsMock.Clear();
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			try
+			{
+				Assert.True(run.RunUntil(() => run.Top == StatePlay.Id));
+				MainScript main = run.Main;
+				PlayerScript player = main.PlayerScript;
+				long deaths = main.StatTracking.GlobalStats.Deaths;
+
+				player.TakeDamage(player.transform.position + Vector3.forward, player.Stats.Health);
+				Assert.Equal(0, player.Stats.Health);
+				Assert.True(run.RunUntil(() => run.Top == "death"));
+				Assert.Equal(1L, main.StatTracking.SessionStats.Deaths);
+
+				// No crew member with a halo is near: the run is over.
+				Assert.True(run.RunUntil(() => run.Top == StateGameOver.Id));
+				Assert.Equal(deaths + 1, main.StatTracking.GlobalStats.Deaths);
+				Assert.Equal(0L, main.StatTracking.SessionStats.Deaths);
+
+				// The one-time tip is accepted, then the game starts again (the start's scene load).
+				EngineLoop.SceneLoader = level => GameScene.Create(eStartUp.Full, null);
+				run.Frames(120);
+				run.Press(KeyCode.Return, 120);
+				Assert.True(main.UserSettings.SeenTransferTip);
+				run.Press(KeyCode.Return);
+				Assert.True(run.RunUntil(() => MainScript.Main != main && MainScript.Main.States.Top.IdForCompare == StateStart.Id));
+				// The new scene reads the lifetime stats back from the saved preferences.
+				Assert.Equal(deaths + 1, MainScript.Main.StatTracking.GlobalStats.Deaths);
+			}
+			finally
+			{
+				EngineLoop.SceneLoader = null;
+				PlayerPrefsMock.Clear();
+			}
+		}
+	}
+}
