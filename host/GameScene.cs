@@ -60,6 +60,8 @@ public static partial class GameScene
 		generator.IslandObject = island;
 		generator.NavManager = nav;
 		BuildGeneratorPrefabs(generator);
+		AddTabletParts(generator.PrefabTablet);
+		BuildBossIslands(generator);
 		BuildTutorialIsland(generator);
 		// The tutorial's assistant is the crew member its spawner makes.
 		LeaveNull(island, "Assistant", Prefab("NoAssistant", typeof(CrewStats)).GetComponent<CrewStats>());
@@ -74,6 +76,7 @@ public static partial class GameScene
 		menus.UICamera = uiCamera;
 		menus.Navbar = BuildNavbar(ui);
 		menus.HUD = BuildHUD(ui);
+		AddResourceIcons(menus.HUD);
 		menus.PrefabFloater = BuildFloaterPrefab();
 		menus.ScreenCrewHire = BuildCrewHireScreen(ui);
 		menus.StartMenu = BuildStartScreen(ui);
@@ -593,7 +596,7 @@ public static partial class GameScene
 			NavNode roomNode = Child(Child(room, "Nav"), "NavNode").AddComponent<NavNode>();
 			// The node covers the room, so that neighbouring rooms' nodes overlap (rooms are 76 apart).
 			roomNode.Radius = 40f;
-			AddRoomSpawners(room, roomNode);
+			AddRoomSpawners(room, roomNode, generator.ActualHexThickness);
 			AddRoomCrate(room, generator.ActualHexThickness);
 			room.AddComponent<MeshRenderer>();
 			// The room's floor, a hex's thickness from its base, that the hero's controller stands on.

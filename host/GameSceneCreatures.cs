@@ -118,7 +118,7 @@ public static partial class GameScene
 	/// A room's critter spawner at its centre, woken by the room's spawn trigger (a volume over the
 	/// room that fires when the hero walks in), picking the plain member of a kind.
 	/// </summary>
-	static void AddRoomSpawners(GameObject room, NavNode navNode)
+	static void AddRoomSpawners(GameObject room, NavNode navNode, float floorHeight)
 	{
 		GameObject triggerObj = Child(room, "SpawnTrigger");
 		BoxCollider volume = triggerObj.AddComponent<BoxCollider>();
@@ -128,6 +128,7 @@ public static partial class GameScene
 		trigger.TriggerWhen = SpawnTrigger.eTriggerOn.OnEnter;
 
 		GameObject spawnerObj = Child(room, "CritterSpawner");
+		spawnerObj.transform.localPosition = new Vector3(0f, floorHeight, 0f);
 		spawnerObj.AddComponent<MeshRenderer>();
 		SpawnerZoneCritter spawner = spawnerObj.AddComponent<SpawnerZoneCritter>();
 		spawner.Trigger = trigger;
@@ -137,7 +138,7 @@ public static partial class GameScene
 		spawner.Desert = new SpawnListEntry { SpawnList = RoomCritters };
 		spawner.Snow = new SpawnListEntry { SpawnList = RoomCritters };
 		spawner.Atlantis = new SpawnListEntry { SpawnList = RoomCritters };
-		AddRoomCrewSpawner(room);
+		AddRoomCrewSpawner(room, floorHeight);
 	}
 
 	/// <summary>
@@ -192,10 +193,10 @@ public static partial class GameScene
 	}
 
 	/// <summary>A room's crew spawner, at the side of its centre.</summary>
-	static void AddRoomCrewSpawner(GameObject room)
+	static void AddRoomCrewSpawner(GameObject room, float floorHeight)
 	{
 		GameObject obj = Child(room, "CrewSpawner");
-		obj.transform.localPosition = new Vector3(0f, 0f, 10f);
+		obj.transform.localPosition = new Vector3(0f, floorHeight, 10f);
 		obj.AddComponent<SpawnerCrew>();
 	}
 

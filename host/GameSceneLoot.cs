@@ -81,4 +81,26 @@ public static partial class GameScene
 	{
 		player.transform.Find("Mesh").gameObject.AddComponent<PlayerAnimEvents>();
 	}
+
+	/// <summary>The HUD's counter icons, which bounce when a pickup's icon reaches them.</summary>
+	static void AddResourceIcons(UIHUD hud)
+	{
+		hud.XPIcon = Child(hud.gameObject, "XPIcon");
+		hud.CoinIcon = Child(hud.gameObject, "CoinIcon");
+		hud.HPIcon = Child(hud.gameObject, "HPIcon");
+		hud.KeyItem = Child(hud.gameObject, "KeyItem");
+		foreach (GameObject icon in new[] { hud.XPIcon, hud.CoinIcon, hud.HPIcon, hud.KeyItem })
+		{
+			icon.AddComponent<SpriteBounce>();
+		}
+	}
+
+	/// <summary>A tablet's reach, which the hero walks into to pick it up, and its animated mesh.</summary>
+	static void AddTabletParts(GameObject tablet)
+	{
+		SphereCollider reach = tablet.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 2f;
+		Child(tablet, "Mesh").AddComponent<Animator>();
+	}
 }

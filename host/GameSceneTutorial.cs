@@ -28,8 +28,9 @@ public static partial class GameScene
 		cap.AddComponent<CapMetadata>().IsEmbarkPoint = true;
 
 		Child(room, "PlayerSpawn").AddComponent<PlayerSpawnTag>().transform.localPosition = new Vector3(0f, generator.ActualHexThickness, 0f);
-		Child(room, "TabletTag").AddComponent<TutorialTabletSpawnTag>();
-		Child(room, "KeySpawn").AddComponent<KeySpawnTag>();
+		// The tablet and the key lie away from where the guide ends up.
+		Child(room, "TabletTag").AddComponent<TutorialTabletSpawnTag>().transform.localPosition = new Vector3(8f, generator.ActualHexThickness, -8f);
+		Child(room, "KeySpawn").AddComponent<KeySpawnTag>().transform.localPosition = new Vector3(-8f, generator.ActualHexThickness, -8f);
 		GameObject machete = Child(room, "Machete");
 		machete.transform.localPosition = new Vector3(4f, generator.ActualHexThickness, 0f);
 		machete.AddComponent<BoxCollider>().isTrigger = true;

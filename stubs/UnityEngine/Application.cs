@@ -35,12 +35,8 @@ namespace UnityEngine
 			}
 		}
 
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static RuntimePlatform platform
 		{
@@ -64,7 +60,5 @@ namespace UnityEngine
 		}
 
 		public static void Quit() { EngineLoop.QuitRequested = true; }
-
-		public static void OpenURL(string url) { }
 	}
 }

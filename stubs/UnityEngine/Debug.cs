@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		static void Write(string kind, object message, Object context)
 		{
 			string text = message == null ? "Null" : message.ToString();
@@ -24,8 +22,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context) { Write("Exception", exception, context); }
 		public static void LogFormat(string format, params object[] args) { Write(null, string.Format(format, args), null); }
 		public static void LogFormat(Object context, string format, params object[] args) { Write(null, string.Format(format, args), context); }
-		public static void LogWarningFormat(string format, params object[] args) { Write("Warning", string.Format(format, args), null); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error", string.Format(format, args), null); }
 
 		public static void Assert(bool condition)
 		{

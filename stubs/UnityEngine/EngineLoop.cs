@@ -113,7 +113,6 @@ namespace UnityEngine
 				{
 					if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, GetMessages(mb.GetType()).FixedUpdate);
 				}
-				ResumeCoroutines(Coroutine.WaitKind.FixedUpdate);
 			}
 			Time.deltaTime = dt;
 
@@ -128,7 +127,6 @@ namespace UnityEngine
 			{
 				if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, GetMessages(mb.GetType()).LateUpdate);
 			}
-			ResumeCoroutines(Coroutine.WaitKind.EndOfFrame);
 			RunDestroys();
 			if (s_LevelToLoad >= 0) LoadLevel();
 		}
@@ -354,14 +352,6 @@ namespace UnityEngine
 				{
 					co.m_Wait = Coroutine.WaitKind.Seconds;
 					co.m_ResumeAt = Time.time + ((WaitForSeconds)current).m_Seconds;
-				}
-				else if (current is WaitForEndOfFrame)
-				{
-					co.m_Wait = Coroutine.WaitKind.EndOfFrame;
-				}
-				else if (current is WaitForFixedUpdate)
-				{
-					co.m_Wait = Coroutine.WaitKind.FixedUpdate;
 				}
 				else if (current is Coroutine)
 				{

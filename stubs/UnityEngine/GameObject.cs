@@ -375,27 +375,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in EngineLoop.LiveGameObjects())
-			{
-				if (go.m_Tag == tag && go.activeInHierarchy) return go;
-			}
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in EngineLoop.LiveGameObjects())
-			{
-				if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
-			}
-			return list.ToArray();
-		}
-
 		/// <summary>A blank object named after the primitive; it carries MeshFilter, MeshRenderer and the
 		/// matching collider when those stand-ins exist. No mesh is built.</summary>
 		public static GameObject CreatePrimitive(PrimitiveType type)

@@ -38,12 +38,6 @@ namespace UnityEngine
 			s_Axes[axisName] = value;
 		}
 
-		/// <summary>Sets the mouse position in pixels.</summary>
-		public static void SetMousePosition(Vector3 position)
-		{
-			s_MousePosition = position;
-		}
-
 		internal static void Reset()
 		{
 			s_Keys.Clear();
@@ -89,12 +83,8 @@ namespace UnityEngine
 
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-		public static bool anyKey { get { return s_Keys.Count > 0 || s_Buttons.Count > 0; } }
-		public static bool anyKeyDown { get { return s_KeysDown.Count > 0 || s_ButtonsDown.Count > 0; } }
 
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 

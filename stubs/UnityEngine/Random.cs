@@ -103,10 +103,5 @@ namespace UnityEngine
 				return Quaternion.Normalize(q);
 			}
 		}
-
-		public static Color ColorHSV()
-		{
-			return new Color(value, value, value, 1f);
-		}
 	}
 }

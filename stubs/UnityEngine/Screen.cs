@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
 		public static bool fullScreen { get; set; } = true;
-		public static float dpi { get { return 96f; } }
 
 		/// <summary>As in Unity: the screen's mode when full screen, else the desktop's (taken as 1920 x 1080).</summary>
 		public static Resolution currentResolution

@@ -20,7 +20,7 @@ public class Job02NewGameTests
 	}
 
 	[Fact]
-	public void ANewGamePlaysTheTutorialFromTheWakeUpToTheGuidesTalkAtTheDock()
+	public void ANewGamePlaysTheTutorialFromTheWakeUpToTheTutorialIslandChoice()
 	{
 		using (GameRun run = new GameRun(eStartUp.Full))
 		{

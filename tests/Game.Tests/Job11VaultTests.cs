@@ -7,8 +7,6 @@ public class Job11VaultTests
 	/// <summary>The start menu after the splash, with the highlight on the first option.</summary>
 	internal static GameRun StartMenu()
 	{
-		// The splash plays once a process (MainScript.HasPlayedSplash): start as a fresh process does.
-		MainScript.HasPlayedSplash = false;
 		GameRun run = new GameRun(eStartUp.Full);
 		run.Frames(1);
 		Assert.True(run.RunUntil(() => !run.Main.Menus.Splash.gameObject.activeSelf, 1200));

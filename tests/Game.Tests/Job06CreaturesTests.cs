@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class Job06CreaturesTests
+{
+	static float FlatDistance(Vector3 a, Vector3 b)
+	{
+		a.y = 0f;
+		b.y = 0f;
+		return (a - b).magnitude;
+	}
+
+	/// <summary>
+	/// The first island's rooms spawn their critters hidden; the hero walking into a room (the
+	/// CharacterController's move raising the room's spawn trigger) wakes its critter. A caveman
+	/// that sees the hero goes from its chase to its slam: it turns to him (half a second), then
+	/// comes at him.
+	/// </summary>
+	[Fact]
+	public void CrittersSpawnedOnTheIslandWakeWhenTheHeroEntersAndAttackHim()
+	{
+		Random.InitState(6);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
+				.First(s => s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
+					.Any(c => c.CritterType == eCritterType.Caveman));
+			Brain critter = spawner.GetComponentInChildren<Brain>(true);
+			Assert.False(critter.gameObject.activeSelf);
+			Assert.IsType<BSChase>(critter.State);
+
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			hero.Move(spawner.transform.position + new Vector3(20f, 0f, 0f) - hero.transform.position);
+			Assert.True(critter.gameObject.activeSelf);
+			float before = FlatDistance(critter.transform.position, hero.transform.position);
+			run.Frames(60);
+			Assert.IsType<BSSlamAttack>(critter.State);
+			Assert.True(FlatDistance(critter.transform.position, hero.transform.position) < before - 1f);
+			// It stands on the room's floor, as the hero does.
+			Assert.Equal(hero.transform.position.y, critter.transform.position.y, 3);
+		}
+	}
+
+	/// <summary>
+	/// The hero's slash (its hit reaching the critter's HitMeta, as the slash's sphere test would
+	/// call it) takes the critter's health down and marks it knocked back by the hero.
+	/// </summary>
+	[Fact]
+	public void AHitOnACritterTakesItsHealthAndMarksItKnockedBack()
+	{
+		Random.InitState(6);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
+				.First(s => s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
+					.Any(c => c.CritterType == eCritterType.Caveman || c.CritterType == eCritterType.Pigman));
+			Brain critter = spawner.GetComponentInChildren<Brain>(true);
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			hero.Move(spawner.transform.position + new Vector3(20f, 0f, 0f) - hero.transform.position);
+			run.Frames(2);
+
+			int health = critter.Stats.Health;
+			Assert.True(health > 0);
+			critter.HitMeta.OnHit(Vector3.right, critter.transform.position, 1, run.Main.PlayerObject);
+			Assert.Equal(health - 1, critter.Stats.Health);
+			Assert.Equal(eActorStatus.Knockback, critter.Tracker.Status);
+			Assert.Same(run.Main.PlayerObject, critter.Tracker.Hitter);
+		}
+	}
+
+	/// <summary>A path between the island's two farthest rooms runs through the edges its nav nodes share.</summary>
+	[Fact]
+	public void APathIsFoundAcrossTheIslandsNavNodes()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			NavManager nav = run.Main.NavManager;
+			HexMetadata[] rooms = run.Main.Island.AxialToRoom.Values.Select(r => r.GetComponent<HexMetadata>()).ToArray();
+			HexMetadata from = rooms[0];
+			HexMetadata to = rooms.OrderByDescending(r => (r.transform.position - from.transform.position).magnitude).First();
+
+			var path = new List<Vector3>();
+			Assert.True(nav.FindPath(from.transform.position, to.transform.position, path, eActorFlag.Critter));
+			Assert.Equal(from.transform.position, path[0]);
+			Assert.Equal(to.transform.position, path[path.Count - 1]);
+			Assert.True(path.Count > 2);
+		}
+	}
+}
