@@ -1,0 +1,54 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class Job08LootTests
+{
+	/// <summary>
+	/// On the first island the hero breaks a crate (its hit reaching the crate's HitMeta, as the
+	/// slash's sphere test would call it) and the coins it scatters fly into his purse; then he walks
+	/// to the room's tablet, picks it up with the interact key (the pick-up and carry clips' events
+	/// reaching PlayerAnimEvents, as the animator would send them) and carries it to the map table,
+	/// which takes it and reveals a cross.
+	/// </summary>
+	[Fact]
+	public void ACrateBrokenOnTheIslandGivesCoinsAndATabletCarriedToTheMapTableRevealsACross()
+	{
+		Random.InitState(3);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			PlayerScript player = run.Main.PlayerScript;
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+
+			ContainerScript crate = Object.FindObjectsOfType<ContainerScript>()
+				.OrderBy(c => (c.transform.position - hero.transform.position).magnitude).First();
+			hero.Move(crate.transform.position + new Vector3(3f, 0f, 0f) - hero.transform.position);
+			run.Frames(2);
+			Assert.Equal(0, player.Coins);
+			crate.GetComponentInChildren<HitMeta>().OnHit(Vector3.left, crate.transform.position, 1, run.Main.PlayerObject);
+			run.Frames(120);
+			Assert.True(crate == null);
+			Assert.InRange(player.Coins, 3, 5);
+
+			TabletScript tablet = Object.FindObjectsOfType<TabletScript>().First();
+			MapTableScript table = run.Main.Island.Workbench.MapTable;
+			hero.Move(tablet.transform.position + new Vector3(1.5f, 0f, 0f) - hero.transform.position);
+			run.Press(KeyCode.E, 30);
+			Assert.Equal(StateTabletCarry.Id, run.Main.PlayState.PlayerAction.Current.IdForCompare);
+			PlayerAnimEvents events = run.Main.PlayerObject.GetComponentInChildren<PlayerAnimEvents>();
+			events.OnPickUp();
+			events.OnStartCarry();
+			Assert.True(player.IsCarryingTablet);
+
+			hero.Move(table.transform.position + new Vector3(2f, 0f, 0f) - hero.transform.position);
+			run.Frames(2);
+			Assert.Equal(eTabletCarryState.Deposit, tablet.State);
+			Assert.Equal(1, player.TabletAmount);
+			Assert.True(run.RunUntil(() => tablet == null, 600));
+			Assert.True(run.RunUntil(() => table.CrossList.Count(c => c.activeSelf) == 1, 300));
+			Assert.Equal(StateFreeControl.Id, run.Main.PlayState.PlayerAction.Current.IdForCompare);
+		}
+	}
+}
