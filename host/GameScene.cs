@@ -311,12 +311,22 @@ public static partial class GameScene
 
 	/// <summary>
 	/// The upgrade shop: its navbar and the prefab of one upgrade in the grid. The upgrades on sale
-	/// (PlayerUpgrades, ShipUpgrades) are scene data that is not here: the lists start empty.
+	/// are scene data that is not here: every upgrade the game has text for is on sale, at the
+	/// placeholder price UpgradePrice, with no requirements.
 	/// </summary>
+	const int UpgradePrice = 100;
+
 	static ScreenUpgrade BuildUpgradeScreen(GameObject ui)
 	{
 		ScreenUpgrade screen = Child(ui, "Upgrades").AddComponent<ScreenUpgrade>();
 		screen.Navbar = BuildNavbar(screen.gameObject);
+		var onSale = new System.Collections.Generic.List<UpgradeData>();
+		foreach (eUpgrade sale in StateMenuUpgrades.UpgradeToKey.Keys)
+		{
+			onSale.Add(new UpgradeData { Upgrade = sale, Cost = UpgradePrice });
+		}
+		screen.PlayerUpgrades = onSale.FindAll(u => u.Upgrade.ToString().StartsWith("Player_")).ToArray();
+		screen.ShipUpgrades = onSale.FindAll(u => u.Upgrade.ToString().StartsWith("Ship_")).ToArray();
 		GameObject item = Prefab("UpgradeItem");
 		UIUpgradeItem upgrade = item.AddComponent<UIUpgradeItem>();
 		upgrade.TextLabel = Child(item, "Text").AddComponent<dfLabel>();
