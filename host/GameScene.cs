@@ -423,15 +423,21 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "Settings");
 		ScreenSettings screen = obj.AddComponent<ScreenSettings>();
-		screen.SettingList = new UISetting[SettingRows.Length];
-		for (int i = 0; i < SettingRows.Length; i++)
-		{
-			UISetting row = Child(obj, "Setting" + SettingRows[i]).AddComponent<UISetting>();
-			row.SettingType = SettingRows[i];
-			row.NameKey = SettingRows[i] == UISetting.eSettingType.Credits ? "TITLE_CREDITS" : SettingRows[i].ToString().ToUpperInvariant();
-			screen.SettingList[i] = row;
-		}
+		screen.SettingList = Rows(obj, SettingRows);
 		return screen;
+	}
+
+	/// <summary>A settings row for each type, named by its localisation key.</summary>
+	static UISetting[] Rows(GameObject obj, UISetting.eSettingType[] types)
+	{
+		UISetting[] rows = new UISetting[types.Length];
+		for (int i = 0; i < types.Length; i++)
+		{
+			rows[i] = Child(obj, "Setting" + types[i]).AddComponent<UISetting>();
+			rows[i].SettingType = types[i];
+			rows[i].NameKey = types[i] == UISetting.eSettingType.Credits ? "TITLE_CREDITS" : types[i].ToString().ToUpperInvariant();
+		}
+		return rows;
 	}
 
 	static readonly UISetting.eSettingType[] GraphicsRows =
@@ -448,14 +454,7 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "SettingsGraphics");
 		ScreenSettingsGraphics screen = obj.AddComponent<ScreenSettingsGraphics>();
-		screen.SettingList = new UISetting[GraphicsRows.Length];
-		for (int i = 0; i < GraphicsRows.Length; i++)
-		{
-			UISetting row = Child(obj, "Setting" + GraphicsRows[i]).AddComponent<UISetting>();
-			row.SettingType = GraphicsRows[i];
-			row.NameKey = GraphicsRows[i].ToString().ToUpperInvariant();
-			screen.SettingList[i] = row;
-		}
+		screen.SettingList = Rows(obj, GraphicsRows);
 		GameObject entry = Prefab("TextEntry");
 		dfLabel text = Child(entry, "Text").AddComponent<dfLabel>();
 		UISettingText entryScript = entry.AddComponent<UISettingText>();

@@ -14,22 +14,27 @@ public class ScreenCrewHire : MonoBehaviour
 	public dfLabel[] TraitNames;
 	public dfLabel[] TraitDescriptions;
 
-	/// <summary>
-	/// One name and description row per trait slot; empty slots are hidden.
-	/// </summary>
 	public void FillTraits(eCrewTrait[] traits)
 	{
+		FillTraits(TraitNames, TraitDescriptions, traits);
+	}
+
+	/// <summary>
+	/// One name and description row per trait slot; empty slots are hidden. The crew screens share it.
+	/// </summary>
+	public static void FillTraits(dfLabel[] names, dfLabel[] descriptions, eCrewTrait[] traits)
+	{
 		CrewTraitSettings settings = MainScript.Main.CrewTraitSettings;
-		for (int i = 0; i < TraitNames.Length; i++)
+		for (int i = 0; i < names.Length; i++)
 		{
 			bool used = i < traits.Length && traits[i] != eCrewTrait.None;
-			TraitNames[i].IsVisible = used;
-			TraitDescriptions[i].IsVisible = used;
+			names[i].IsVisible = used;
+			descriptions[i].IsVisible = used;
 			if (used)
 			{
-				TraitNames[i].Text = settings.GetTraitName(traits[i]);
-				TraitNames[i].Color = settings.GetTraitColor(traits[i]);
-				TraitDescriptions[i].Text = settings.GetTraitDescription(traits[i]);
+				names[i].Text = settings.GetTraitName(traits[i]);
+				names[i].Color = settings.GetTraitColor(traits[i]);
+				descriptions[i].Text = settings.GetTraitDescription(traits[i]);
 			}
 		}
 	}

@@ -30,19 +30,7 @@ public class ScreenManageCrew : MonoBehaviour
 	/// </summary>
 	public void FillTraits(eCrewTrait[] traits)
 	{
-		CrewTraitSettings settings = MainScript.Main.CrewTraitSettings;
-		for (int i = 0; i < TraitNames.Length; i++)
-		{
-			bool used = i < traits.Length && traits[i] != eCrewTrait.None;
-			TraitNames[i].IsVisible = used;
-			TraitDescriptions[i].IsVisible = used;
-			if (used)
-			{
-				TraitNames[i].Text = settings.GetTraitName(traits[i]);
-				TraitNames[i].Color = settings.GetTraitColor(traits[i]);
-				TraitDescriptions[i].Text = settings.GetTraitDescription(traits[i]);
-			}
-		}
+		ScreenCrewHire.FillTraits(TraitNames, TraitDescriptions, traits);
 	}
 
 	public void SetCrewDetailsOpacity(float opacity)
