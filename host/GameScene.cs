@@ -295,6 +295,12 @@ public static partial class GameScene
 		hud.HPBar = BuildPipbar(obj, "HPBar");
 		hud.StaminaBar = BuildPipbar(obj, "StaminaBar");
 		hud.DayNightUI = Child(obj, "DayNight").AddComponent<DayNightUIScript>();
+		// The coin and XP counters, at their authored zero.
+		UICurrencyHud currency = obj.AddComponent<UICurrencyHud>();
+		currency.CoinLabel = Child(obj, "CoinLabel").AddComponent<dfLabel>();
+		currency.CoinLabel.Text = "0000";
+		currency.XPLabel = Child(obj, "XPLabel").AddComponent<dfLabel>();
+		currency.XPLabel.Text = "0000";
 		return hud;
 	}
 

@@ -1,12 +1,14 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// The start: builds the scene for the start mode given as the first argument (an eStartUp name,
 /// Full by default), then runs the engine's loop with no window, driven by commands typed on
-/// standard input, one a line: a KeyCode name held for one frame (then released for one), a number
-/// of frames to run, an
-/// empty line for one frame, or quit. Prints the id of the top state each time it changes.
+/// standard input, one a line: KeyCode names joined by + held together for a number of frames
+/// (one if none is given; then released for one), a number of frames to run, an empty line for
+/// one frame, screen (what the screen would show, see ScreenPrint), or quit. Prints the id of the
+/// top state each time it changes. GAME_SEED, when set, seeds Random before the scene is built.
 /// </summary>
 public static class Program
 {
@@ -17,6 +19,12 @@ public static class Program
 		{
 			Console.Error.WriteLine("Unknown start mode " + args[0] + ". Modes: " + string.Join(", ", Enum.GetNames(typeof(eStartUp))));
 			return 1;
+		}
+
+		int seed;
+		if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out seed))
+		{
+			UnityEngine.Random.InitState(seed);
 		}
 
 		GameScene.Build(startUp);
@@ -32,9 +40,14 @@ public static class Program
 			{
 				break;
 			}
+			if (line == "screen")
+			{
+				ScreenPrint.Print();
+				continue;
+			}
 
 			int frames;
-			KeyCode key = KeyCode.None;
+			List<KeyCode> keys = new List<KeyCode>();
 			if (line.Length == 0)
 			{
 				frames = 1;
@@ -42,24 +55,24 @@ public static class Program
 			else if (int.TryParse(line, out frames))
 			{
 			}
-			else if (Enum.TryParse(line, true, out key))
+			else if (!ParseKeys(line, keys, out frames))
 			{
-				frames = 1;
-			}
-			else
-			{
-				Console.WriteLine("Unknown command " + line + " (a KeyCode name, a number of frames, or quit)");
+				Console.WriteLine("Unknown command " + line + " (keys such as W, W+Space or W 60, a number of frames, screen, or quit)");
 				continue;
 			}
 
-			if (key != KeyCode.None)
+			if (keys.Count > 0)
 			{
-				// Held for one frame, then released for one, so that the same key typed twice makes
-				// two presses.
-				Input.SetKey(key, true);
-				EngineLoop.Step();
-				Input.SetKey(key, false);
-				shownState = ShowState(shownState);
+				// Held for the frames given, then released for one, so that the same keys typed
+				// twice make two presses.
+				foreach (KeyCode key in keys) Input.SetKey(key, true);
+				for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++)
+				{
+					EngineLoop.Step();
+					shownState = ShowState(shownState);
+				}
+				foreach (KeyCode key in keys) Input.SetKey(key, false);
+				frames = 1;
 			}
 			for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++)
 			{
@@ -68,6 +81,27 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	/// <summary>"A+B 30": KeyCode names joined by +, then an optional number of frames (1 if none).</summary>
+	static bool ParseKeys(string line, List<KeyCode> keys, out int frames)
+	{
+		frames = 1;
+		string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length > 2 || (parts.Length == 2 && (!int.TryParse(parts[1], out frames) || frames < 1)))
+		{
+			return false;
+		}
+		foreach (string name in parts[0].Split('+'))
+		{
+			KeyCode key;
+			if (int.TryParse(name, out _) || !Enum.TryParse(name, true, out key) || key == KeyCode.None)
+			{
+				return false;
+			}
+			keys.Add(key);
+		}
+		return true;
 	}
 
 	static string ShowState(string shown)
