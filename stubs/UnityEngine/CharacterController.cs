@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.CharacterController: Move shifts the transform by the motion; a downward move
-// stops on the top of a solid box collider below (the floor), nothing else blocks it. It sends trigger messages
-// for the trigger colliders its sphere enters and leaves.
+// stops on the top of a solid box collider below (the floor, or one up to Unity's default step offset above the
+// foot), nothing else blocks it. It sends trigger messages for the trigger colliders its sphere enters and leaves,
+// and Physics' casts and overlaps take it as that sphere.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +10,9 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public float radius = 0.5f;
+
+		/// <summary>Unity's default step offset: a floor this far above the foot still catches a downward move.</summary>
+		private const float StepOffset = 0.3f;
 
 		private Vector3 _velocity;
 		private readonly List<Collider> _touching = new List<Collider>();
@@ -35,7 +39,18 @@ namespace UnityEngine
 			return flags;
 		}
 
-		/// <summary>The highest top of a solid box collider under point whose top lies between point.y and fromY.</summary>
+		internal override bool OverlapsSphere(Vector3 centre, float otherRadius)
+		{
+			float reach = radius + otherRadius;
+			return (transform.position + center - centre).sqrMagnitude <= reach * reach;
+		}
+
+		internal override bool Intersect(Ray ray, float castRadius, out float distance, out Vector3 normal)
+		{
+			return IntersectSphere(ray, transform.position + center, radius + castRadius, out distance, out normal);
+		}
+
+		/// <summary>The highest top of a solid box collider under point whose top lies between point.y and fromY plus the step offset.</summary>
 		private bool FloorBelow(Vector3 point, float fromY, out float floor)
 		{
 			bool found = false;
@@ -45,7 +60,7 @@ namespace UnityEngine
 				if (!box.enabled || box.isTrigger || !box.gameObject.activeInHierarchy || box.transform.IsChildOf(transform))
 					continue;
 				float top;
-				if (box.TopAt(point, out top) && top <= fromY && top >= point.y && top > floor)
+				if (box.TopAt(point, out top) && top <= fromY + StepOffset && top >= point.y && top > floor)
 				{
 					floor = top;
 					found = true;

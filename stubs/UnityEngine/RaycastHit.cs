@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.RaycastHit: what a cast found (the stand-in's casts find nothing).
+// Stand-in for Unity's UnityEngine.RaycastHit: what a cast of Physics found.
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -7,5 +7,7 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
+
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }
