@@ -179,6 +179,7 @@ public static partial class GameScene
 		cameraControl.Camera = camera;
 		cameraControl.Player = playerScript;
 		main.CameraController = cameraControl;
+		if (startUp == eStartUp.CombatTest) BuildDebugObject(root, playerScript);
 
 		root.SetActive(true);
 

@@ -8,8 +8,9 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The renderer's stand-in for the start's screen command: prints, as text, what the game has set
 /// for the screen to show. It reads the visible DFGUI labels (marking with &gt; those in the focus
-/// colour MainScript sets), the HUD's bars, and the hero's position with the scene objects nearest
-/// to him. It draws and computes nothing of its own.
+/// colour MainScript sets), the HUD's bars, the texts of the 3D text meshes, the labels and boxes of
+/// the last OnGUI pass (with their style's text colour when one is given), and the hero's position
+/// with the scene objects nearest to him. It draws and computes nothing of its own.
 /// </summary>
 public static class ScreenPrint
 {
@@ -36,6 +37,20 @@ public static class ScreenPrint
 			if (bar.Control == null || Shown(bar.Control))
 			{
 				Console.WriteLine("  " + bar.name + ": " + F(bar.Percentage01 * 100f) + "% pips " + bar.Pips);
+			}
+		}
+		foreach (TextMesh mesh in Object.FindObjectsOfType<TextMesh>())
+		{
+			if (!string.IsNullOrEmpty(mesh.text))
+			{
+				Console.WriteLine("  " + mesh.name + ": " + mesh.text.TrimEnd('\n').Replace("\n", " / "));
+			}
+		}
+		foreach (GUI.ShownText shown in GUI.Shown)
+		{
+			if (!string.IsNullOrEmpty(shown.Text))
+			{
+				Console.WriteLine("  GUI " + shown.Text + (shown.Style != null ? " " + shown.Style.normal.textColor : ""));
 			}
 		}
 

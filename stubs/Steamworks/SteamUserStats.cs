@@ -1,7 +1,11 @@
 // Stand-in for Steamworks.NET's SteamUserStats (Steam's ISteamUserStats): stats and achievements are
-// kept in memory for this run only. RequestCurrentStats and StoreStats answer through the
-// UserStatsReceived_t and UserStatsStored_t callbacks, run by SteamManager on a later frame.
+// kept for the user between runs in a file of their own, steam_user_stats.txt under
+// Application.persistentDataPath: StoreStats writes it and RequestCurrentStats reads it.
+// RequestCurrentStats and StoreStats answer through the UserStatsReceived_t and UserStatsStored_t
+// callbacks, run by SteamManager on a later frame.
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 
 namespace Steamworks
 {
@@ -11,8 +15,25 @@ namespace Steamworks
 		private static readonly HashSet<string> s_achieved = new HashSet<string>();
 		private static readonly List<string> s_unstoredAchievements = new List<string>();
 
+		private const string FileName = "steam_user_stats.txt";
+
+		/// <summary>The user's stored stats and achievements, read from the file (none if there is no file).</summary>
 		public static bool RequestCurrentStats()
 		{
+			s_stats.Clear();
+			s_achieved.Clear();
+			string path = Path.Combine(Application.persistentDataPath, FileName);
+			if (File.Exists(path))
+			{
+				// One a line: "stat <name> <value>" or "achievement <name>".
+				foreach (string line in File.ReadAllLines(path))
+				{
+					string[] parts = line.Split(' ');
+					int value;
+					if (parts.Length == 3 && parts[0] == "stat" && int.TryParse(parts[2], out value)) s_stats[parts[1]] = value;
+					else if (parts.Length == 2 && parts[0] == "achievement") s_achieved.Add(parts[1]);
+				}
+			}
 			UserStatsReceived_t result = new UserStatsReceived_t();
 			result.m_nGameID = (ulong)new CGameID(SteamUtils.GetAppID());
 			result.m_eResult = EResult.k_EResultOK;
@@ -26,7 +47,7 @@ namespace Steamworks
 			return true;
 		}
 
-		/// <summary>A stat never set in this run reads 0 and returns false.</summary>
+		/// <summary>A stat neither set nor stored reads 0 and returns false.</summary>
 		public static bool GetStat(string pchName, out int pData)
 		{
 			return s_stats.TryGetValue(pchName, out pData);
@@ -48,11 +69,15 @@ namespace Steamworks
 		}
 
 		/// <summary>
-		/// Posts UserStatsStored_t, and a UserAchievementStored_t for each achievement set since the
-		/// last store.
+		/// Writes the stats and achievements to the file, then posts UserStatsStored_t, and a
+		/// UserAchievementStored_t for each achievement set since the last store.
 		/// </summary>
 		public static bool StoreStats()
 		{
+			List<string> lines = new List<string>();
+			foreach (KeyValuePair<string, int> stat in s_stats) lines.Add("stat " + stat.Key + " " + stat.Value);
+			foreach (string name in s_achieved) lines.Add("achievement " + name);
+			File.WriteAllLines(Path.Combine(Application.persistentDataPath, FileName), lines);
 			ulong gameId = (ulong)new CGameID(SteamUtils.GetAppID());
 			UserStatsStored_t stored = new UserStatsStored_t();
 			stored.m_nGameID = gameId;

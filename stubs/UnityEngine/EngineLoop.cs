@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's loop: keeps the live objects and runs one frame per Step() in Unity's order
-// (Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, destroys). Awake and
+// (Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, OnGUI once, end-of-frame coroutines, destroys). Awake and
 // OnEnable/OnDisable run at once, as in Unity, when a component or object becomes active or enabled.
 using System;
 using System.Collections;
@@ -26,7 +26,7 @@ namespace UnityEngine
 
 		sealed class Messages
 		{
-			public MethodInfo Awake, Start, Update, FixedUpdate, LateUpdate, OnEnable, OnDisable, OnDestroy;
+			public MethodInfo Awake, Start, Update, FixedUpdate, LateUpdate, OnEnable, OnDisable, OnDestroy, OnGUI;
 		}
 
 		struct PendingDestroy
@@ -126,6 +126,12 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, GetMessages(mb.GetType()).LateUpdate);
+			}
+			// The player's GUI pass (the editor's OnDrawGizmos is not called).
+			GUI.BeginPass();
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, GetMessages(mb.GetType()).OnGUI);
 			}
 			RunDestroys();
 			if (s_LevelToLoad >= 0) LoadLevel();
@@ -497,7 +503,8 @@ namespace UnityEngine
 				LateUpdate = FindMessage(type, "LateUpdate"),
 				OnEnable = FindMessage(type, "OnEnable"),
 				OnDisable = FindMessage(type, "OnDisable"),
-				OnDestroy = FindMessage(type, "OnDestroy")
+				OnDestroy = FindMessage(type, "OnDestroy"),
+				OnGUI = FindMessage(type, "OnGUI")
 			};
 			s_Messages[type] = m;
 			return m;

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -12,25 +15,80 @@ public class Job19TrophyTests
 		return achieved;
 	}
 
-	[Fact]
-	public void ACounterThatReachesItsThresholdUnlocksTheAchievementOnSteam()
+	/// <summary>What the game printed while the action ran.</summary>
+	static string Output(Action action)
 	{
-		using (var run = new GameRun(eStartUp.Full))
+		TextWriter before = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
 		{
-			run.Frames(5);
-			int kills;
-			SteamUserStats.GetStat("GunKillAmount", out kills);
-			int threshold = run.Main.TrophySettings.GunKillAmount;
+			action();
+		}
+		finally
+		{
+			Console.SetOut(before);
+		}
+		return output.ToString();
+	}
 
-			MainScript.TrophyManager.IncrementCounter(eTrophyCount.GunKillAmount, threshold - 1 - kills);
-			run.Frames(5);
-			Assert.False(Achieved("GunKillCritterCountEver"));
+	static string Top()
+	{
+		return MainScript.Main.States.Top.IdForCompare;
+	}
 
-			MainScript.TrophyManager.IncrementCounter(eTrophyCount.GunKillAmount);
-			run.Frames(5);
-			Assert.True(Achieved("GunKillCritterCountEver"));
-			SteamUserStats.GetStat("GunKillAmount", out kills);
-			Assert.Equal(threshold, kills);
+	/// <summary>
+	/// From the island choice, the first Jungle island (skipping the tutorial); there the hero walks
+	/// up to a stranded crew member, talks and hires it. Returns what the game printed on the way
+	/// to the island.
+	/// </summary>
+	static string SkipTheTutorialAndHire(GameRun run)
+	{
+		// The hire trophy's threshold, set low in the scene for the test.
+		MainScript.Main.TrophySettings.HireAmount = 2;
+		Assert.True(run.RunUntil(() => Top() == StateChooseIsland.Id, 60));
+		run.Frames(30);
+		string log = Output(() =>
+		{
+			run.Press(KeyCode.Return, 0);
+			Assert.True(run.RunUntil(() => Top() == StatePlay.Id, 600));
+		});
+
+		CrewStats crew = MainScript.Main.Island.GetComponentsInChildren<CrewStats>().First(c => c.IsActive);
+		MainScript.Main.PlayerObject.transform.position = crew.TriggerPosition;
+		Assert.True(run.RunUntil(() => MainScript.Main.TriggerSet.CalcNearest() != null && MainScript.Main.TriggerSet.CalcNearest().Owner == (IPlayerTrigger)crew, 120));
+		run.Press(KeyCode.E, 30);
+		Assert.Equal(StateCrewHire.Id, Top());
+		run.Press(KeyCode.Return, 60);
+		Assert.True(crew.GetComponent<AITracker>().Hired);
+		return log;
+	}
+
+	[Fact]
+	public void ATrophyWonInOneRunIsNotAwardedInTheNextAndACounterGoesOnToItsTrophy()
+	{
+		UnityEngine.Random.InitState(3);
+		using (var run = new GameRun(eStartUp.IslandChoose))
+		{
+			string log = SkipTheTutorialAndHire(run);
+			Assert.Contains("UNLOCKING T: SkipTutorial", log);
+			Assert.Contains("Achievement Stored", log);
+			int hired;
+			Assert.True(SteamUserStats.GetStat("HireAmount", out hired));
+			Assert.Equal(1, hired);
+			Assert.False(Achieved("HireCountEver"));
+
+			// The next start (a new process: only what is on disk is kept), in the same folder.
+			MainScript.HasPlayedSplash = false;
+			MainScript.TrophyManager = null;
+			UnityEngine.Random.InitState(3);
+			GameScene.Build(eStartUp.IslandChoose);
+			log = SkipTheTutorialAndHire(run);
+			Assert.DoesNotContain("SkipTutorial", log);
+			Assert.DoesNotContain("Achievement Stored", log);
+			Assert.True(SteamUserStats.GetStat("HireAmount", out hired));
+			Assert.Equal(2, hired);
+			Assert.True(Achieved("HireCountEver"));
 		}
 	}
 }

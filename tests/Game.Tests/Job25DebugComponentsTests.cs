@@ -1,95 +1,81 @@
-using System.Reflection;
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
 public class Job25DebugComponentsTests
 {
-	static GameObject Holder(string name)
+	/// <summary>What the game printed while the action ran.</summary>
+	static string Output(Action action)
 	{
-		return new GameObject(name);
+		TextWriter before = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(before);
+		}
+		return output.ToString();
 	}
 
-	static T Private<T>(object owner, string field)
+	/// <summary>The GUI text shown after the given one in the last frame's OnGUI pass, and its colour.</summary>
+	static string ShownAfter(string text)
 	{
-		return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		int i = GUI.Shown.FindIndex(s => s.Text == text);
+		Assert.True(i >= 0, text + " is not shown");
+		return GUI.Shown[i + 1].Text + " " + GUI.Shown[i + 1].Style.normal.textColor;
+	}
+
+	static bool Shown(string pattern)
+	{
+		return GUI.Shown.Exists(s => s.Text != null && Regex.IsMatch(s.Text, "^" + pattern + "$"));
 	}
 
 	[Fact]
-	public void EachDebugComponentRunsOnTheIslandAndDoesItsWork()
+	public void TheCombatTestsDebugObjectRunsItsComponentsOnTheKeysTheyRead()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.CombatTest))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
-			Transform hero = run.Main.PlayerObject.transform;
+			Transform debug = GameObject.Find("Debug").transform;
 
-			// CombineChildrenU5 merges the meshes under it that share a material into one child.
-			GameObject combined = Holder("Combine");
-			Material stone = new Material { name = "stone" };
-			for (int i = 0; i < 2; i++)
-			{
-				GameObject part = new GameObject("Part" + i);
-				part.transform.SetParent(combined.transform, false);
-				part.transform.localPosition = new Vector3(i * 2, 0, 0);
-				part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, triangles = new[] { 0, 1, 2 } };
-				part.AddComponent<MeshRenderer>().sharedMaterial = stone;
-			}
-			combined.AddComponent<CombineChildrenU5>();
-
-			// JoystickTester shows the pads, axes and buttons it reads.
-			GameObject pads = Holder("Joysticks");
-			JoystickTester joystick = pads.AddComponent<JoystickTester>();
-			joystick.joysticks = pads.AddComponent<TextMesh>();
-			joystick.buttonText = new[] { Holder("Axes").AddComponent<TextMesh>() };
-			joystick.inputText = new[] { Holder("Buttons").AddComponent<TextMesh>() };
-
-			AnimTesterScript animTester = Holder("AnimTester").AddComponent<AnimTesterScript>();
-			Holder("Test").AddComponent<testScript>();
-			RumbleTest rumble = Holder("Rumble").AddComponent<RumbleTest>();
-			PS4Debug ps4 = Holder("PS4Debug").AddComponent<PS4Debug>();
-			TestLinePoint linePoint = Holder("LinePoint").AddComponent<TestLinePoint>();
-			linePoint.Line = Holder("Line");
-			linePoint.Point = Holder("Point");
-			DebugPanel panel = Holder("DebugPanel").AddComponent<DebugPanel>();
-			panel.Player = run.Main.PlayerScript;
-
-			Input.SetAxis("LeftStickX", 0.5f);
-			Input.SetButton("Circle", true);
-			run.Frames(2);
-			Input.SetAxis("LeftStickX", 0f);
-			Input.SetButton("Circle", false);
-
-			// The combined mesh holds both triangles; the parts no longer render on their own.
-			MeshFilter merged = combined.transform.Find("Combined mesh").GetComponent<MeshFilter>();
+			// CombineChildrenU5 merged its two parts of one material into one mesh; the parts no longer render.
+			Transform combine = debug.Find("Combine");
+			MeshFilter merged = combine.Find("Combined mesh").GetComponent<MeshFilter>();
 			Assert.Equal(6, merged.sharedMesh.vertices.Length);
-			Assert.Equal(stone, merged.GetComponent<MeshRenderer>().sharedMaterial);
-			Assert.Null(combined.transform.Find("Part0").GetComponent<MeshRenderer>());
+			Assert.Null(combine.Find("Part0").GetComponent<MeshRenderer>());
+			Assert.Null(combine.Find("Part1").GetComponent<MeshRenderer>());
 
-			Assert.StartsWith("Joysticks\n", joystick.joysticks.text);
-			Assert.Contains("Axis LeftStickX:0.50", joystick.buttonText[0].text);
-			Assert.Contains("Btn Circle:True", joystick.inputText[0].text);
+			// JoystickTester shows the buttons it reads and logs the triggers (dash and sprint on the keyboard).
+			Assert.StartsWith("Buttons\nBtn Square:False", debug.Find("ButtonsText").GetComponent<TextMesh>().text);
+			string log = Output(() =>
+			{
+				run.Press(KeyCode.RightShift, 1);
+				run.Press(KeyCode.LeftShift, 1);
+			});
+			Assert.Contains("L2 PRESSED", log);
+			Assert.Contains("R2 PRESSED", log);
 
-			// On the rumble screen right raises the chosen row, the duration first.
-			float duration = Private<float>(rumble, "_duration");
+			// RumbleTest: down chooses the falloff row (shown yellow), right raises it by 0.05.
+			string falloff = ShownAfter("Falloff");
+			run.Press(KeyCode.DownArrow, 1);
 			run.Press(KeyCode.RightArrow, 1);
-			Assert.Equal(duration + 0.05f, Private<float>(rumble, "_duration"), 4);
+			Assert.Equal("00.29 " + Color.yellow, ShownAfter("Falloff"));
+			Assert.Equal("00.24 " + Color.white, falloff);
 
-			Assert.NotNull(Private<Animator>(animTester, "_animator"));
-
-			// Triangle opens the list of the objects near the hero; decline closes it.
+			// PS4Debug: Triangle (order crew) opens its list, whose footer counts the rows; decline closes it.
+			Assert.True(Shown("PS4 DEBUG"));
+			Assert.False(Shown(@"\d+/\d+"));
 			run.Press(KeyCode.Q, 1);
-			Assert.Equal("List", Private<object>(ps4, "_state").ToString());
+			Assert.True(Shown(@"\d+/\d+"));
 			run.Press(KeyCode.Space, 1);
-			Assert.Equal("Inactive", Private<object>(ps4, "_state").ToString());
-
-			// The gizmo drawing runs in the editor only; called here it must not fault.
-			linePoint.OnDrawGizmos();
-
-			// The debug panel puts a caveman six units in front of the hero.
-			GameObject caveman = panel.SpawnCaveman();
-			Assert.NotNull(caveman.GetComponent<Brain>());
-			Vector3 ahead = caveman.transform.position - hero.position;
-			Assert.Equal(6f, new Vector2(ahead.x, ahead.z).magnitude, 1);
+			Assert.False(Shown(@"\d+/\d+"));
 		}
 	}
 }
