@@ -51,7 +51,8 @@ public static partial class GameScene
 		BuildCritterPrefabs(Child(root, "CritterPool").AddComponent<CritterPoolScript>());
 
 		GameObject actorPoolObj = Child(root, "ActorPool");
-		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = BuildCrewPrefab();
+		GameObject crewPrefab = BuildCrewPrefab();
+		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = crewPrefab;
 		actorPoolObj.AddComponent<BulletManager>();
 
 		// ---- The island and its generator ----
@@ -79,6 +80,9 @@ public static partial class GameScene
 		AddResourceIcons(menus.HUD);
 		menus.PrefabFloater = BuildFloaterPrefab();
 		menus.ScreenCrewHire = BuildCrewHireScreen(ui);
+		menus.ScreenManageCrew = BuildManageCrewScreen(ui);
+		menus.ScreenStats = BuildStatsScreen(ui);
+		menus.ScreenWarp = BuildWarpScreen(ui);
 		menus.StartMenu = BuildStartScreen(ui);
 		menus.ScreenCharacterSelect = BuildCharacterSelect(ui);
 		menus.ScreenSettings = BuildSettingsScreen(ui);
@@ -92,6 +96,12 @@ public static partial class GameScene
 		menus.ScreenSettingsGraphicsWin = BuildGraphicsScreen(ui);
 		menus.ScreenVault = BuildVaultScreen(ui);
 		menus.ScreenTreasureFound = BuildTreasureFoundScreen(ui);
+		StartHidden(menus.ScreenWorkbench);
+		StartHidden(menus.ScreenUpgrade);
+		StartHidden(menus.ScreenVault);
+		StartHidden(menus.ScreenTreasureFound);
+		StartHidden(menus.ScreenPause);
+		StartHidden(menus.ScreenMap);
 		menus.PrefabMessageBox = MessageBoxPrefab(ui, "MessageBox");
 		menus.PrefabMessageBoxLeft = MessageBoxPrefab(ui, "MessageBoxLeft");
 		menus.PrefabTalkBox = MessageBoxPrefab(ui, "TalkBox");
@@ -152,6 +162,9 @@ public static partial class GameScene
 		main.MapGenerator = generator;
 		main.PlayerObject = player;
 		main.Menus = menus;
+		SetMenuColours(main);
+		// Crew loaded from a save are copies of the actor pool's crew member.
+		main.PrefabCrewMaster = crewPrefab;
 		// The day and night clock is the one on the HUD.
 		main.DayNightUIElement = menus.HUD.DayNightUI;
 		main.LocalisationFile = new TextAsset(File.ReadAllText(Path.Combine(data, "Localisation.txt")));
@@ -210,6 +223,7 @@ public static partial class GameScene
 		BoxCollider deck = boat.AddComponent<BoxCollider>();
 		deck.size = new Vector3(10f, 1f, 10f);
 		deck.center = new Vector3(0f, -0.5f, 0f);
+		AddCrewPlaces(boat.GetComponent<DockScript>());
 		return boat;
 	}
 

@@ -39,6 +39,10 @@ public static partial class GameScene
 		GameObject connector = Prefab("IslandConnector");
 		connector.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 		settings.PrefabIslandConnector = connector;
+		// The sea lane the ship follows: a line along the row of islands (laid out along x).
+		settings.PathStart = Child(obj, "PathStart");
+		settings.PathEnd = Child(obj, "PathEnd");
+		settings.PathEnd.transform.localPosition = new Vector3(100f, 0f, 0f);
 		return settings;
 	}
 
