@@ -13,6 +13,12 @@ public class Job01StartTests
 			Assert.Equal(StateStart.Id, run.Top);
 			Assert.True(run.Main.Menus.Splash.gameObject.activeSelf);
 			Assert.True(run.RunUntil(() => !run.Main.Menus.Splash.gameObject.activeSelf, 1200));
+			// The focused option is in the focus colour, which the screen print marks with >.
+			run.Frames(5);
+			dfLabel[] options = run.Main.Menus.StartMenu.StartMenuLabels;
+			string screen = run.Screen();
+			Assert.Contains("> " + options[0].name + ": " + Localisation.Get("NEW_GAME"), screen);
+			Assert.Contains("  " + options[1].name + ": ", screen);
 			run.Press(KeyCode.Return, 30);
 			Assert.Equal(StateCharacterSelect.Id, run.Top);
 		}

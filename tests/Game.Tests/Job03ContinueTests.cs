@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -65,6 +66,62 @@ public class Job03ContinueTests
 			run.Press(KeyCode.Return, 5);
 			Assert.True(run.RunUntil(() => next.States.Top.IdForCompare == StateGenerate.Id));
 			Assert.Equal(3, next.JourneyData.Position);
+		}
+	}
+
+	/// <summary>
+	/// On the first island the hero walks to a stranded crew member, talks to him and hires him,
+	/// then saves and quits; the next start continues the journey with him on the ship.
+	/// </summary>
+	[Fact]
+	public void AJourneySavedWithAHiredCrewMemberContinuesWithHimOnTheShip()
+	{
+		Random.InitState(3);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			MainScript main = run.Main;
+			Transform hero = main.PlayerObject.transform;
+			CrewStats crew = main.Island.GetComponentsInChildren<CrewStats>()
+				.OrderBy(c => (c.transform.position - hero.position).magnitude).First();
+			Assert.True(run.WalkTo(() => crew.transform.position, 1.5f));
+			run.Press(KeyCode.E, 30);
+			Assert.Equal(StateCrewHire.Id, run.Top);
+			run.Press(KeyCode.Return, 60);
+			Assert.True(crew.GetComponent<AITracker>().Hired);
+			eCrewType archetype = crew.Archetype;
+
+			EngineLoop.SceneLoader = level => GameScene.Create(eStartUp.Full, null);
+			try
+			{
+				run.Press(KeyCode.Escape, 5);
+				for (int i = 0; i < 3; i++)
+					run.Press(KeyCode.DownArrow, 3);
+				run.Press(KeyCode.Return, 30);
+				run.Press(KeyCode.LeftArrow, 5);
+				run.Press(KeyCode.Return, 0);
+				Assert.True(run.RunUntil(() => MainScript.Main != main));
+			}
+			finally
+			{
+				EngineLoop.SceneLoader = null;
+			}
+
+			// Continue, then the island at the saved position.
+			MainScript next = MainScript.Main;
+			Assert.True(run.RunUntil(() => !next.Menus.Splash.gameObject.activeSelf, 1200));
+			run.Press(KeyCode.Return, 30);
+			Assert.Equal(StateChooseIsland.Id, next.States.Top.IdForCompare);
+			run.Press(KeyCode.Return, 5);
+			Assert.True(run.RunUntil(() => next.States.Top.IdForCompare == StatePlay.Id));
+			run.Frames(30);
+
+			CrewStats loaded = next.Island.GetComponentsInChildren<CrewStats>().Single(c => c.name == "crew_loaded_from_continue");
+			Assert.Equal(archetype, loaded.Archetype);
+			Assert.True(loaded.GetComponent<AITracker>().Hired);
+			Assert.True(next.Island.Ship.IsPlayerInDockArea);
+			Vector3 fromShip = loaded.transform.position - next.Island.Ship.transform.position;
+			Assert.InRange(new Vector2(fromShip.x, fromShip.z).magnitude, 0f, next.Island.Ship.DockAreaRadius);
 		}
 	}
 }

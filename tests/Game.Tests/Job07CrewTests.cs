@@ -32,4 +32,25 @@ public class Job07CrewTests
 			Assert.False(crew.IsActive);
 		}
 	}
+
+	[Fact]
+	public void TheCrewMenuOpensWithItsKeyAndClosesWithBack()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			ScreenManageCrew screen = run.Main.Menus.ScreenManageCrew;
+			Assert.False(screen.gameObject.activeSelf);
+			run.Press(KeyCode.Alpha1, 60);
+			Assert.Equal(StateManageCrew.Id, run.Top);
+			Assert.True(screen.gameObject.activeSelf);
+			// No crew yet: the first slot is open and empty.
+			Assert.True(screen.Cards[0].EmptyIcon.IsVisible);
+			Assert.False(screen.Cards[0].HasCrew);
+
+			run.Press(KeyCode.Backspace, 60);
+			Assert.Equal(StatePlay.Id, run.Top);
+			Assert.False(screen.gameObject.activeSelf);
+		}
+	}
 }

@@ -30,7 +30,8 @@ public class Job10WorkbenchTests
 			main.Menus.ScreenUpgrade.PlayerUpgrades = new[] { Sale(eUpgrade.Player_Roll, 50) };
 			main.Menus.ScreenUpgrade.ShipUpgrades = new[] { Sale(eUpgrade.Ship_Regen, 120) };
 
-			// The hero uses the island's workbench.
+			// The hero uses the island's workbench; its screens are hidden until then.
+			Assert.False(main.Menus.ScreenWorkbench.gameObject.activeSelf || main.Menus.ScreenUpgrade.gameObject.activeSelf);
 			main.Island.Workbench.OnUse();
 			run.Frames(5);
 			Assert.Equal(StateMenuWB.Id, run.Top);

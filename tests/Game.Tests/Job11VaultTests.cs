@@ -24,6 +24,7 @@ public class Job11VaultTests
 			bool[] found = new bool[18];
 			found[4] = true;
 			run.Main.TreasureTracker.ApplyFoundTreasureData(found);
+			Assert.False(run.Main.Menus.ScreenVault.gameObject.activeSelf);
 			run.Press(KeyCode.DownArrow, 2);
 			run.Press(KeyCode.DownArrow, 2);
 			run.Press(KeyCode.Return, 10);
@@ -50,6 +51,7 @@ public class Job11VaultTests
 	{
 		using (GameRun run = StartMenu())
 		{
+			Assert.False(run.Main.Menus.ScreenTreasureFound.gameObject.activeSelf);
 			StateTreasureFound state = new StateTreasureFound(run.Main, run.Main.Menus.ScreenTreasureFound);
 			state.TreasureToReveal = 16;
 			run.Main.States.Push(state);

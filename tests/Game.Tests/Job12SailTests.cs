@@ -27,4 +27,55 @@ public class Job12SailTests
 			Assert.True(run.RunUntil(() => run.Top == StateChooseIsland.Id, 600));
 		}
 	}
+
+	[Fact]
+	public void TheShipSailsAcrossTheChartAndTheIslandItReachesIsMade()
+	{
+		using (var run = new GameRun(eStartUp.IslandChoose))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StateChooseIsland.Id, 60));
+			run.Frames(30);
+			// From the first island to the last (the boss's, open to the debug warp).
+			for (int i = 0; i < 13; i++)
+				run.Press(KeyCode.RightArrow, 2);
+			run.Press(KeyCode.Return, 0);
+			Assert.True(run.RunUntil(() => run.Top == StateGenerate.Id, 3000));
+			Assert.Equal(14, run.Main.JourneyData.Position);
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
+			Assert.NotEmpty(run.Main.Island.AxialToRoom);
+		}
+	}
+
+	[Fact]
+	public void TheWarpMenuPicksAZoneAndItsFirstIslandIsMade()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			// R1 and Options held together.
+			Input.SetKey(KeyCode.Alpha1, true);
+			Input.SetKey(KeyCode.Escape, true);
+			run.Frames(1);
+			Input.SetKey(KeyCode.Alpha1, false);
+			Input.SetKey(KeyCode.Escape, false);
+			run.Frames(10);
+			Assert.Equal(StateWarp.Id, run.Top);
+			ScreenWarp screen = run.Main.Menus.ScreenWarp;
+			run.Press(KeyCode.DownArrow, 2);
+			Assert.Contains("> " + screen.WarpOptions[1].name + ": ", run.Screen());
+
+			// The warp marks the tutorial done in the saved preferences, which outlive the run.
+			try
+			{
+				run.Press(KeyCode.Return, 0);
+				Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 1200));
+				Assert.Equal(eZone.Desert, run.Main.JourneyData.Zone);
+				Assert.NotEmpty(run.Main.Island.AxialToRoom);
+			}
+			finally
+			{
+				PlayerPrefsMock.Clear();
+			}
+		}
+	}
 }

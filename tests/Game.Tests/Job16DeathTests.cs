@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,27 @@ public class Job16DeathTests
 				EngineLoop.SceneLoader = null;
 				PlayerPrefsMock.Clear();
 			}
+		}
+	}
+
+	[Fact]
+	public void ThePauseMenuListsTheRunsStatsAndGoesBack()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			run.Press(KeyCode.Escape, 5);
+			run.Press(KeyCode.DownArrow, 3);
+			run.Press(KeyCode.DownArrow, 3);
+			run.Press(KeyCode.Return, 10);
+			Assert.Equal(StateViewStats.Id, run.Top);
+			string screen = run.Screen();
+			Assert.Contains(Localisation.Get("STATS_HEADER_TOTAL"), screen);
+			foreach (string key in ScreenStats.LabelKeys)
+				Assert.Contains(": " + Localisation.Get(key) + Environment.NewLine, screen);
+
+			run.Press(KeyCode.Backspace, 60);
+			Assert.Equal(StatePause.Id, run.Top);
 		}
 	}
 }

@@ -20,7 +20,9 @@ public class Job17SettingsTests
 		using (GameRun run = Settings())
 		{
 			UISetting[] rows = run.Main.Menus.ScreenSettings.SettingList;
-			Assert.Equal(Localisation.Get("MUSIC"), rows[0].Title.Text);
+			// Each row is titled with text the table holds, not its raw key.
+			foreach (UISetting row in rows)
+				Assert.NotEqual(row.NameKey, row.Title.Text);
 			// Music is the first row: right raises it a step.
 			float music = run.Main.UserSettings.MusicVolume;
 			Assert.Equal(music, rows[0].Slider.Value);
@@ -54,6 +56,8 @@ public class Job17SettingsTests
 				run.Press(KeyCode.DownArrow, 2);
 			run.Press(KeyCode.Return, 5);
 			Assert.Equal(StateSettingsGraphics.Id, run.Top);
+			foreach (UISetting row in run.Main.Menus.ScreenSettingsGraphics.SettingList)
+				Assert.NotEqual(row.NameKey, row.Title.Text);
 			for (int i = 0; i < 3; i++)
 				run.Press(KeyCode.DownArrow, 2);
 			run.Press(KeyCode.Return, 5);
