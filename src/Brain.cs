@@ -1638,8 +1638,7 @@ public class Brain : MonoBehaviour, IHitListener
 		
 		
 		// DistanceToPlayer is reset to float.MaxValue at the end of every frame, and Awake sets
-		// the same value. Something outside must fill it in again before the next Update,
-		// otherwise every distance check reads "far" and the crew floater hides.
+		// the same value. LocationMonitor.ManualUpdate fills it in again before the next Update.
 		_stats.DistanceToPlayer = float.MaxValue;
     }
     

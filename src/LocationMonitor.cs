@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Keeps each registered ApproachRadius listed as an occupant of the nav node it stands in, so
 /// neighbours can be found through NavNode.GetOccupants. Moving ones are re-placed every
-/// ManualUpdate; static ones only until they have a node.
+/// ManualUpdate; static ones only until they have a node. Each ManualUpdate also gives every
+/// tracked creature its distance from the hero (StatsParent.DistanceToPlayer).
 /// </summary>
 public class LocationMonitor : MonoBehaviour
 {
@@ -45,6 +46,11 @@ public class LocationMonitor : MonoBehaviour
 			{
 				_tracked.RemoveAt(i);
 				continue;
+			}
+			StatsParent stats = approach.GetComponent<StatsParent>();
+			if (stats != null)
+			{
+				stats.DistanceToPlayer = (approach.transform.position - MainScript.Main.PlayerScript.transform.position).magnitude;
 			}
 			if (approach.Static && approach.NavNode != null)
 			{

@@ -435,6 +435,7 @@ public class MainScript : MonoBehaviour
 		// flag if game should run in background when lost minimised
 		Application.runInBackground = DebugRunInBackground;
 
+		ResolutionResolver.ApplySettings(ResolutionResolver.LoadSettings());
 		ResolutionResolver.ApplyAA();
 		
         Pool = FindObjectOfType<PoolScript>();

@@ -20,6 +20,7 @@ public class SpawnerCrew : MonoBehaviour, ISpawner
       Brain brain = go.GetComponent<Brain>();
       brain.OnSpawn(this);
       MainScript.Main.Island.OnCrewSpawnActive();
+      MainScript.Main.Island.MapCache.AddCrew(go.GetComponent<CrewStats>());
       if (ForTutorial)
         DoSetupForTutorial(brain);
     }

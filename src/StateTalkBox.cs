@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows debug dialogue lines through a soft-paused cutscene, then returns to "control" once it
-/// ends.
+/// Shows debug dialogue lines through a soft-paused cutscene, then returns to "control" and pops
+/// itself off the state stack once it ends.
 /// </summary>
 public class StateTalkBox : IState
 {
@@ -37,6 +37,7 @@ public class StateTalkBox : IState
     if (_boxCutscene.IsFinished)
     {
       _main.PlayState.PlayerAction.Change("control");
+      _main.States.Pop();
     }
   }
 
