@@ -1318,7 +1318,7 @@ public class Brain : MonoBehaviour, IHitListener
 			{
 				if( stats.State == eCrewState.Following || stats.State == eCrewState.Lost )
 				{
-					if( MainScript.Main.PlayerScript.PartyMode == ePartyMode.None )
+					if( MainScript.Main.PlayerScript.PartyMode == ePartyMode.LineUp )
 					{
 						Line line = MainScript.Main.PlayerScript.Line;
 						

@@ -123,6 +123,7 @@ public class SpawnerZoneCritter : MonoBehaviour, ISpawner
     {
       ParticleEffectManager.Instance.Play(eParticleEffect.Appear, _critter.gameObject.transform.position + Vector3.up, false);
       _critter.SetActive(true);
+      _critter.GetComponent<ApproachRadius>().ManualInitMonitor(MainScript.Main.LocationMonitor);
     }
   }
   #endregion

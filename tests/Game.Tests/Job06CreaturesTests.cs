@@ -42,6 +42,9 @@ public class Job06CreaturesTests
 			Assert.True(FlatDistance(critter.transform.position, hero.transform.position) < before - 1f);
 			// It stands on the room's floor, as the hero does.
 			Assert.Equal(hero.transform.position.y, critter.transform.position.y, 3);
+			// Near the hero it stays awake past the off-screen shutdown time.
+			run.Frames((int)(run.Main.CritterOffscreenShutdownTime * 60f) + 60);
+			Assert.False(critter.Optimise.InSleepMode);
 		}
 	}
 

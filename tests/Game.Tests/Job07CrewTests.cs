@@ -30,6 +30,19 @@ public class Job07CrewTests
 			Assert.True(run.Main.PlayerScript.Line.Contains(crew));
 			Assert.Equal(eCrewState.Following, crew.State);
 			Assert.False(crew.IsActive);
+
+			// The hero walks onto the island and across it for longer than a creature's off-screen
+			// shutdown time, and the new crew member follows him in line. The exit from the hire's
+			// air punch back to idle stands in for the animator controller's (the scene gives none yet).
+			crew.GetComponent<Brain>().Animator.ExitsTo[AnimatorParamIds.AirPunchId] = AnimatorStateIds.StandIdle[0];
+			foreach (KeyCode key in new[] { KeyCode.A, KeyCode.W })
+			{
+				Input.SetKey(key, true);
+				run.Frames(300);
+				Input.SetKey(key, false);
+			}
+			Assert.IsType<BSFollow>(crew.GetComponent<Brain>().State);
+			Assert.True((crew.transform.position - run.Main.PlayerObject.transform.position).magnitude < 6f);
 		}
 	}
 }
