@@ -7,6 +7,8 @@ public class Job09MapTests
 	[Fact]
 	public void TheMapKeyOpensTheIslandMapFromPlayAndClosesIt()
 	{
+		// An island with crew on it.
+		Random.InitState(3);
 		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
@@ -18,6 +20,10 @@ public class Job09MapTests
 			int rooms = run.Main.Island.AxialToRoom.Count;
 			Assert.EndsWith("/" + rooms, screen.KeyEntryList[6].Count.Text);
 			Assert.Equal(rooms + 1, screen.MapParent.GetComponentsInChildren<dfSprite>().Length);
+			// and the crew met on it, none hired yet.
+			int crew = run.Main.Island.GetComponentsInChildren<CrewStats>().Length;
+			Assert.True(crew > 0);
+			Assert.Equal("0/" + crew, screen.KeyEntryList[4].Count.Text);
 
 			run.Press(KeyCode.Tab, 0);
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 120));
