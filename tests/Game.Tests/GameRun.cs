@@ -9,11 +9,19 @@ using UnityEngine;
 class GameRun : IDisposable
 {
 	readonly WorkingFolder _folder = new WorkingFolder();
-	public readonly MainScript Main;
+	public MainScript Main { get; private set; }
 
 	public GameRun(eStartUp startUp)
 	{
 		// As in a new run of the program: MainScript's statics start over.
+		MainScript.HasPlayedSplash = false;
+		MainScript.TrophyManager = null;
+		Main = GameScene.Build(startUp);
+	}
+
+	/// <summary>Starts the program again in the same working folder, as its next run would.</summary>
+	public void StartAgain(eStartUp startUp)
+	{
 		MainScript.HasPlayedSplash = false;
 		MainScript.TrophyManager = null;
 		Main = GameScene.Build(startUp);

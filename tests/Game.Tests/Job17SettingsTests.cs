@@ -76,6 +76,40 @@ public class Job17SettingsTests
 	}
 
 	[Fact]
+	public void AResolutionPickedInTheGraphicsSettingsIsInForceWhenTheGameStartsAgain()
+	{
+		using (GameRun run = Settings())
+		{
+			try
+			{
+				// Graphics is the fifth row; resolution is its second. Up picks the next smaller one.
+				for (int i = 0; i < 4; i++)
+					run.Press(KeyCode.DownArrow, 2);
+				run.Press(KeyCode.Return, 5);
+				run.Press(KeyCode.DownArrow, 2);
+				run.Press(KeyCode.Return, 5);
+				ESResolution before = ResolutionResolver.CurrentResolution;
+				run.Press(KeyCode.UpArrow, 2);
+				run.Press(KeyCode.Return, 5);
+				ESResolution picked = ResolutionResolver.CurrentResolution;
+				Assert.True(picked != before);
+				run.Press(KeyCode.Backspace, 5);
+				Assert.Equal(StateSettings.Id, run.Top);
+
+				// The next run starts at the desktop's resolution and applies the saved one.
+				Screen.SetResolution(1920, 1080, true);
+				run.StartAgain(eStartUp.Full);
+				Assert.Equal(picked.Width, Screen.width);
+				Assert.Equal(picked.Height, Screen.height);
+			}
+			finally
+			{
+				Screen.SetResolution(1920, 1080, true);
+			}
+		}
+	}
+
+	[Fact]
 	public void TheControlsShowTheKeyboardThenTheGamepadOnTheKeyMapsOrderKey()
 	{
 		using (GameRun run = Settings())
