@@ -114,6 +114,7 @@ public static partial class GameScene
 		player.AddComponent<SpinAttackData>();
 		AddTutorialExits(Child(player, "Mesh").AddComponent<Animator>());
 		AddPlayerAnimEvents(player);
+		AddHeroAnimations(player.transform.Find("Mesh").GetComponent<Animator>());
 		Child(player, "Swipe").AddComponent<Swipe>();
 		Child(player, "Targeting").AddComponent<Targeting>();
 		Child(player, "Lantern").AddComponent<Light>();

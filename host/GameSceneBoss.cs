@@ -80,7 +80,9 @@ public static partial class GameScene
 	{
 		GameObject pirate = Critter(eCritterType.Caveman, eCritterType.CavemanPirate);
 		// The pirate's clips hand back to its idle once played, as the controller asset's exits do.
-		Animator animator = pirate.AddComponent<Animator>();
+		Animator animator = pirate.GetComponent<Animator>();
+		// The boss room plays its root; the brain's animator (which a critter pause stops) is its mesh's.
+		pirate.GetComponent<Brain>().Animator = pirate.transform.Find("Mesh").gameObject.AddComponent<Animator>();
 		foreach (System.Reflection.FieldInfo f in typeof(AnimatorParamIds).GetFields())
 		{
 			if (!f.Name.StartsWith("Boss"))

@@ -72,7 +72,9 @@ public static partial class GameScene
 		critter.AddComponent<ActorController>();
 		critter.AddComponent<ApproachRadius>();
 		GameObject mesh = Child(critter, "Mesh");
-		Animator animator = mesh.AddComponent<Animator>();
+		// The animator is on the critter, so its clips' events reach the Brain.
+		Animator animator = critter.AddComponent<Animator>();
+		AddCritterAnimations(animator);
 		SkinnedMeshRenderer skin = mesh.AddComponent<SkinnedMeshRenderer>();
 		skin.sharedMaterial = new Material();
 		Child(critter, "HitMeta").AddComponent<HitMeta>();
@@ -163,6 +165,8 @@ public static partial class GameScene
 		crew.AddComponent<TouchBendingPlayerListener>();
 		GameObject mesh = Child(crew, "Mesh");
 		Animator animator = mesh.AddComponent<Animator>();
+		mesh.AddComponent<CrewAnimEvents>().ParentStats = stats;
+		AddCrewAnimations(animator);
 		SkinnedMeshRenderer skin = mesh.AddComponent<SkinnedMeshRenderer>();
 		skin.sharedMaterial = new Material();
 		Child(crew, "HitMeta").AddComponent<HitMeta>();

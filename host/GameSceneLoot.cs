@@ -71,6 +71,7 @@ public static partial class GameScene
 		for (int i = 0; i < table.CrossList.Length; i++)
 		{
 			table.CrossList[i] = Child(obj, "Cross" + i);
+			table.CrossList[i].AddComponent<MeshRenderer>();
 			table.CrossList[i].SetActive(false);
 		}
 		workbench.GetComponent<WorkbenchScript>().MapTable = table;

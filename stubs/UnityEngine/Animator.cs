@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Animator: keeps its parameters and, per layer, the state last played or
 // cross-faded and the time spent in it; no animation runs. The only transitions taken on their own are the exits
-// the scene gives it (ExitsTo), standing in for the controller asset's.
+// the scene gives it (ExitsTo), standing in for the controller asset's; the only animation events sent are the
+// ones the scene gives it (Events), standing in for the clips'.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,6 +26,27 @@ namespace UnityEngine
 		/// <summary>The controller's exit transitions, as the scene gives them: a state listed here hands over to
 		/// the state it maps to once one length of it has passed.</summary>
 		public Dictionary<int, int> ExitsTo = new Dictionary<int, int>();
+
+		/// <summary>An animation event of a state's clip: the method sent to the components of the Animator's
+		/// object (as SendMessage does) when the state's normalized time reaches Time (from 0 up to 1).</summary>
+		public struct ClipEvent
+		{
+			public string Method;
+			public float Time;
+
+			public ClipEvent(string method, float time)
+			{
+				Method = method;
+				Time = time;
+			}
+		}
+
+		/// <summary>The clips' animation events, as the scene gives them: a state listed here sends its events
+		/// once each as its time passes them, in the engine's animation update after the frame's Update.</summary>
+		public Dictionary<int, ClipEvent[]> Events = new Dictionary<int, ClipEvent[]>();
+
+		/// <summary>The methods of events passed since the last animation update, in order.</summary>
+		private readonly List<string> _due = new List<string>();
 
 		/// <summary>A stable hash of the name (32-bit FNV-1a).</summary>
 		public static int StringToHash(string name)
@@ -125,21 +147,53 @@ namespace UnityEngine
 			_layers[layer] = new LayerState { hash = hash, normalizedTime = normalizedTime, lastTime = Time.time, transitionEnd = transitionEnd };
 		}
 
-		/// <summary>Adds the time passed since the layer was last looked at, scaled by speed, while enabled.</summary>
+		/// <summary>Adds the time passed since the layer was last looked at, scaled by speed, while enabled, and
+		/// keeps the events whose times it passed for the next animation update.</summary>
 		private LayerState Advance(int layer)
 		{
 			LayerState state = _layers[layer];
+			float from = state.normalizedTime;
 			if (enabled)
 				state.normalizedTime += (Time.time - state.lastTime) * _speed;
 			state.lastTime = Time.time;
 			int next;
 			if (state.normalizedTime >= 1f && ExitsTo.TryGetValue(state.hash, out next))
 			{
+				Passed(state.hash, from, 1f);
+				from = 0f;
 				state.hash = next;
 				state.normalizedTime -= 1f;
 			}
+			Passed(state.hash, from, state.normalizedTime);
 			_layers[layer] = state;
 			return state;
+		}
+
+		/// <summary>Keeps the events of the state timed from `from` up to (not at) `to`.</summary>
+		private void Passed(int hash, float from, float to)
+		{
+			ClipEvent[] events;
+			if (to <= from || !Events.TryGetValue(hash, out events))
+				return;
+			foreach (ClipEvent e in events)
+			{
+				if (e.Time >= from && e.Time < to)
+					_due.Add(e.Method);
+			}
+		}
+
+		/// <summary>The engine's animation update (after Update and the coroutines, before LateUpdate): brings
+		/// every layer up to the frame's time and sends the events passed.</summary>
+		internal void UpdateAnimation()
+		{
+			foreach (int layer in new List<int>(_layers.Keys))
+				Advance(layer);
+			if (_due.Count == 0)
+				return;
+			string[] due = _due.ToArray();
+			_due.Clear();
+			foreach (string method in due)
+				gameObject.SendMessage(method, null, SendMessageOptions.RequireReceiver);
 		}
 	}
 }

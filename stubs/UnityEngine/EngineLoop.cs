@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's loop: keeps the live objects and runs one frame per Step() in Unity's order
-// (Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, destroys). Awake and
+// (Start, FixedUpdate, Update, Invoke, coroutines, the animators' update, LateUpdate, end-of-frame coroutines, destroys). Awake and
 // OnEnable/OnDisable run at once, as in Unity, when a component or object becomes active or enabled.
 using System;
 using System.Collections;
@@ -37,6 +37,7 @@ namespace UnityEngine
 
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+		static readonly List<Animator> s_Animators = new List<Animator>();
 		static readonly List<PendingDestroy> s_DestroyQueue = new List<PendingDestroy>();
 		static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Named = new Dictionary<(Type, string), MethodInfo>();
@@ -63,6 +64,7 @@ namespace UnityEngine
 			}
 			s_Objects.Clear();
 			s_Behaviours.Clear();
+			s_Animators.Clear();
 			s_DestroyQueue.Clear();
 			s_LevelToLoad = -1;
 			QuitRequested = false;
@@ -123,6 +125,10 @@ namespace UnityEngine
 			}
 			RunInvokes();
 			ResumeCoroutines(Coroutine.WaitKind.NextFrame);
+			foreach (Animator a in s_Animators.ToArray())
+			{
+				if (a.isActiveAndEnabled) a.UpdateAnimation();
+			}
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, GetMessages(mb.GetType()).LateUpdate);
@@ -139,6 +145,7 @@ namespace UnityEngine
 		{
 			s_Objects.RemoveAll(o => o.m_Destroyed);
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
+			s_Animators.RemoveAll(a => a.m_Destroyed);
 		}
 
 		internal static IEnumerable<GameObject> LiveGameObjects()
@@ -175,10 +182,14 @@ namespace UnityEngine
 
 		internal static void RegisterBehaviour(MonoBehaviour mb) { s_Behaviours.Add(mb); }
 
+		internal static void RegisterAnimator(Animator a) { s_Animators.Add(a); }
+
 		internal static void ComponentAdded(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb != null) s_Behaviours.Add(mb);
+			Animator animator = c as Animator;
+			if ((object)animator != null) s_Animators.Add(animator);
 			if (c.m_GameObject.activeInHierarchy) Activate(c);
 		}
 

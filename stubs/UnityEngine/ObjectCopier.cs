@@ -72,6 +72,8 @@ namespace UnityEngine
 			{
 				MonoBehaviour mb = p.Value as MonoBehaviour;
 				if ((object)mb != null) EngineLoop.RegisterBehaviour(mb);
+				Animator animator = p.Value as Animator;
+				if ((object)animator != null) EngineLoop.RegisterAnimator(animator);
 			}
 			if (rootActive) root.SetActive(true);
 

@@ -8,9 +8,9 @@ public class Job08LootTests
 	/// <summary>
 	/// On the first island the hero breaks a crate (its hit reaching the crate's HitMeta, as the
 	/// slash's sphere test would call it) and the coins it scatters fly into his purse; then he walks
-	/// to the room's tablet, picks it up with the interact key (the pick-up and carry clips' events
-	/// reaching PlayerAnimEvents, as the animator would send them) and carries it to the map table,
-	/// which takes it and reveals a cross.
+	/// to the room's tablet, picks it up with the interact key (the animator sending the pick-up
+	/// clip's events to PlayerAnimEvents) and carries it to the map table, which takes it and
+	/// reveals a cross.
 	/// </summary>
 	[Fact]
 	public void ACrateBrokenOnTheIslandGivesCoinsAndATabletCarriedToTheMapTableRevealsACross()
@@ -37,9 +37,7 @@ public class Job08LootTests
 			hero.Move(tablet.transform.position + new Vector3(1.5f, 0f, 0f) - hero.transform.position);
 			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateTabletCarry.Id, run.Main.PlayState.PlayerAction.Current.IdForCompare);
-			PlayerAnimEvents events = run.Main.PlayerObject.GetComponentInChildren<PlayerAnimEvents>();
-			events.OnPickUp();
-			events.OnStartCarry();
+			Assert.True(run.RunUntil(() => tablet.transform.IsChildOf(run.Main.PlayerObject.transform), 120));
 			Assert.True(player.IsCarryingTablet);
 
 			hero.Move(table.transform.position + new Vector3(2f, 0f, 0f) - hero.transform.position);
