@@ -53,6 +53,7 @@ public static partial class GameScene
 		GameObject actorPoolObj = Child(root, "ActorPool");
 		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = BuildCrewPrefab();
 		actorPoolObj.AddComponent<BulletManager>();
+		actorPoolObj.GetComponent<BulletManager>().PrefabBullet = BuildBulletPrefab();
 
 		// ---- The island and its generator ----
 		Island island = Child(root, "Island").AddComponent<Island>();

@@ -100,6 +100,19 @@ public static partial class GameScene
 		}
 	}
 
+	/// <summary>The bullet the bullet manager's pool copies (the gun's shot among them): its looks, one a kind.</summary>
+	static GameObject BuildBulletPrefab()
+	{
+		GameObject bullet = Prefab("Bullet");
+		BulletScript script = bullet.AddComponent<BulletScript>();
+		script.Basic = Child(bullet, "Basic");
+		script.Scatter = Child(bullet, "Scatter");
+		script.Bullet = Child(bullet, "Bullet");
+		script.Fish = Child(bullet, "Fish");
+		script.Trail = Child(bullet, "Trail").AddComponent<ParticleSystem>();
+		return bullet;
+	}
+
 	/// <summary>Gives a state its events: pairs of a method name and the normalized time it is sent at.</summary>
 	static void Events(Animator animator, int state, params object[] methodsAndTimes)
 	{

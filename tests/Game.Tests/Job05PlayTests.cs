@@ -37,4 +37,28 @@ public class Job05PlayTests
 			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 300));
 		}
 	}
+
+	/// <summary>
+	/// A bullet found for the first item slot is used with the d-pad's left: the hero draws the gun,
+	/// the shot's clip fires a bullet of his partway in, then he is back in control and the slot is
+	/// spent.
+	/// </summary>
+	[Fact]
+	public void TheGunFromAnItemSlotFiresABullet()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
+			StateMachine actions = run.Main.PlayState.PlayerAction;
+			run.Main.PlayerScript.ItemSlotList[0].Fill(eItemType.Bullet);
+
+			run.Press(KeyCode.LeftArrow, 0);
+			Assert.Equal(StateShootGun.Id, actions.Current.IdForCompare);
+			Assert.Empty(System.Linq.Enumerable.Where(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject));
+			Assert.True(run.RunUntil(() => System.Linq.Enumerable.Any(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject), 60));
+			Assert.Equal(StateShootGun.Id, actions.Current.IdForCompare);
+			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 120));
+			Assert.True(run.Main.PlayerScript.ItemSlotList[0].IsEmpty);
+		}
+	}
 }
