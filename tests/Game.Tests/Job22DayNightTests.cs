@@ -36,4 +36,37 @@ public class Job22DayNightTests
 			Assert.True(main.Moon.intensity < 0.05f);
 		}
 	}
+
+	/// <summary>
+	/// At night the hero holds the lantern; after a shot from the gun he stands in his idle with it.
+	/// At daybreak he puts it away, and once the clip hands back to his idle he is in control again
+	/// with no key pressed.
+	/// </summary>
+	[Fact]
+	public void AtDaybreakTheHeroPutsTheLanternAwayAndIsBackInControlWithoutAKey()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			MainScript main = run.Main;
+			StateMachine actions = main.PlayState.PlayerAction;
+			main.Menus.HUD.DayNightUI.SlowNightSeconds = 2f;
+			main.Cutscene.Cutscene = new CutSceneOps.CutScene(new ICutSceneOp[] { new CutSceneOps.ForceNight(true) });
+			main.States.Push(main.Cutscene);
+			Assert.True(run.RunUntil(() => main.DayNight.IsNight && run.Top == StatePlay.Id, 300));
+			run.Frames(2);
+			Assert.Equal(ePlayerEquipState.Lantern, main.PlayerScript.EquipState);
+
+			main.PlayerScript.ItemSlotList[0].Fill(eItemType.Bullet);
+			run.Press(KeyCode.LeftArrow, 0);
+			Assert.Equal(StateShootGun.Id, actions.Current.IdForCompare);
+			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 120));
+			Assert.True(main.DayNight.IsNight);
+
+			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StatePutAwayLantern.Id, 180));
+			Assert.False(main.DayNight.IsNight);
+			Assert.Equal(ePlayerEquipState.HandsFree, main.PlayerScript.EquipState);
+			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 120));
+		}
+	}
 }
