@@ -12,7 +12,7 @@ public static partial class GameScene
 	/// <summary>The hero's clips (the animator on his mesh, beside PlayerAnimEvents).</summary>
 	static void AddHeroAnimations(Animator hero)
 	{
-		AddTabletPickUpEvents(hero);
+		AddTabletEvents(hero);
 		// The gun fires partway into the shot, and is put away before the state's 0.89 s are up.
 		Events(hero, AnimatorStateIds.ShootId, "Shoot", 0.3f, "HideGun", 0.85f);
 		Events(hero, AnimatorStateIds.SlashId, "OnTestSwipe1", 0.3f);
@@ -39,7 +39,7 @@ public static partial class GameScene
 	/// <summary>A crew member's clips (the animator on its mesh, beside CrewAnimEvents).</summary>
 	static void AddCrewAnimations(Animator crew)
 	{
-		AddTabletPickUpEvents(crew);
+		AddTabletEvents(crew);
 		int idle = AnimatorStateIds.StandIdle[0];
 		// Opening a crew lock: the shovel comes out to dig and goes away after, the hammer strikes the lock.
 		Events(crew, Animator.StringToHash("hands_free.dig_in"), "OnShovelIn", 0.1f, "OnDigSound", 0.5f, "Dirt", 0.5f);
@@ -74,14 +74,20 @@ public static partial class GameScene
 		// The ratman's tunnel: down into the earth, then up out of it.
 		Events(critter, Animator.StringToHash("Base.BurrowIn"), "OnTunnelBreakEarth", 0.3f, "OnTunnelInDone", 0.9f);
 		Events(critter, Animator.StringToHash("Base.BurrowOut"), "OnTunnelOutStart", 0f, "OnTunnelOutBreakEarth", 0.1f, "OnTunnelOutDone", 0.9f);
+		// The frog's jump leaves the ground partway in; after the dive it gets up.
+		Events(critter, Animator.StringToHash("Base.Jump"), "OnAnimTakeOff", 0.5f);
 		critter.ExitsTo[AnimatorCritterStateIds.HurtId] = AnimatorCritterStateIds.IdleId;
 		critter.ExitsTo[Animator.StringToHash("Base.GetUp")] = AnimatorCritterStateIds.IdleId;
 	}
 
-	/// <summary>Picking up a tablet: it is taken into the hands, then carried.</summary>
-	static void AddTabletPickUpEvents(Animator animator)
+	/// <summary>Picking up a tablet: it is taken into the hands, then carried; put down (the drop trigger), it
+	/// leaves the hands, then the carrier stands idle.</summary>
+	static void AddTabletEvents(Animator animator)
 	{
 		Events(animator, AnimatorCritterStateIds.TabletPickUpId, "OnPickUp", 0.3f, "OnStartCarry", 0.8f);
+		animator.TriggersTo[AnimatorParamIds.TotemDropId] = AnimatorParamIds.DropTabletId;
+		Events(animator, AnimatorParamIds.DropTabletId, "OnDrop", 0.6f);
+		animator.ExitsTo[AnimatorParamIds.DropTabletId] = AnimatorStateIds.StandIdle[0];
 	}
 
 	/// <summary>The bored idles (and the crew's zone idles and lost idle) hand back to the idle of their stance.</summary>

@@ -2563,6 +2563,15 @@ public class Brain : MonoBehaviour, IHitListener
 		}
 	}
 	
+	public void OnAnimTakeOff()
+	{
+		BSJumpAttack state = _aiStates.Current as BSJumpAttack;
+		if( state != null )
+		{
+			state.OnAnimTakeOff();
+		}
+	}
+	
 	public void DoHuddle()
 	{
 		CrewStats cs = (CrewStats)_stats;

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Animator: keeps its parameters and, per layer, the state last played or
 // cross-faded and the time spent in it; no animation runs. The only transitions taken on their own are the exits
-// the scene gives it (ExitsTo), standing in for the controller asset's; the only animation events sent are the
-// ones the scene gives it (Events), standing in for the clips'.
+// and the trigger transitions the scene gives it (ExitsTo, TriggersTo), standing in for the controller asset's; the
+// only animation events sent are the ones the scene gives it (Events), standing in for the clips'.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,6 +26,10 @@ namespace UnityEngine
 		/// <summary>The controller's exit transitions, as the scene gives them: a state listed here hands over to
 		/// the state it maps to once one length of it has passed.</summary>
 		public Dictionary<int, int> ExitsTo = new Dictionary<int, int>();
+
+		/// <summary>The controller's transitions on triggers, as the scene gives them: a trigger listed here, set and
+		/// not reset before the next animation update, is used up there and puts layer 0 in the state it maps to.</summary>
+		public Dictionary<int, int> TriggersTo = new Dictionary<int, int>();
 
 		/// <summary>An animation event of a state's clip: the method sent to the components of the Animator's
 		/// object (as SendMessage does) when the state's normalized time reaches Time (from 0 up to 1).</summary>
@@ -183,11 +187,20 @@ namespace UnityEngine
 		}
 
 		/// <summary>The engine's animation update (after Update and the coroutines, before LateUpdate): brings
-		/// every layer up to the frame's time and sends the events passed.</summary>
+		/// every layer up to the frame's time, takes the trigger transitions and sends the events passed.</summary>
 		internal void UpdateAnimation()
 		{
 			foreach (int layer in new List<int>(_layers.Keys))
 				Advance(layer);
+			foreach (int trigger in new List<int>(_triggers))
+			{
+				int state;
+				if (TriggersTo.TryGetValue(trigger, out state))
+				{
+					_triggers.Remove(trigger);
+					Enter(0, state, 0f, float.NegativeInfinity);
+				}
+			}
 			if (_due.Count == 0)
 				return;
 			string[] due = _due.ToArray();
