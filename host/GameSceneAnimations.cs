@@ -106,17 +106,25 @@ public static partial class GameScene
 		}
 	}
 
-	/// <summary>The bullet the bullet manager's pool copies (the gun's shot among them): its looks, one a kind.</summary>
+	/// <summary>The bullet the bullet manager's pool copies (the gun's shot among them): its looks, one a kind
+	/// (a blank mesh each), and its trail.</summary>
 	static GameObject BuildBulletPrefab()
 	{
 		GameObject bullet = Prefab("Bullet");
 		BulletScript script = bullet.AddComponent<BulletScript>();
-		script.Basic = Child(bullet, "Basic");
-		script.Scatter = Child(bullet, "Scatter");
-		script.Bullet = Child(bullet, "Bullet");
-		script.Fish = Child(bullet, "Fish");
+		script.Basic = BulletLook(bullet, "Basic");
+		script.Scatter = BulletLook(bullet, "Scatter");
+		script.Bullet = BulletLook(bullet, "Bullet");
+		script.Fish = BulletLook(bullet, "Fish");
 		script.Trail = Child(bullet, "Trail").AddComponent<ParticleSystem>();
 		return bullet;
+	}
+
+	static GameObject BulletLook(GameObject bullet, string name)
+	{
+		GameObject look = Child(bullet, name);
+		look.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		return look;
 	}
 
 	/// <summary>Gives a state its events: pairs of a method name and the normalized time it is sent at.</summary>
