@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's loop: keeps the live objects and runs one frame per Step() in Unity's order
-// (Start, FixedUpdate, Update, Invoke, coroutines, the animators' update, LateUpdate, end-of-frame coroutines, destroys). Awake and
-// OnEnable/OnDisable run at once, as in Unity, when a component or object becomes active or enabled.
+// (Start, FixedUpdate, Update, Invoke, coroutines, the animators' update, LateUpdate, end-of-frame coroutines,
+// destroys). Awake and OnEnable/OnDisable run at once, as in Unity, when a component or object becomes active or
+// enabled.
 using System;
 using System.Collections;
 using System.Collections.Generic;
