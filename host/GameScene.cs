@@ -54,6 +54,7 @@ public static partial class GameScene
 		GameObject crewPrefab = BuildCrewPrefab();
 		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = crewPrefab;
 		actorPoolObj.AddComponent<BulletManager>();
+		actorPoolObj.GetComponent<BulletManager>().PrefabBullet = BuildBulletPrefab();
 
 		// ---- The island and its generator ----
 		Island island = Child(root, "Island").AddComponent<Island>();
@@ -124,6 +125,7 @@ public static partial class GameScene
 		player.AddComponent<SpinAttackData>();
 		AddTutorialExits(Child(player, "Mesh").AddComponent<Animator>());
 		AddPlayerAnimEvents(player);
+		AddHeroAnimations(player.transform.Find("Mesh").GetComponent<Animator>());
 		Child(player, "Swipe").AddComponent<Swipe>();
 		Child(player, "Targeting").AddComponent<Targeting>();
 		Child(player, "Lantern").AddComponent<Light>();
