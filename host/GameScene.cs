@@ -151,6 +151,7 @@ public static partial class GameScene
 		main.DebugSpawnOptions = eDebugSpawnOptions.Normal;
 		main.MapGenerator = generator;
 		main.PlayerObject = player;
+		SetPhysicsMasks(main, player);
 		main.Menus = menus;
 		// The day and night clock is the one on the HUD.
 		main.DayNightUIElement = menus.HUD.DayNightUI;
@@ -615,7 +616,8 @@ public static partial class GameScene
 			AddRoomCrate(room, generator.ActualHexThickness);
 			room.AddComponent<MeshRenderer>();
 			// The room's floor, a hex's thickness from its base, that the hero's controller stands on.
-			BoxCollider floor = room.AddComponent<BoxCollider>();
+			room.layer = FloorLayer;
+		BoxCollider floor = room.AddComponent<BoxCollider>();
 			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.HexRadius);
 			floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
 			HexMetadata md = room.AddComponent<HexMetadata>();
@@ -643,6 +645,7 @@ public static partial class GameScene
 		generator.PrefabTreasure = Prefab("Treasure", typeof(FloorTreasure));
 		generator.PrefabStoneDoor = Prefab("StoneDoor", typeof(StoneDoor)).GetComponent<StoneDoor>();
 		generator.BlockerPrefab = Prefab("Blocker", typeof(Blocker)).GetComponent<Blocker>();
+		AddWalkIntoTriggers(generator);
 	}
 
 	/// <summary>The smallest of the six turns of a wall set (HexMetadata.GetRotations moves bit i to i+1).</summary>

@@ -23,7 +23,7 @@ public static partial class GameScene
 	{
 		pool.PrefabCaveman = Critter(eCritterType.Caveman, eCritterType.Caveman);
 		pool.PrefabCavemanSlash = Critter(eCritterType.Caveman, eCritterType.CavemanSlash);
-		Child(pool.PrefabCavemanSlash, "Swipe").AddComponent<Swipe>();
+		Child(pool.PrefabCavemanSlash, "Swipe").AddComponent<Swipe>().Targets = Bit("Slashable");
 		pool.PrefabCavemanThrow = Critter(eCritterType.Caveman, eCritterType.CavemanThrow, typeof(ThrowSettings));
 		pool.PrefabCavemanThrowBrown = Critter(eCritterType.Caveman, eCritterType.CavemanPirate, typeof(ThrowSettings));
 		pool.PrefabDodo = Critter(eCritterType.Dodo, eCritterType.Dodo);
@@ -75,7 +75,7 @@ public static partial class GameScene
 		Animator animator = mesh.AddComponent<Animator>();
 		SkinnedMeshRenderer skin = mesh.AddComponent<SkinnedMeshRenderer>();
 		skin.sharedMaterial = new Material();
-		Child(critter, "HitMeta").AddComponent<HitMeta>();
+		AddHitZone(Child(critter, "HitMeta").AddComponent<HitMeta>());
 		SightBehaviour sight = Child(critter, "Sight").AddComponent<SightBehaviour>();
 		foreach (Type t in KindSettings(kind))
 		{
@@ -165,7 +165,7 @@ public static partial class GameScene
 		Animator animator = mesh.AddComponent<Animator>();
 		SkinnedMeshRenderer skin = mesh.AddComponent<SkinnedMeshRenderer>();
 		skin.sharedMaterial = new Material();
-		Child(crew, "HitMeta").AddComponent<HitMeta>();
+		AddHitZone(Child(crew, "HitMeta").AddComponent<HitMeta>());
 		SightBehaviour sight = Child(crew, "Sight").AddComponent<SightBehaviour>();
 		CrewInteractScript interact = Child(crew, "Interact").AddComponent<CrewInteractScript>();
 		interact.CrewReference = crew;

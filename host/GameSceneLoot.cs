@@ -49,7 +49,7 @@ public static partial class GameScene
 		crate.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 		GameObject hitMeta = Child(crate, "HitMeta");
 		hitMeta.AddComponent<SphereCollider>();
-		hitMeta.AddComponent<HitMeta>();
+		AddHitZone(hitMeta.AddComponent<HitMeta>());
 		ContainerScript container = crate.AddComponent<ContainerScript>();
 		container.OnExplodeEffect = eParticleEffect.DestroyWoodCrate;
 	}

@@ -49,6 +49,68 @@ class GameRun : IDisposable
 		return condition();
 	}
 
+	/// <summary>Holds the keys together for the frames, then releases them for one frame.</summary>
+	public void Hold(int frames, params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+			Input.SetKey(key, true);
+		Frames(frames);
+		foreach (KeyCode key in keys)
+			Input.SetKey(key, false);
+		Frames(1);
+	}
+
+	static readonly KeyCode[][] MoveKeys =
+	{
+		new[] { KeyCode.W }, new[] { KeyCode.S }, new[] { KeyCode.A }, new[] { KeyCode.D },
+		new[] { KeyCode.W, KeyCode.A }, new[] { KeyCode.W, KeyCode.D }, new[] { KeyCode.S, KeyCode.A }, new[] { KeyCode.S, KeyCode.D },
+	};
+
+	/// <summary>
+	/// Walks the hero toward the point as a player would: each frame it holds the move keys (one, or
+	/// two together) whose way on screen (up moves away from the camera) is nearest the way there.
+	/// True once he is within reach of the point (on the ground plane), the keys released; it stops
+	/// early, false, once stop (if given) holds.
+	/// </summary>
+	public bool WalkTo(Vector3 point, float reach, int maxFrames = 3000, Func<bool> stop = null)
+	{
+		Transform hero = Main.PlayerObject.transform;
+		Transform camera = Main.CameraController.Camera.transform;
+		for (int i = 0; i < maxFrames; i++)
+		{
+			Vector3 way = point - hero.position;
+			way.y = 0f;
+			if (way.magnitude <= reach || (stop != null && stop()))
+				break;
+			Vector3 up = camera.forward;
+			up.y = 0f;
+			up.Normalize();
+			Vector3 right = -Vector3.Cross(up, Vector3.up);
+			KeyCode[] best = MoveKeys[0];
+			float bestDot = float.MinValue;
+			foreach (KeyCode[] keys in MoveKeys)
+			{
+				Vector3 dir = Vector3.zero;
+				foreach (KeyCode key in keys)
+					dir += key == KeyCode.W ? up : key == KeyCode.S ? -up : key == KeyCode.D ? right : -right;
+				float dot = Vector3.Dot(dir.normalized, way.normalized);
+				if (dot > bestDot)
+				{
+					bestDot = dot;
+					best = keys;
+				}
+			}
+			foreach (KeyCode key in best)
+				Input.SetKey(key, true);
+			EngineLoop.Step();
+			foreach (KeyCode key in best)
+				Input.SetKey(key, false);
+		}
+		Vector3 left = point - hero.position;
+		left.y = 0f;
+		return left.magnitude <= reach;
+	}
+
 	public void Dispose()
 	{
 		_folder.Dispose();

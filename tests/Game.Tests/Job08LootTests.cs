@@ -6,8 +6,8 @@ using Xunit;
 public class Job08LootTests
 {
 	/// <summary>
-	/// On the first island the hero breaks a crate (its hit reaching the crate's HitMeta, as the
-	/// slash's sphere test would call it) and the coins it scatters fly into his purse; then he walks
+	/// On the first island the hero walks up to a crate and breaks it with a slash (the attack key),
+	/// and the coins it scatters fly into his purse and onto the HUD's counter; then he walks
 	/// to the room's tablet, picks it up with the interact key (the pick-up and carry clips' events
 	/// reaching PlayerAnimEvents, as the animator would send them) and carries it to the map table,
 	/// which takes it and reveals a cross.
@@ -24,13 +24,12 @@ public class Job08LootTests
 
 			ContainerScript crate = Object.FindObjectsOfType<ContainerScript>()
 				.OrderBy(c => (c.transform.position - hero.transform.position).magnitude).First();
-			hero.Move(crate.transform.position + new Vector3(3f, 0f, 0f) - hero.transform.position);
-			run.Frames(2);
+			Assert.True(run.WalkTo(crate.transform.position, 2f));
 			Assert.Equal(0, player.Coins);
-			crate.GetComponentInChildren<HitMeta>().OnHit(Vector3.left, crate.transform.position, 1, run.Main.PlayerObject);
-			run.Frames(120);
+			run.Press(KeyCode.RightControl, 120);
 			Assert.True(crate == null);
 			Assert.InRange(player.Coins, 3, 5);
+			Assert.Equal(player.Coins.ToString("0000"), run.Main.Menus.HUD.GetComponent<UICurrencyHud>().CoinLabel.Text);
 
 			TabletScript tablet = Object.FindObjectsOfType<TabletScript>().First();
 			MapTableScript table = run.Main.Island.Workbench.MapTable;

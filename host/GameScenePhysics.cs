@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// The physics' part of the scene: the layers the room floors and the hit zones sit on, the masks
+/// of MainScript and the swipes that the game's casts and overlaps read, the hit zones
+/// (HitSphere) that the slashes test, and the colliders by which the code finds a door or a
+/// treasure the hero walks into.
+/// </summary>
+public static partial class GameScene
+{
+	/// <summary>The layer of the room floors, that the ground ray under the hero finds.</summary>
+	static int FloorLayer { get { return LayerMask.NameToLayer("Terrain"); } }
+
+	static int Bit(string layer)
+	{
+		return 1 << LayerMask.NameToLayer(layer);
+	}
+
+	/// <summary>
+	/// The masks the casts read: hits (the hero's slash, the critters' slams and slashes) reach
+	/// the hit zones, which HitMeta puts on the Slashable layer; the ground is the floors' layer;
+	/// the critters' sight looks for the hero; the crew's traits and items count the crew near him.
+	/// The hero's hit zone is his HitMeta's, and his body (the controller) is as high as his middle,
+	/// where the critters look.
+	/// </summary>
+	static void SetPhysicsMasks(MainScript main, GameObject player)
+	{
+		main.PlayerLocationMask = 1 << FloorLayer;
+		main.JumpHitMask = 1 << FloorLayer;
+		main.SightMask = Bit("Player");
+		main.SlamMask = Bit("Slashable");
+		main.CrewMask = Bit("Crew");
+		player.GetComponentInChildren<Swipe>(true).Targets = Bit("Slashable");
+		player.GetComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
+		AddHitZone(player.transform.Find("HitMeta").GetComponent<HitMeta>());
+	}
+
+	/// <summary>A hit zone on a HitMeta's object, and the collider the overlaps find it by.</summary>
+	static HitMeta AddHitZone(HitMeta meta)
+	{
+		if (meta.GetComponent<SphereCollider>() == null)
+		{
+			meta.gameObject.AddComponent<SphereCollider>();
+		}
+		meta.HitZones = new[] { meta.gameObject.AddComponent<HitSphere>() };
+		return meta;
+	}
+
+	/// <summary>The reach of a stone door and of a treasure pickup: triggers the hero walks into.</summary>
+	static void AddWalkIntoTriggers(MapGenerator generator)
+	{
+		BoxCollider door = generator.PrefabStoneDoor.gameObject.AddComponent<BoxCollider>();
+		door.isTrigger = true;
+		door.size = new Vector3(6f, 4f, 4f);
+		door.center = new Vector3(0f, 2f, 0f);
+		SphereCollider treasure = generator.PrefabTreasure.AddComponent<SphereCollider>();
+		treasure.isTrigger = true;
+	}
+}
