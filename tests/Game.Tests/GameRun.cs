@@ -74,11 +74,22 @@ class GameRun : IDisposable
 	/// </summary>
 	public bool WalkTo(Vector3 point, float reach, int maxFrames = 3000, Func<bool> stop = null)
 	{
+		return Walk(() => point, reach, maxFrames, stop);
+	}
+
+	/// <summary>As WalkTo a point, following the target as it moves.</summary>
+	public bool WalkTo(Transform target, float reach, int maxFrames = 3000, Func<bool> stop = null)
+	{
+		return Walk(() => target.position, reach, maxFrames, stop);
+	}
+
+	bool Walk(Func<Vector3> point, float reach, int maxFrames, Func<bool> stop)
+	{
 		Transform hero = Main.PlayerObject.transform;
 		Transform camera = Main.CameraController.Camera.transform;
 		for (int i = 0; i < maxFrames; i++)
 		{
-			Vector3 way = point - hero.position;
+			Vector3 way = point() - hero.position;
 			way.y = 0f;
 			if (way.magnitude <= reach || (stop != null && stop()))
 				break;
@@ -106,7 +117,7 @@ class GameRun : IDisposable
 			foreach (KeyCode key in best)
 				Input.SetKey(key, false);
 		}
-		Vector3 left = point - hero.position;
+		Vector3 left = point() - hero.position;
 		left.y = 0f;
 		return left.magnitude <= reach;
 	}

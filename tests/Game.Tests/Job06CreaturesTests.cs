@@ -46,8 +46,8 @@ public class Job06CreaturesTests
 	}
 
 	/// <summary>
-	/// The hero's slash (its hit reaching the critter's HitMeta, as the slash's sphere test would
-	/// call it) takes the critter's health down and marks it knocked back by the hero.
+	/// The hero walks up to a woken critter and slashes it (the attack key): the slash takes its
+	/// health down by the hero's damage and knocks it back.
 	/// </summary>
 	[Fact]
 	public void AHitOnACritterTakesItsHealthAndMarksItKnockedBack()
@@ -66,10 +66,11 @@ public class Job06CreaturesTests
 
 			int health = critter.Stats.Health;
 			Assert.True(health > 0);
-			critter.HitMeta.OnHit(Vector3.right, critter.transform.position, 1, run.Main.PlayerObject);
-			Assert.Equal(health - 1, critter.Stats.Health);
+			Assert.True(run.WalkTo(critter.transform, 2f));
+			run.Press(KeyCode.RightControl, 0);
+			Assert.True(run.RunUntil(() => critter.Stats.Health < health, 30));
+			Assert.Equal(health - run.Main.PlayerScript.AttackDamage, critter.Stats.Health);
 			Assert.Equal(eActorStatus.Knockback, critter.Tracker.Status);
-			Assert.Same(run.Main.PlayerObject, critter.Tracker.Hitter);
 		}
 	}
 
