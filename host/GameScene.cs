@@ -615,10 +615,11 @@ public static partial class GameScene
 			AddRoomSpawners(room, roomNode, generator.ActualHexThickness);
 			AddRoomCrate(room, generator.ActualHexThickness);
 			room.AddComponent<MeshRenderer>();
-			// The room's floor, a hex's thickness from its base, that the hero's controller stands on.
 			room.layer = FloorLayer;
-		BoxCollider floor = room.AddComponent<BoxCollider>();
-			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.HexRadius);
+			// The room's floor, a hex's thickness from its base, that the hero's controller stands on: it
+			// covers the hex, across its flats in x and from corner to corner in z.
+			BoxCollider floor = room.AddComponent<BoxCollider>();
+			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
 			floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
 			HexMetadata md = room.AddComponent<HexMetadata>();
 			md.Walls = (Wall)walls;

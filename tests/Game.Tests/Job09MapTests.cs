@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,35 @@ public class Job09MapTests
 
 			run.Press(KeyCode.Tab, 0);
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 120));
+		}
+	}
+
+	/// <summary>
+	/// The room the hero lands in is discovered (the ground ray under him finds it); walking into the
+	/// nearest room not yet discovered marks it discovered too, and the map's legend counts it.
+	/// </summary>
+	[Fact]
+	public void WalkingIntoARoomMarksItDiscoveredOnTheMap()
+	{
+		Random.InitState(1);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
+			Assert.True(run.RunUntil(() => run.Main.PlayerScript.CurrentHex != null, 30));
+			Assert.True(run.Main.PlayerScript.CurrentHex.PlayerDiscovered);
+			HexMetadata[] rooms = run.Main.Island.AxialToRoom.Values.Select(r => r.GetComponent<HexMetadata>()).ToArray();
+			Vector3 hero = run.Main.PlayerObject.transform.position;
+			HexMetadata next = rooms.Where(h => !h.PlayerDiscovered).OrderBy(h => (h.transform.position - hero).magnitude).First();
+			int before = rooms.Count(h => h.PlayerDiscovered);
+
+			Assert.True(run.WalkTo(next.transform.position, 5f));
+			Assert.True(run.RunUntil(() => next.PlayerDiscovered, 30));
+			Assert.Same(next, run.Main.PlayerScript.CurrentHex);
+			int after = rooms.Count(h => h.PlayerDiscovered);
+			Assert.True(after > before);
+			run.Press(KeyCode.Tab, 5);
+			Assert.Equal(StateMap.Id, run.Top);
+			Assert.Equal(after + "/" + rooms.Length, run.Main.Menus.ScreenMap.KeyEntryList[6].Count.Text);
 		}
 	}
 }
