@@ -7,11 +7,14 @@ using UnityEngine;
 /// </summary>
 public static partial class GameScene
 {
-	/// <summary>What the rooms' spawners pick from in every zone: the plain member of each kind.</summary>
+	/// <summary>
+	/// What the rooms' spawners pick from in every zone: the plain member of each kind, and the
+	/// caveman that slashes (the one critter whose attack is a swipe).
+	/// </summary>
 	static readonly eCritterType[] RoomCritters =
 	{
 		eCritterType.Caveman, eCritterType.Dodo, eCritterType.Frog, eCritterType.Gillman,
-		eCritterType.Mini, eCritterType.Pigman, eCritterType.Ratman,
+		eCritterType.Mini, eCritterType.Pigman, eCritterType.Ratman, eCritterType.CavemanSlash,
 	};
 
 	/// <summary>
@@ -22,7 +25,7 @@ public static partial class GameScene
 	static void BuildCritterPrefabs(CritterPoolScript pool)
 	{
 		pool.PrefabCaveman = Critter(eCritterType.Caveman, eCritterType.Caveman);
-		pool.PrefabCavemanSlash = Critter(eCritterType.Caveman, eCritterType.CavemanSlash);
+		pool.PrefabCavemanSlash = Critter(eCritterType.Caveman, eCritterType.CavemanSlash, typeof(SlashSettings));
 		Child(pool.PrefabCavemanSlash, "Swipe").AddComponent<Swipe>().Targets = Bit("Slashable");
 		pool.PrefabCavemanThrow = Critter(eCritterType.Caveman, eCritterType.CavemanThrow, typeof(ThrowSettings));
 		pool.PrefabCavemanThrowBrown = Critter(eCritterType.Caveman, eCritterType.CavemanPirate, typeof(ThrowSettings));

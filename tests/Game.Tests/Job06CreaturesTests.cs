@@ -74,6 +74,30 @@ public class Job06CreaturesTests
 		}
 	}
 
+	/// <summary>
+	/// A caveman that slashes, woken by the hero walking up to its room's centre, sees him, comes at
+	/// him and swipes: the swipe finds him (the overlap around it) and hurts him, and he shows the
+	/// take-damage state.
+	/// </summary>
+	[Fact]
+	public void ASlashingCavemansSwipeHurtsTheHero()
+	{
+		Random.InitState(2);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
+				.First(s => s.GetComponentsInChildren<CritterStats>(true).Any(c => c.CritterVariantType == eCritterType.CavemanSlash));
+			Brain critter = spawner.GetComponentInChildren<Brain>(true);
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			int health = run.Main.PlayerScript.Stats.Health;
+			hero.Move(spawner.transform.position + new Vector3(6f, 0f, 0f) - hero.transform.position);
+			Assert.True(run.RunUntil(() => critter.State is BSSlash, 60));
+			Assert.True(run.RunUntil(() => run.Top == "tk_dmg", 120));
+			Assert.True(run.Main.PlayerScript.Stats.Health < health);
+		}
+	}
+
 	/// <summary>A path between the island's two farthest rooms runs through the edges its nav nodes share.</summary>
 	[Fact]
 	public void APathIsFoundAcrossTheIslandsNavNodes()
