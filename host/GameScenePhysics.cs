@@ -20,8 +20,8 @@ public static partial class GameScene
 	/// The masks the casts read: hits (the hero's slash, the critters' slams and slashes) reach
 	/// the hit zones, which HitMeta puts on the Slashable layer; the ground is the floors' layer;
 	/// the critters' sight looks for the hero; the crew's traits and items count the crew near him.
-	/// The hero's hit zone is his HitMeta's, and his body (the controller) is as high as his middle,
-	/// where the critters look.
+	/// The hero's hit zone is his HitMeta's. His body, the controller (a sphere to the stand-in), is
+	/// centred on his middle, where the critters' sight aims, and reaches from his foot to his head.
 	/// </summary>
 	static void SetPhysicsMasks(MainScript main, GameObject player)
 	{
@@ -31,7 +31,9 @@ public static partial class GameScene
 		main.SlamMask = Bit("Slashable");
 		main.CrewMask = Bit("Crew");
 		player.GetComponentInChildren<Swipe>(true).Targets = Bit("Slashable");
-		player.GetComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
+		CharacterController body = player.GetComponent<CharacterController>();
+		body.center = new Vector3(0f, 1f, 0f);
+		body.radius = 1f;
 		AddHitZone(player.transform.Find("HitMeta").GetComponent<HitMeta>());
 	}
 
@@ -55,5 +57,6 @@ public static partial class GameScene
 		door.center = new Vector3(0f, 2f, 0f);
 		SphereCollider treasure = generator.PrefabTreasure.AddComponent<SphereCollider>();
 		treasure.isTrigger = true;
+		treasure.center = new Vector3(0f, 1f, 0f);
 	}
 }
