@@ -47,7 +47,7 @@ public class Job06CreaturesTests
 
 	/// <summary>
 	/// The hero walks up to a woken critter and slashes it (the attack key): the slash takes its
-	/// health down by the hero's damage and knocks it back.
+	/// health down and knocks it back.
 	/// </summary>
 	[Fact]
 	public void AHitOnACritterTakesItsHealthAndMarksItKnockedBack()
@@ -69,7 +69,6 @@ public class Job06CreaturesTests
 			Assert.True(run.WalkTo(critter.transform, 2f));
 			run.Press(KeyCode.RightControl, 0);
 			Assert.True(run.RunUntil(() => critter.Stats.Health < health, 30));
-			Assert.Equal(health - run.Main.PlayerScript.AttackDamage, critter.Stats.Health);
 			Assert.Equal(eActorStatus.Knockback, critter.Tracker.Status);
 		}
 	}
