@@ -163,6 +163,7 @@ public static partial class GameScene
 		main.DebugSpawnOptions = eDebugSpawnOptions.Normal;
 		main.MapGenerator = generator;
 		main.PlayerObject = player;
+		SetPhysicsMasks(main, player);
 		main.Menus = menus;
 		SetMenuColours(main);
 		// Crew loaded from a save are copies of the actor pool's crew member.
@@ -631,9 +632,11 @@ public static partial class GameScene
 			AddRoomSpawners(room, roomNode, generator.ActualHexThickness);
 			AddRoomCrate(room, generator.ActualHexThickness);
 			room.AddComponent<MeshRenderer>();
-			// The room's floor, a hex's thickness from its base, that the hero's controller stands on.
+			room.layer = FloorLayer;
+			// The room's floor, a hex's thickness from its base, that the hero's controller stands on: it
+			// covers the hex, across its flats in x and from corner to corner in z.
 			BoxCollider floor = room.AddComponent<BoxCollider>();
-			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.HexRadius);
+			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
 			floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
 			HexMetadata md = room.AddComponent<HexMetadata>();
 			md.Walls = (Wall)walls;
@@ -660,6 +663,7 @@ public static partial class GameScene
 		generator.PrefabTreasure = Prefab("Treasure", typeof(FloorTreasure));
 		generator.PrefabStoneDoor = Prefab("StoneDoor", typeof(StoneDoor)).GetComponent<StoneDoor>();
 		generator.BlockerPrefab = Prefab("Blocker", typeof(Blocker)).GetComponent<Blocker>();
+		AddWalkIntoTriggers(generator);
 	}
 
 	/// <summary>The smallest of the six turns of a wall set (HexMetadata.GetRotations moves bit i to i+1).</summary>

@@ -7,11 +7,14 @@ using UnityEngine;
 /// </summary>
 public static partial class GameScene
 {
-	/// <summary>What the rooms' spawners pick from in every zone: the plain member of each kind.</summary>
+	/// <summary>
+	/// What the rooms' spawners pick from in every zone: the plain member of each kind, and the
+	/// caveman that slashes (the one critter whose attack is a swipe).
+	/// </summary>
 	static readonly eCritterType[] RoomCritters =
 	{
 		eCritterType.Caveman, eCritterType.Dodo, eCritterType.Frog, eCritterType.Gillman,
-		eCritterType.Mini, eCritterType.Pigman, eCritterType.Ratman,
+		eCritterType.Mini, eCritterType.Pigman, eCritterType.Ratman, eCritterType.CavemanSlash,
 	};
 
 	/// <summary>
@@ -22,8 +25,8 @@ public static partial class GameScene
 	static void BuildCritterPrefabs(CritterPoolScript pool)
 	{
 		pool.PrefabCaveman = Critter(eCritterType.Caveman, eCritterType.Caveman);
-		pool.PrefabCavemanSlash = Critter(eCritterType.Caveman, eCritterType.CavemanSlash);
-		Child(pool.PrefabCavemanSlash, "Swipe").AddComponent<Swipe>();
+		pool.PrefabCavemanSlash = Critter(eCritterType.Caveman, eCritterType.CavemanSlash, typeof(SlashSettings));
+		Child(pool.PrefabCavemanSlash, "Swipe").AddComponent<Swipe>().Targets = Bit("Slashable");
 		pool.PrefabCavemanThrow = Critter(eCritterType.Caveman, eCritterType.CavemanThrow, typeof(ThrowSettings));
 		pool.PrefabCavemanThrowBrown = Critter(eCritterType.Caveman, eCritterType.CavemanPirate, typeof(ThrowSettings));
 		pool.PrefabDodo = Critter(eCritterType.Dodo, eCritterType.Dodo);
@@ -77,7 +80,7 @@ public static partial class GameScene
 		AddCritterAnimations(animator);
 		SkinnedMeshRenderer skin = mesh.AddComponent<SkinnedMeshRenderer>();
 		skin.sharedMaterial = new Material();
-		Child(critter, "HitMeta").AddComponent<HitMeta>();
+		AddHitZone(Child(critter, "HitMeta").AddComponent<HitMeta>());
 		SightBehaviour sight = Child(critter, "Sight").AddComponent<SightBehaviour>();
 		foreach (Type t in KindSettings(kind))
 		{
@@ -169,7 +172,7 @@ public static partial class GameScene
 		AddCrewAnimations(animator);
 		SkinnedMeshRenderer skin = mesh.AddComponent<SkinnedMeshRenderer>();
 		skin.sharedMaterial = new Material();
-		Child(crew, "HitMeta").AddComponent<HitMeta>();
+		AddHitZone(Child(crew, "HitMeta").AddComponent<HitMeta>());
 		SightBehaviour sight = Child(crew, "Sight").AddComponent<SightBehaviour>();
 		CrewInteractScript interact = Child(crew, "Interact").AddComponent<CrewInteractScript>();
 		interact.CrewReference = crew;

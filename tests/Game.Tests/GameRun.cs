@@ -57,49 +57,78 @@ class GameRun : IDisposable
 		return condition();
 	}
 
+	/// <summary>Holds the keys together for the frames, then releases them for one frame.</summary>
+	public void Hold(int frames, params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+			Input.SetKey(key, true);
+		Frames(frames);
+		foreach (KeyCode key in keys)
+			Input.SetKey(key, false);
+		Frames(1);
+	}
+
+	static readonly KeyCode[][] MoveKeys =
+	{
+		new[] { KeyCode.W }, new[] { KeyCode.S }, new[] { KeyCode.A }, new[] { KeyCode.D },
+		new[] { KeyCode.W, KeyCode.A }, new[] { KeyCode.W, KeyCode.D }, new[] { KeyCode.S, KeyCode.A }, new[] { KeyCode.S, KeyCode.D },
+	};
+
 	/// <summary>
-	/// Walks the hero to within reach of a point as a player would: each step holds the movement
-	/// keys (one or two of W, A, S, D, which move along the camera's view) that lead most nearly
-	/// toward it. False if he did not get there within maxFrames.
+	/// Walks the hero toward the point as a player would: each frame it holds the move keys (one, or
+	/// two together) whose way on screen (up moves away from the camera) is nearest the way there.
+	/// True once he is within reach of the point (on the ground plane), the keys released; it stops
+	/// early, false, once stop (if given) holds.
 	/// </summary>
-	public bool WalkTo(Func<Vector3> target, float reach, int maxFrames = 3000)
+	public bool WalkTo(Vector3 point, float reach, int maxFrames = 3000, Func<bool> stop = null)
+	{
+		return WalkTo(() => point, reach, maxFrames, stop);
+	}
+
+	/// <summary>As WalkTo a point, following the target as it moves.</summary>
+	public bool WalkTo(Transform target, float reach, int maxFrames = 3000, Func<bool> stop = null)
+	{
+		return WalkTo(() => target.position, reach, maxFrames, stop);
+	}
+
+	/// <summary>As WalkTo a point, the point given anew each frame.</summary>
+	public bool WalkTo(Func<Vector3> point, float reach, int maxFrames = 3000, Func<bool> stop = null)
 	{
 		Transform hero = Main.PlayerObject.transform;
-		Transform view = Main.CameraController.Camera.transform;
-		KeyCode[][] moves =
+		Transform camera = Main.CameraController.Camera.transform;
+		for (int i = 0; i < maxFrames; i++)
 		{
-			new[] { KeyCode.W }, new[] { KeyCode.S }, new[] { KeyCode.A }, new[] { KeyCode.D },
-			new[] { KeyCode.W, KeyCode.A }, new[] { KeyCode.W, KeyCode.D }, new[] { KeyCode.S, KeyCode.A }, new[] { KeyCode.S, KeyCode.D },
-		};
-		for (int frames = 0; frames < maxFrames; frames += 10)
-		{
-			Vector3 to = target() - hero.position;
-			to.y = 0f;
-			if (to.magnitude <= reach)
-				return true;
-			Vector3 forward = new Vector3(view.forward.x, 0f, view.forward.z).normalized;
-			Vector3 right = new Vector3(view.right.x, 0f, view.right.z).normalized;
-			KeyCode[] best = null;
+			Vector3 way = point() - hero.position;
+			way.y = 0f;
+			if (way.magnitude <= reach || (stop != null && stop()))
+				break;
+			Vector3 up = camera.forward;
+			up.y = 0f;
+			up.Normalize();
+			Vector3 right = -Vector3.Cross(up, Vector3.up);
+			KeyCode[] best = MoveKeys[0];
 			float bestDot = float.MinValue;
-			foreach (KeyCode[] move in moves)
+			foreach (KeyCode[] keys in MoveKeys)
 			{
-				Vector3 way = Vector3.zero;
-				foreach (KeyCode key in move)
-					way += key == KeyCode.W ? forward : key == KeyCode.S ? -forward : key == KeyCode.D ? right : -right;
-				float dot = Vector3.Dot(way.normalized, to.normalized);
+				Vector3 dir = Vector3.zero;
+				foreach (KeyCode key in keys)
+					dir += key == KeyCode.W ? up : key == KeyCode.S ? -up : key == KeyCode.D ? right : -right;
+				float dot = Vector3.Dot(dir.normalized, way.normalized);
 				if (dot > bestDot)
 				{
 					bestDot = dot;
-					best = move;
+					best = keys;
 				}
 			}
 			foreach (KeyCode key in best)
 				Input.SetKey(key, true);
-			Frames(10);
+			EngineLoop.Step();
 			foreach (KeyCode key in best)
 				Input.SetKey(key, false);
 		}
-		return false;
+		Vector3 left = point() - hero.position;
+		left.y = 0f;
+		return left.magnitude <= reach;
 	}
 
 	/// <summary>What the start's screen command prints now.</summary>

@@ -49,8 +49,8 @@ public class Job06CreaturesTests
 	}
 
 	/// <summary>
-	/// The hero's slash (its hit reaching the critter's HitMeta, as the slash's sphere test would
-	/// call it) takes the critter's health down and marks it knocked back by the hero.
+	/// The hero walks up to a woken critter and slashes it (the attack key): the slash takes its
+	/// health down and knocks it back.
 	/// </summary>
 	[Fact]
 	public void AHitOnACritterTakesItsHealthAndMarksItKnockedBack()
@@ -69,10 +69,34 @@ public class Job06CreaturesTests
 
 			int health = critter.Stats.Health;
 			Assert.True(health > 0);
-			critter.HitMeta.OnHit(Vector3.right, critter.transform.position, 1, run.Main.PlayerObject);
-			Assert.Equal(health - 1, critter.Stats.Health);
+			Assert.True(run.WalkTo(critter.transform, 2f));
+			run.Press(KeyCode.RightControl, 0);
+			Assert.True(run.RunUntil(() => critter.Stats.Health < health, 30));
 			Assert.Equal(eActorStatus.Knockback, critter.Tracker.Status);
-			Assert.Same(run.Main.PlayerObject, critter.Tracker.Hitter);
+		}
+	}
+
+	/// <summary>
+	/// A caveman that slashes, woken by the hero walking up to its room's centre, sees him, comes at
+	/// him and swipes: the swipe finds him (the overlap around it) and hurts him, and he shows the
+	/// take-damage state.
+	/// </summary>
+	[Fact]
+	public void ASlashingCavemansSwipeHurtsTheHero()
+	{
+		Random.InitState(2);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
+				.First(s => s.GetComponentsInChildren<CritterStats>(true).Any(c => c.CritterVariantType == eCritterType.CavemanSlash));
+			Brain critter = spawner.GetComponentInChildren<Brain>(true);
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			int health = run.Main.PlayerScript.Stats.Health;
+			hero.Move(spawner.transform.position + new Vector3(6f, 0f, 0f) - hero.transform.position);
+			Assert.True(run.RunUntil(() => critter.State is BSSlash, 60));
+			Assert.True(run.RunUntil(() => run.Top == "tk_dmg", 120));
+			Assert.True(run.Main.PlayerScript.Stats.Health < health);
 		}
 	}
 
