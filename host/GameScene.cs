@@ -47,7 +47,9 @@ public static partial class GameScene
 		Child(root, "DebugClosestTabletLabel").AddComponent<DebugClosestTabletLabel>();
 		Child(root, "LocationMonitor").AddComponent<LocationMonitor>();
 		NavManager nav = Child(root, "NavManager").AddComponent<NavManager>();
-		BuildPool(Child(root, "Pool").AddComponent<PoolScript>());
+		PoolScript pool = Child(root, "Pool").AddComponent<PoolScript>();
+		BuildPool(pool);
+		AddPoolBombs(pool);
 		BuildCritterPrefabs(Child(root, "CritterPool").AddComponent<CritterPoolScript>());
 
 		GameObject actorPoolObj = Child(root, "ActorPool");
@@ -61,6 +63,7 @@ public static partial class GameScene
 		generator.NavManager = nav;
 		BuildGeneratorPrefabs(generator);
 		AddTabletParts(generator.PrefabTablet);
+		AddRoomParts(generator);
 		BuildBossIslands(generator);
 		BuildTutorialIsland(generator);
 		// The tutorial's assistant is the crew member its spawner makes.
@@ -207,6 +210,10 @@ public static partial class GameScene
 	static GameObject BuildBoatPrefab()
 	{
 		GameObject boat = Prefab("Boat", typeof(DockScript));
+		AudioSource ambient = boat.AddComponent<AudioSource>();
+		ambient.clip = SilentClip("Boat.Ambient");
+		ambient.loop = true;
+		boat.GetComponent<DockScript>().Ambient = ambient;
 		BoxCollider deck = boat.AddComponent<BoxCollider>();
 		deck.size = new Vector3(10f, 1f, 10f);
 		deck.center = new Vector3(0f, -0.5f, 0f);
@@ -276,6 +283,7 @@ public static partial class GameScene
 		// Crew voices read the length of their yawn clip.
 		sounds.CrewMale = new CrewSoundEffects { Yawn = new AdjustableSoundEffect { Clip = AudioClip.Create("yawn_male", 44100, 1, 44100, false) } };
 		sounds.CrewFemale = new CrewSoundEffects { Yawn = new AdjustableSoundEffect { Clip = AudioClip.Create("yawn_female", 44100, 1, 44100, false) } };
+		AddSoundClips(sounds);
 	}
 
 	static UIHUD BuildHUD(GameObject ui)
@@ -430,6 +438,7 @@ public static partial class GameScene
 		GameObject obj = Child(ui, "Settings");
 		ScreenSettings screen = obj.AddComponent<ScreenSettings>();
 		screen.SettingList = Rows(obj, SettingRows);
+		screen.Music = ScreenMusic(obj);
 		return screen;
 	}
 
@@ -571,6 +580,7 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "Credits");
 		ScreenCredits screen = obj.AddComponent<ScreenCredits>();
+		screen.Music = ScreenMusic(obj);
 		GameObject credit = Prefab("Credit");
 		dfLabel title = Child(credit, "Title").AddComponent<dfLabel>();
 		dfLabel name = Child(credit, "Name").AddComponent<dfLabel>();

@@ -75,7 +75,7 @@ public static partial class GameScene
 		Animator animator = mesh.AddComponent<Animator>();
 		SkinnedMeshRenderer skin = mesh.AddComponent<SkinnedMeshRenderer>();
 		skin.sharedMaterial = new Material();
-		Child(critter, "HitMeta").AddComponent<HitMeta>();
+		AddHitZone(Child(critter, "HitMeta").AddComponent<HitMeta>(), 1f);
 		SightBehaviour sight = Child(critter, "Sight").AddComponent<SightBehaviour>();
 		foreach (Type t in KindSettings(kind))
 		{

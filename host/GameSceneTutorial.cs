@@ -111,6 +111,7 @@ public static partial class GameScene
 		BoxCollider floor = room.AddComponent<BoxCollider>();
 		floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.HexRadius);
 		floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
+		AddFloorCover(room, generator);
 		HexMetadata md = room.AddComponent<HexMetadata>();
 		md.Axial = axial;
 		md.Terrain = eTerrain.Land;

@@ -8,8 +8,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The renderer's stand-in for the start's screen command: prints, as text, what the game has set
 /// for the screen to show. It reads the visible DFGUI labels (marking with &gt; those in the focus
-/// colour MainScript sets), the HUD's bars, and the hero's position with the scene objects nearest
-/// to him. It draws and computes nothing of its own.
+/// colour MainScript sets), the HUD's bars, the clips playing, and the hero's position with the scene
+/// objects nearest to him. It draws and computes nothing of its own.
 /// </summary>
 public static class ScreenPrint
 {
@@ -37,6 +37,13 @@ public static class ScreenPrint
 			{
 				Console.WriteLine("  " + bar.name + ": " + F(bar.Percentage01 * 100f) + "% pips " + bar.Pips);
 			}
+		}
+
+		// What is heard: the clips of the sources playing.
+		string heard = string.Join(", ", Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name));
+		if (heard.Length > 0)
+		{
+			Console.WriteLine("  sound: " + heard);
 		}
 
 		PlayerScript hero = main != null ? main.PlayerScript : null;

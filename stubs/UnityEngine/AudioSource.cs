@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.AudioSource: nothing is heard; it keeps its settings and follows the playback
-// position of its clip on the unscaled clock, so isPlaying ends when a clip that does not loop has run out.
+// position of its clip on the unscaled clock, so isPlaying ends when a clip that does not loop has run out. As in
+// Unity, a source set to play on awake (the default) plays its clip when it becomes enabled and active.
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -12,6 +13,7 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public float spatialBlend;
+		public bool playOnAwake = true;
 
 		private bool _playing;
 		private bool _paused;
@@ -52,6 +54,12 @@ namespace UnityEngine
 				_startPosition = value;
 				_startTime = Time.unscaledTime;
 			}
+		}
+
+		internal override void OnEnabledInScene()
+		{
+			if (playOnAwake)
+				Play();
 		}
 
 		public void Play()

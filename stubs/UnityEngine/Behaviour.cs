@@ -16,6 +16,9 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Sent by the engine when this component, not a MonoBehaviour, becomes enabled and active in the hierarchy.</summary>
+		internal virtual void OnEnabledInScene() { }
+
 		public bool isActiveAndEnabled
 		{
 			get { return m_Enabled && !m_Destroyed && (object)m_GameObject != null && m_GameObject.activeInHierarchy; }

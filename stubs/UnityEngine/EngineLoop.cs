@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's loop: keeps the live objects and runs one frame per Step() in Unity's order
 // (Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, destroys). Awake and
-// OnEnable/OnDisable run at once, as in Unity, when a component or object becomes active or enabled.
+// OnEnable/OnDisable run at once, as in Unity, when a component or object becomes active or enabled (a Behaviour that
+// is not a MonoBehaviour, such as AudioSource, is told through OnEnabledInScene).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -186,6 +187,7 @@ namespace UnityEngine
 		static void Activate(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
+			if ((object)mb == null && c is Behaviour && ((Behaviour)c).m_Enabled) ((Behaviour)c).OnEnabledInScene();
 			if ((object)mb == null || mb.m_Destroyed) return;
 			Messages m = GetMessages(mb.GetType());
 			if (!mb.m_Awoken)
@@ -242,6 +244,7 @@ namespace UnityEngine
 		internal static void EnabledChanged(Behaviour b)
 		{
 			MonoBehaviour mb = b as MonoBehaviour;
+			if ((object)mb == null && b.m_Enabled && (object)b.m_GameObject != null && b.m_GameObject.activeInHierarchy) b.OnEnabledInScene();
 			if ((object)mb == null || mb.m_Destroyed || (object)mb.m_GameObject == null || !mb.m_GameObject.activeInHierarchy) return;
 			if (!mb.m_Awoken)
 			{

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,93 @@ public class Job05PlayTests
 			run.Press(KeyCode.RightControl, 0);
 			Assert.Equal("slash", actions.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 300));
+		}
+	}
+
+	/// <summary>
+	/// On the first island the hero walks into the room's key (the CharacterController's move
+	/// raising its trigger) and picks it up; at the door it opens, the interact key plays the
+	/// open-door scene (walk up, turn, the key in the lock) and the door opens.
+	/// </summary>
+	[Fact]
+	public void AKeyPickedUpInARoomOpensTheDoorItGuards()
+	{
+		Random.InitState(1);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			StateMachine actions = run.Main.PlayState.PlayerAction;
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			KeyScript key = Object.FindObjectOfType<KeyScript>();
+			StoneDoor door = Object.FindObjectOfType<StoneDoor>();
+			Assert.Contains(key, run.Main.Island.MapCache.TempKeyList);
+
+			hero.Move(key.transform.position - hero.transform.position);
+			run.Frames(2);
+			Assert.True(run.Main.PlayerScript.HasKey);
+			Assert.True(key == null);
+
+			hero.Move(door.transform.position + door.transform.forward * 2f - hero.transform.position);
+			run.Frames(2);
+			run.Press(KeyCode.E, 0);
+			Assert.Equal(StateOpenDoor.Id, actions.Current.IdForCompare);
+			Assert.True(run.RunUntil(() => door.IsOpen, 600));
+			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 300));
+		}
+	}
+
+	/// <summary>
+	/// At a healing tree in a room the interact key has the hero shake it (StateUseTree's scene):
+	/// it drops its fruit, which heals the hurt hero standing by it, is spent, and control comes back.
+	/// </summary>
+	[Fact]
+	public void AHealingTreeIsShakenWithTheInteractKeyAndDropsItsFruit()
+	{
+		Random.InitState(1);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			StateMachine actions = run.Main.PlayState.PlayerAction;
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			HealingTree tree = Object.FindObjectsOfType<HealingTree>()
+				.OrderBy(t => (t.transform.position - hero.transform.position).magnitude).First();
+			Assert.Contains(tree, run.Main.Island.MapCache.TempTreeList);
+
+			CrewStats stats = run.Main.PlayerScript.Stats;
+			stats.Health = stats.Health / 2;
+			int hurt = stats.Health;
+			hero.Move(tree.transform.position + new Vector3(2.5f, 0f, 0f) - hero.transform.position);
+			run.Frames(2);
+			run.Press(KeyCode.E, 0);
+			Assert.Equal(StateUseTree.Id, actions.Current.IdForCompare);
+			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 600));
+			Assert.False(tree.IsActive);
+			Assert.True(run.RunUntil(() => stats.Health > hurt, 300));
+		}
+	}
+
+	/// <summary>
+	/// A Bomb item in the hero's first slot (as a found item fills it) is used with the d-pad's
+	/// left: a bomb from the pool lands at his feet with its fuse burning, and goes off where it
+	/// lies once the item's delay has run.
+	/// </summary>
+	[Fact]
+	public void TheBombItemDropsABombThatGoesOffAfterItsFuse()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			Transform hero = run.Main.PlayerObject.transform;
+			run.Main.PlayerScript.ItemSlotList[0].Fill(eItemType.Bomb);
+			run.Press(KeyCode.LeftArrow, 0);
+			Bomb bomb = run.Main.Pool.BombBuffer.Items.Single(b => b.activeInHierarchy).GetComponent<Bomb>();
+			Vector3 dropped = bomb.transform.position;
+			Assert.InRange((dropped - hero.position).magnitude, 0.1f, 1f);
+			Assert.True(bomb.Audio.isPlaying);
+
+			Assert.True(run.RunUntil(() => bomb.transform.position == ActorController.ResetPosition, (int)(run.Main.ItemSettings.BombDelaySecs * 60) + 30));
+			Assert.Contains(run.Main.Pool.ExplosionBuffer.Items, e => e.transform.position == dropped);
+			Assert.False(bomb.Audio.isPlaying);
 		}
 	}
 }

@@ -27,7 +27,7 @@ public class Job06CreaturesTests
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
-				.First(s => s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
+				.First(s => s.Trigger != null && s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
 					.Any(c => c.CritterType == eCritterType.Caveman));
 			Brain critter = spawner.GetComponentInChildren<Brain>(true);
 			Assert.False(critter.gameObject.activeSelf);
@@ -57,7 +57,7 @@ public class Job06CreaturesTests
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
-				.First(s => s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
+				.First(s => s.Trigger != null && s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
 					.Any(c => c.CritterType == eCritterType.Caveman || c.CritterType == eCritterType.Pigman));
 			Brain critter = spawner.GetComponentInChildren<Brain>(true);
 			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();

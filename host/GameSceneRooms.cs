@@ -1,0 +1,186 @@
+using UnityEngine;
+
+/// <summary>
+/// The rooms' part of the scene: what the room pieces hold besides their spawners and crates (a
+/// healing tree, a balance ledge, a room light, prop spawners and a critter spawner with no
+/// trigger), the floor parts that cover a room's hex, the key and the stone door the generator
+/// places, and the pool's bombs and blasts. Art is blank.
+/// </summary>
+public static partial class GameScene
+{
+	/// <summary>The key, the door, and what every room piece of the generator's pool holds.</summary>
+	static void AddRoomParts(MapGenerator generator)
+	{
+		BuildKeyPrefab(generator.PrefabKey);
+		BuildStoneDoorPrefab(generator.PrefabStoneDoor.gameObject);
+		GameObject prop = BuildPropPrefab();
+		foreach (HexMetadata room in generator.Zones[0].HexPool)
+		{
+			AddRoomContents(room.gameObject, generator, prop);
+		}
+	}
+
+	/// <summary>The key lying in a room: its reach, which the hero walks into to pick it up, and its mesh.</summary>
+	static void BuildKeyPrefab(GameObject key)
+	{
+		SphereCollider reach = key.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 1f;
+		Child(key, "Mesh").AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		key.AddComponent<KeyScript>();
+	}
+
+	/// <summary>
+	/// The stone door between two rooms: the volume on both sides of it where the hero can use it
+	/// (wide enough to hold the spot StateOpenDoor walks him to), its animated mesh and the two
+	/// spots the key is set in, in front and behind.
+	/// </summary>
+	static void BuildStoneDoorPrefab(GameObject door)
+	{
+		BoxCollider reach = door.AddComponent<BoxCollider>();
+		reach.isTrigger = true;
+		reach.size = new Vector3(8f, 4f, 10f);
+		reach.center = new Vector3(0f, 2f, 0f);
+		GameObject mesh = Child(door, "Mesh");
+		mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		mesh.AddComponent<Animator>();
+		StoneDoor stoneDoor = door.GetComponent<StoneDoor>();
+		stoneDoor.KeyAttachLocator = Child(door, "KeyAttachLocator");
+		stoneDoor.KeyAttachLocator.transform.localPosition = new Vector3(0f, 1.5f, 0.5f);
+		stoneDoor.KeyAttachLocatorBack = Child(door, "KeyAttachLocatorBack");
+		stoneDoor.KeyAttachLocatorBack.transform.localPosition = new Vector3(0f, 1.5f, -0.5f);
+	}
+
+	/// <summary>A blank prop (a rock, a plant) that the prop spawners put in a room.</summary>
+	static GameObject BuildPropPrefab()
+	{
+		GameObject prop = Prefab("Prop");
+		prop.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		return prop;
+	}
+
+	/// <summary>
+	/// What a room piece holds on its floor, apart from the spots, spawners and crate of
+	/// BuildGeneratorPrefabs: a healing tree, a ledge to balance on, a light for the night, a prop
+	/// spawner of each kind and a critter spawner that no trigger wakes (it spawns when the island
+	/// is made and again by day). Each stands away from the others and from the room's centre.
+	/// </summary>
+	static void AddRoomContents(GameObject room, MapGenerator generator, GameObject prop)
+	{
+		float floor = generator.ActualHexThickness;
+		AddFloorCover(room, generator);
+		AddHealingTree(room, new Vector3(-20f, floor, 15f));
+		AddBalance(room, new Vector3(24f, floor, 20f));
+		AddRoomLight(room, new Vector3(0f, floor + 4f, 20f));
+
+		GameObject single = Child(room, "PropSpawner");
+		single.transform.localPosition = new Vector3(-24f, floor, -20f);
+		SpawnerZoneProp propSpawner = single.AddComponent<SpawnerZoneProp>();
+		propSpawner.Jungle = propSpawner.Swamp = propSpawner.Desert = propSpawner.Snow = propSpawner.Atlantis = prop;
+
+		GameObject multi = Child(room, "PropSpawnerMulti");
+		multi.transform.localPosition = new Vector3(24f, floor, -20f);
+		SpawnerZonePropMulti multiSpawner = multi.AddComponent<SpawnerZonePropMulti>();
+		multiSpawner.Jungle = multiSpawner.Swamp = multiSpawner.Desert = multiSpawner.Snow = multiSpawner.Atlantis = new[] { prop };
+
+		GameObject critters = Child(room, "CritterSpawnerFree");
+		critters.transform.localPosition = new Vector3(15f, floor, -5f);
+		critters.AddComponent<MeshRenderer>();
+		SpawnerZoneCritter spawner = critters.AddComponent<SpawnerZoneCritter>();
+		spawner.Trigger = Missing<SpawnTrigger>();
+		spawner.NavNode = room.GetComponentInChildren<NavNode>(true);
+		spawner.Jungle = new SpawnListEntry { SpawnList = RoomCritters };
+		spawner.Swamp = new SpawnListEntry { SpawnList = RoomCritters };
+		spawner.Desert = new SpawnListEntry { SpawnList = RoomCritters };
+		spawner.Snow = new SpawnListEntry { SpawnList = RoomCritters };
+		spawner.Atlantis = new SpawnListEntry { SpawnList = RoomCritters };
+	}
+
+	/// <summary>
+	/// The floor parts that, with the room's own square floor, cover its hex: the square spans the
+	/// hex's flats, and two boxes turned 60 and 120 degrees, each as wide as the flats and as deep
+	/// as one side, reach its corners, so that no gap opens between neighbouring rooms.
+	/// </summary>
+	static void AddFloorCover(GameObject room, MapGenerator generator)
+	{
+		for (int turn = 60; turn <= 120; turn += 60)
+		{
+			GameObject part = Child(room, "Floor" + turn);
+			part.transform.localRotation = Quaternion.AngleAxis(turn, Vector3.up);
+			BoxCollider floor = part.AddComponent<BoxCollider>();
+			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, generator.GenerationSettings.HexSize);
+			floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
+		}
+	}
+
+	/// <summary>A healing tree: its reach (where the hero can shake it), the circle he stands on to shake it, and the part that sways.</summary>
+	static void AddHealingTree(GameObject room, Vector3 at)
+	{
+		GameObject obj = Child(room, "HealingTree");
+		obj.transform.localPosition = at;
+		SphereCollider reach = obj.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 3f;
+		obj.AddComponent<ApproachRadius>().Radius = 1.5f;
+		HealingTree tree = obj.AddComponent<HealingTree>();
+		tree.MeshData = Child(obj, "Mesh");
+		tree.MeshData.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+	}
+
+	/// <summary>A narrow ledge, its volume long along its forward, the way the balance state reads along it.</summary>
+	static void AddBalance(GameObject room, Vector3 at)
+	{
+		GameObject obj = Child(room, "Balance");
+		obj.transform.localPosition = at;
+		BoxCollider ledge = obj.AddComponent<BoxCollider>();
+		ledge.isTrigger = true;
+		ledge.size = new Vector3(1f, 2f, 8f);
+		ledge.center = new Vector3(0f, 1f, 0f);
+		Child(obj, "Mesh").AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		obj.AddComponent<TriggerBalance>();
+	}
+
+	/// <summary>A room's light for the night (DayNightChanger finds every RoomLight once the island is made).</summary>
+	static void AddRoomLight(GameObject room, Vector3 at)
+	{
+		GameObject obj = Child(room, "RoomLight");
+		obj.transform.localPosition = at;
+		obj.AddComponent<Light>();
+		obj.AddComponent<RoomLight>();
+	}
+
+	/// <summary>The pool's bombs (the Bomb item, the egg a dodo lays) and the blasts they set off.</summary>
+	static void AddPoolBombs(PoolScript pool)
+	{
+		pool.BombBuffer = new RingBuffer { Size = 4, Prefab = BombPrefab("Bomb") };
+		pool.EggBuffer = new RingBuffer { Size = 4, Prefab = BombPrefab("Egg") };
+		pool.ExplosionBuffer = new RingBuffer { Size = 8, Prefab = Prefab("Explosion", typeof(Explosion)) };
+	}
+
+	/// <summary>A bomb: its mesh (which shakes), the hit zone that sets it off, its fuse sound and its sparks.</summary>
+	static GameObject BombPrefab(string name)
+	{
+		GameObject obj = Prefab(name);
+		GameObject mesh = Child(obj, "Mesh");
+		mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		GameObject hitMeta = Child(obj, "HitMeta");
+		hitMeta.AddComponent<SphereCollider>();
+		AddHitZone(hitMeta.AddComponent<HitMeta>(), 0.5f);
+		Bomb bomb = obj.AddComponent<Bomb>();
+		bomb.ThingToShake = mesh;
+		bomb.Audio = obj.AddComponent<AudioSource>();
+		bomb.Audio.playOnAwake = false;
+		bomb.Audio.loop = true;
+		bomb.Audio.clip = SilentClip(name.ToLowerInvariant() + "_fuse");
+		bomb.ParticleSystem = Child(obj, "Sparks").AddComponent<ParticleSystem>();
+		return obj;
+	}
+
+	/// <summary>The sphere that hits test against (HitMeta.HitZones: a charge's contact, a blast's reach), on the hit part itself.</summary>
+	static void AddHitZone(HitMeta meta, float radius)
+	{
+		HitSphere zone = meta.gameObject.AddComponent<HitSphere>();
+		zone.Radius = radius;
+		meta.HitZones = new[] { zone };
+	}
+}
