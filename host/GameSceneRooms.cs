@@ -140,12 +140,12 @@ public static partial class GameScene
 		obj.AddComponent<TriggerBalance>();
 	}
 
-	/// <summary>A room's light for the night (DayNightChanger finds every RoomLight once the island is made).</summary>
+	/// <summary>A room's light for the night, dark by day (DayNightChanger finds every RoomLight once the island is made).</summary>
 	static void AddRoomLight(GameObject room, Vector3 at)
 	{
 		GameObject obj = Child(room, "RoomLight");
 		obj.transform.localPosition = at;
-		obj.AddComponent<Light>();
+		obj.AddComponent<Light>().intensity = 0f;
 		obj.AddComponent<RoomLight>();
 	}
 

@@ -46,6 +46,24 @@ public class Job04GenerateTests
 			toShip.y = 0f;
 			Assert.InRange(toShip.magnitude, generator.HexRadius, generator.HexRadius * 2f);
 			Assert.Equal(island.PlayerSpawnPosition, island.Ship.PosPlayerSpawn.transform.position);
+
+			// The rooms' prop spawners have put their props in.
+			Assert.Empty(Object.FindObjectsOfType<SpawnerZoneProp>());
+			Assert.Empty(Object.FindObjectsOfType<SpawnerZonePropMulti>());
+			Assert.Contains(Object.FindObjectsOfType<MeshRenderer>(), r => r.name.StartsWith("Prop") && r.transform.IsChildOf(rooms[generator.EmbarkPoint.LandAxial].transform));
+
+			// Each room's floor covers its hex out to its corners: the hero stepping down there lands on it.
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			foreach (GameObject room in rooms.Values)
+			{
+				for (int corner = 0; corner < 6; corner++)
+				{
+					Vector3 nearCorner = room.transform.position + Quaternion.AngleAxis(30 + 60 * corner, Vector3.up) * Vector3.right * (generator.GenerationSettings.HexSize - 1f);
+					hero.Move(nearCorner + Vector3.up * (generator.ActualHexThickness + 0.5f) - hero.transform.position);
+					hero.Move(Vector3.down);
+					Assert.Equal(room.transform.position.y + generator.ActualHexThickness, hero.transform.position.y, 3);
+				}
+			}
 		}
 	}
 

@@ -125,4 +125,33 @@ public class Job05PlayTests
 			Assert.False(bomb.Audio.isPlaying);
 		}
 	}
+
+	/// <summary>
+	/// Stepping onto a room's ledge puts the hero in the balance state; the stick pulled back against
+	/// the ledge's way takes him off it.
+	/// </summary>
+	[Fact]
+	public void SteppingOntoALedgeBalancesAndPullingBackStepsOff()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			StateMachine actions = run.Main.PlayState.PlayerAction;
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			TriggerBalance ledge = Object.FindObjectsOfType<TriggerBalance>()
+				.OrderBy(t => (t.transform.position - hero.transform.position).magnitude).First();
+			hero.Move(ledge.transform.position - hero.transform.position);
+			run.Frames(2);
+			Assert.Equal(StateBalance.Id, actions.Current.IdForCompare);
+
+			// The move key whose way on screen is most against the ledge's.
+			CameraControlScript camera = run.Main.CameraController;
+			var keys = new[] { (KeyCode.W, 0f, 1f), (KeyCode.S, 0f, -1f), (KeyCode.A, -1f, 0f), (KeyCode.D, 1f, 0f) };
+			KeyCode back = keys.OrderBy(k => Vector3.Dot(camera.AxisToWorldDir(k.Item2, k.Item3), ledge.transform.forward)).First().Item1;
+			Input.SetKey(back, true);
+			run.Frames(10);
+			Input.SetKey(back, false);
+			Assert.NotEqual(StateBalance.Id, actions.Current.IdForCompare);
+		}
+	}
 }

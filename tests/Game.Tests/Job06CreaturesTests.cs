@@ -73,6 +73,24 @@ public class Job06CreaturesTests
 		}
 	}
 
+	/// <summary>
+	/// A room's spawner that no trigger wakes puts its critter out, awake, once the island is made,
+	/// and counts toward the island's critter cap.
+	/// </summary>
+	[Fact]
+	public void ASpawnerWithNoTriggerPutsItsCritterOutOnTheIsland()
+	{
+		Random.InitState(6);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			SpawnerZoneCritter[] free = Object.FindObjectsOfType<SpawnerZoneCritter>().Where(s => s.Trigger == null).ToArray();
+			Assert.NotEmpty(free);
+			Assert.Equal(free.Length, run.Main.Island.DebugCritterDidSpawn + run.Main.Island.DebugCritterSpawnFailed);
+			Assert.True(run.RunUntil(() => free.Any(s => s.GetComponentInChildren<Brain>() != null), 300));
+		}
+	}
+
 	/// <summary>A path between the island's two farthest rooms runs through the edges its nav nodes share.</summary>
 	[Fact]
 	public void APathIsFoundAcrossTheIslandsNavNodes()

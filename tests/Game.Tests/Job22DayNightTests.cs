@@ -18,6 +18,9 @@ public class Job22DayNightTests
 			Assert.False(main.DayNight.IsNight);
 			float day = main.Sun.intensity;
 			Assert.True(day > 0f);
+			// The rooms' lights are out by day.
+			Light roomLight = main.DayNight.RoomLightList[0].GetComponent<Light>();
+			Assert.False(roomLight.enabled);
 
 			// The tutorial's keeper brings night forward this way; the night after it is a slow one.
 			clock.SlowNightSeconds = 1f;
@@ -28,12 +31,14 @@ public class Job22DayNightTests
 			Assert.Equal(StatePlay.Id, run.Top);
 			Assert.True(main.Sun.intensity < day);
 			Assert.True(main.Moon.intensity > 0f);
+			Assert.True(roomLight.enabled && roomLight.intensity > 0f);
 
 			// The slow night lasts SlowNightSeconds, then day breaks and the sun comes back.
 			Assert.True(run.RunUntil(() => !main.DayNight.IsNight, 70));
 			run.Frames(120);
 			Assert.True(main.Sun.intensity > day * 0.8f);
 			Assert.True(main.Moon.intensity < 0.05f);
+			Assert.True(roomLight.intensity < 0.5f);
 		}
 	}
 }
