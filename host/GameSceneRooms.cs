@@ -183,4 +183,40 @@ public static partial class GameScene
 		zone.Radius = radius;
 		meta.HitZones = new[] { zone };
 	}
+
+	/// <summary>
+	/// The tutorial's key door (its key is the one the guide hands over): between the room where the
+	/// hero wakes and the room by the dock, on the dock room's side.
+	/// </summary>
+	static void AddTutorialDoor(IslandDescription description)
+	{
+		description.SpawnDoor = true;
+		description.RoomDoor1 = new Vector2(0, 1);
+		description.RoomDoor2 = new Vector2(-1, 2);
+	}
+
+	/// <summary>
+	/// The tutorial's tip volumes: on the way out of the room where the hero wakes, toward the dock
+	/// room and its door, the bush tip (while he has no machete) and then the door tip (while the
+	/// door is locked and he has no key); in the dock room, a talk box with a tip each time he comes in.
+	/// </summary>
+	static void AddTutorialTips(MapGenerator generator, GameObject wakeRoom, GameObject dockRoom)
+	{
+		Vector3 toDock = HexDirection(4);
+		Vector3 floor = Vector3.up * generator.ActualHexThickness;
+		TipVolume(wakeRoom, "BushTip", toDock * (generator.HexRadius - 14f) + floor).AddComponent<TriggerMessageBox>().Condition = TriggerMessageBox.eCondition.NoMachete;
+		TipVolume(wakeRoom, "DoorTip", toDock * (generator.HexRadius - 8f) + floor).AddComponent<TriggerMessageBox>().Condition = TriggerMessageBox.eCondition.NoKeyDoorLocked;
+		TipVolume(dockRoom, "TalkTip", toDock * (generator.HexRadius * 0.5f) + floor).AddComponent<TriggerTalkBox>().Content = new[] { "TUTORIAL_TIP_1" };
+	}
+
+	static GameObject TipVolume(GameObject room, string name, Vector3 at)
+	{
+		GameObject obj = Child(room, name);
+		obj.transform.localPosition = at;
+		BoxCollider volume = obj.AddComponent<BoxCollider>();
+		volume.isTrigger = true;
+		volume.size = new Vector3(6f, 4f, 6f);
+		volume.center = new Vector3(0f, 2f, 0f);
+		return obj;
+	}
 }

@@ -18,7 +18,7 @@ public static partial class GameScene
 		// The island keeps the room nearest the ship free of items, so the tutorial's things are in
 		// the room beside it. Rooms sit where their axials put them (the neighbour at
 		// MapGenerator.NeighourOffsets[n] lies in world direction 60 * (n + 3) degrees).
-		TutorialRoom(generator, island, new Vector2(-1, 2), Vector3.zero);
+		GameObject dockRoom = TutorialRoom(generator, island, new Vector2(-1, 2), Vector3.zero);
 		GameObject room = TutorialRoom(generator, island, new Vector2(0, 1), HexDirection(1) * 2f * generator.HexRadius);
 		NavNode roomNode = room.GetComponentInChildren<NavNode>(true);
 
@@ -69,6 +69,7 @@ public static partial class GameScene
 			path.Nodes[i].transform.localPosition = new Vector3(-2f, generator.ActualHexThickness, 2f - 3f * i);
 		}
 
+		AddTutorialTips(generator, room, dockRoom);
 		generator.Zones[(int)eZone.Tutorial].HexPrefabBoss = island;
 	}
 
@@ -86,6 +87,7 @@ public static partial class GameScene
 				f.SetValue(description, new[] { "TUTORIAL_TIP_1" });
 			}
 		}
+		AddTutorialDoor(description);
 		return description;
 	}
 

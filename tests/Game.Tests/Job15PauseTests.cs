@@ -30,4 +30,41 @@ public class Job15PauseTests
 			Assert.False(run.Main.PreventPause);
 		}
 	}
+
+	/// <summary>
+	/// In the tutorial, the hero heading out of the room he wakes in walks into the bush tip (he has
+	/// no machete yet) and then the door tip (the door to the dock room is locked and he has no key),
+	/// each a message box once; in the dock room a talk box opens.
+	/// </summary>
+	[Fact]
+	public void TheTutorialsTipVolumesOpenTheirMessageAndTalkBoxes()
+	{
+		using (GameRun run = new GameRun(eStartUp.Full))
+		{
+			Assert.True(run.RunUntil(() => !run.Main.Menus.Splash.gameObject.activeSelf, 1200));
+			run.Press(KeyCode.Return, 30);
+			run.Press(KeyCode.Return, 0);
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 1800));
+			for (int i = 0; i < 20 && run.Main.PlayState.PlayerAction.Current.IdForCompare != StateFreeControl.Id; i++)
+				run.Press(KeyCode.Return, 30);
+			Assert.NotNull(Object.FindObjectOfType<StoneDoor>());
+
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			foreach (string tip in new[] { "BushTip", "DoorTip" })
+			{
+				TriggerMessageBox volume = System.Array.Find(Object.FindObjectsOfType<TriggerMessageBox>(), t => t.name == tip);
+				hero.Move(volume.transform.position - hero.transform.position);
+				run.Frames(2);
+				Assert.Equal(StateMessageBox.Id, run.Top);
+				Assert.Equal(Localisation.Get("TUTORIAL_TIP_1"), Object.FindObjectOfType<UIMessageBox>().Text.Text);
+				run.Press(KeyCode.Return, 30);
+				Assert.Equal(StatePlay.Id, run.Top);
+				Assert.True(volume == null);
+			}
+
+			hero.Move(Object.FindObjectOfType<TriggerTalkBox>().transform.position - hero.transform.position);
+			run.Frames(2);
+			Assert.Equal(StateTalkBox.Id, run.Top);
+		}
+	}
 }
