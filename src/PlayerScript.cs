@@ -1928,8 +1928,8 @@ public class PlayerScript : MonoBehaviour, IHitListener, ILineMember, IInvListen
                     bomb.Damage = _main.ItemSettings.BombDamage + Mathf.FloorToInt(U.LerpF(UnityEngine.Random.value, 0f, 1f, -1f, 1f) * _main.ItemSettings.BombDamageVariance);
                     MainScript.Main.BombDropShake();
                     bomb.TimeUntilExplode = MainScript.Main.ItemSettings.BombDelaySecs;
-                    bomb.Trigger();
                     bomb.transform.position = transform.position + transform.forward * 0.5f;
+                    bomb.Trigger();
                 } break;
             case eItemType.Bullet:
                 {

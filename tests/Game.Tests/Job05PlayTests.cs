@@ -119,6 +119,9 @@ public class Job05PlayTests
 			Vector3 dropped = bomb.transform.position;
 			Assert.InRange((dropped - hero.position).magnitude, 0.1f, 1f);
 			Assert.True(bomb.Audio.isPlaying);
+			// Its mesh shakes where it lies.
+			run.Frames(10);
+			Assert.InRange((bomb.ThingToShake.transform.position - dropped).magnitude, 0f, 0.2f);
 
 			Assert.True(run.RunUntil(() => bomb.transform.position == ActorController.ResetPosition, (int)(run.Main.ItemSettings.BombDelaySecs * 60) + 30));
 			Assert.Contains(run.Main.Pool.ExplosionBuffer.Items, e => e.transform.position == dropped);
