@@ -49,8 +49,10 @@ public static partial class GameScene
 		NavManager nav = Child(root, "NavManager").AddComponent<NavManager>();
 		PoolScript pool = Child(root, "Pool").AddComponent<PoolScript>();
 		BuildPool(pool);
-		AddPoolBombs(pool);
-		BuildCritterPrefabs(Child(root, "CritterPool").AddComponent<CritterPoolScript>());
+		AddPoolPrefabs(pool);
+		CritterPoolScript critterPool = Child(root, "CritterPool").AddComponent<CritterPoolScript>();
+		BuildCritterPrefabs(critterPool);
+		AddCritterSounds(critterPool);
 
 		GameObject actorPoolObj = Child(root, "ActorPool");
 		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = BuildCrewPrefab();

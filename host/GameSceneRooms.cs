@@ -149,9 +149,21 @@ public static partial class GameScene
 		obj.AddComponent<RoomLight>();
 	}
 
-	/// <summary>The pool's bombs (the Bomb item, the egg a dodo lays) and the blasts they set off.</summary>
-	static void AddPoolBombs(PoolScript pool)
+	/// <summary>
+	/// The pool's bombs (the Bomb item, the egg a dodo lays), the blasts they set off, and the item
+	/// lying on the island to be picked up (a mesh for each item type, shown for its type).
+	/// </summary>
+	static void AddPoolPrefabs(PoolScript pool)
 	{
+		GameObject item = Prefab("Item");
+		System.Array types = System.Enum.GetValues(typeof(eItemType));
+		MeshRenderer[] meshes = new MeshRenderer[types.Length];
+		for (int i = 0; i < meshes.Length; i++)
+		{
+			meshes[i] = Child(item, "Mesh" + types.GetValue(i)).AddComponent<MeshRenderer>();
+		}
+		item.AddComponent<SecondaryItem>().MeshListDontChangeOrder = meshes;
+		pool.PrefabItemMaster = item;
 		pool.BombBuffer = new RingBuffer { Size = 4, Prefab = BombPrefab("Bomb") };
 		pool.EggBuffer = new RingBuffer { Size = 4, Prefab = BombPrefab("Egg") };
 		pool.ExplosionBuffer = new RingBuffer { Size = 8, Prefab = Prefab("Explosion", typeof(Explosion)) };

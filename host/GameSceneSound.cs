@@ -82,4 +82,29 @@ public static partial class GameScene
 		music.enabled = false;
 		return music;
 	}
+
+	/// <summary>The loops a critter plays while dizzy and while tunnelling, on each pooled critter.</summary>
+	static void AddCritterSounds(CritterPoolScript pool)
+	{
+		foreach (FieldInfo f in typeof(CritterPoolScript).GetFields())
+		{
+			GameObject critter = f.FieldType == typeof(GameObject) ? (GameObject)f.GetValue(pool) : null;
+			Brain brain = critter != null ? critter.GetComponent<Brain>() : null;
+			if (brain == null)
+			{
+				continue;
+			}
+			brain.DizzySound = CritterLoop(critter, "DizzySound");
+			brain.TunnelSound = CritterLoop(critter, "TunnelSound");
+		}
+	}
+
+	static AudioSource CritterLoop(GameObject critter, string name)
+	{
+		AudioSource source = Child(critter, name).AddComponent<AudioSource>();
+		source.clip = SilentClip("Critter." + name);
+		source.loop = true;
+		source.playOnAwake = false;
+		return source;
+	}
 }

@@ -51,4 +51,23 @@ public class Job08LootTests
 			Assert.Equal(StateFreeControl.Id, run.Main.PlayState.PlayerAction.Current.IdForCompare);
 		}
 	}
+
+	/// <summary>
+	/// With the ship's item-finding upgrade bought (and its chance made sure), arriving on an island
+	/// puts a found item by the workbench, where the hero lands, and he picks it up into his first slot.
+	/// </summary>
+	[Fact]
+	public void AnItemFoundOnArrivalIsPickedUpIntoTheFirstSlot()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			run.Frames(1);
+			PlayerScript player = run.Main.PlayerScript;
+			player.Upgrades[(int)eUpgrade.Ship_Item_Chance] = true;
+			player.UpgradeData.FoundItemChance = 1f;
+			Assert.True(player.ItemSlotList[0].IsEmpty);
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			Assert.True(run.RunUntil(() => player.ItemSlotList[0].CanUse, 60));
+		}
+	}
 }
