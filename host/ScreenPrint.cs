@@ -9,8 +9,8 @@ using Object = UnityEngine.Object;
 /// The renderer's stand-in for the start's screen command: prints, as text, what the game has set
 /// for the screen to show. It reads the visible DFGUI labels (marking with &gt; those in the focus
 /// colour MainScript sets), the HUD's bars, the texts of the 3D text meshes, the labels and boxes of
-/// the last OnGUI pass (with their style's text colour when one is given), and the hero's position
-/// with the scene objects nearest to him. It draws and computes nothing of its own.
+/// the last OnGUI pass (with their style's text colour when one is given), the clips playing, and the
+/// hero's position with the scene objects nearest to him. It draws and computes nothing of its own.
 /// </summary>
 public static class ScreenPrint
 {
@@ -52,6 +52,13 @@ public static class ScreenPrint
 			{
 				Console.WriteLine("  GUI " + shown.Text + (shown.Style != null ? " " + shown.Style.normal.textColor : ""));
 			}
+		}
+
+		// What is heard: the clips of the sources playing.
+		string heard = string.Join(", ", Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name));
+		if (heard.Length > 0)
+		{
+			Console.WriteLine("  sound: " + heard);
 		}
 
 		PlayerScript hero = main != null ? main.PlayerScript : null;

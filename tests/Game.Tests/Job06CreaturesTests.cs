@@ -27,7 +27,7 @@ public class Job06CreaturesTests
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
-				.First(s => s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
+				.First(s => s.Trigger != null && s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
 					.Any(c => c.CritterType == eCritterType.Caveman));
 			Brain critter = spawner.GetComponentInChildren<Brain>(true);
 			Assert.False(critter.gameObject.activeSelf);
@@ -60,7 +60,7 @@ public class Job06CreaturesTests
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
-				.First(s => s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
+				.First(s => s.Trigger != null && s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
 					.Any(c => c.CritterType == eCritterType.Caveman || c.CritterType == eCritterType.Pigman));
 			Brain critter = spawner.GetComponentInChildren<Brain>(true);
 			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
@@ -97,6 +97,24 @@ public class Job06CreaturesTests
 			Assert.True(run.RunUntil(() => critter.State is BSSlash, 60));
 			Assert.True(run.RunUntil(() => run.Top == "tk_dmg", 120));
 			Assert.True(run.Main.PlayerScript.Stats.Health < health);
+		}
+	}
+
+	/// <summary>
+	/// A room's spawner that no trigger wakes puts its critter out, awake, once the island is made,
+	/// and counts toward the island's critter cap.
+	/// </summary>
+	[Fact]
+	public void ASpawnerWithNoTriggerPutsItsCritterOutOnTheIsland()
+	{
+		Random.InitState(6);
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			SpawnerZoneCritter[] free = Object.FindObjectsOfType<SpawnerZoneCritter>().Where(s => s.Trigger == null).ToArray();
+			Assert.NotEmpty(free);
+			Assert.Equal(free.Length, run.Main.Island.DebugCritterDidSpawn + run.Main.Island.DebugCritterSpawnFailed);
+			Assert.True(run.RunUntil(() => free.Any(s => s.GetComponentInChildren<Brain>() != null), 300));
 		}
 	}
 

@@ -32,35 +32,46 @@ public class Job15PauseTests
 	}
 
 	/// <summary>
-	/// On the first island the hero walks into a talk box's trigger (placed here as the tutorial's
-	/// would stand; the scene holds none yet): its text shows, the accept closes it, and the hero
-	/// walks on.
+	/// In the tutorial, the hero heading out of the room he wakes in walks into the bush tip (he has
+	/// no machete yet) and then the door tip (the door to the dock room is locked and he has no key),
+	/// each a message box once; in the dock room a talk box opens, and the accept closes it and hands
+	/// back control.
 	/// </summary>
 	[Fact]
-	public void ATalkBoxOpensAsTheHeroWalksInAndClosesOnAcceptHandingBackControl()
+	public void TheTutorialsTipVolumesOpenTheirMessageAndTalkBoxes()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (GameRun run = new GameRun(eStartUp.Full))
 		{
-			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
-			Transform hero = run.Main.PlayerObject.transform;
-			GameObject talk = new GameObject("TalkBoxTrigger");
-			talk.transform.position = hero.position + new Vector3(1.5f, 0f, 2.6f);
-			talk.AddComponent<BoxCollider>().isTrigger = true;
-			talk.AddComponent<TriggerTalkBox>();
+			Assert.True(run.RunUntil(() => !run.Main.Menus.Splash.gameObject.activeSelf, 1200));
+			run.Press(KeyCode.Return, 30);
+			run.Press(KeyCode.Return, 0);
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 1800));
+			for (int i = 0; i < 20 && run.Main.PlayState.PlayerAction.Current.IdForCompare != StateFreeControl.Id; i++)
+				run.Press(KeyCode.Return, 30);
+			Assert.NotNull(Object.FindObjectOfType<StoneDoor>());
 
-			Input.SetKey(KeyCode.W, true);
-			Assert.True(run.RunUntil(() => run.Top == StateTalkBox.Id, 120));
-			Input.SetKey(KeyCode.W, false);
+			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
+			foreach (string tip in new[] { "BushTip", "DoorTip" })
+			{
+				TriggerMessageBox volume = System.Array.Find(Object.FindObjectsOfType<TriggerMessageBox>(), t => t.name == tip);
+				hero.Move(volume.transform.position - hero.transform.position);
+				run.Frames(2);
+				Assert.Equal(StateMessageBox.Id, run.Top);
+				Assert.Equal(Localisation.Get("TUTORIAL_TIP_1"), Object.FindObjectOfType<UIMessageBox>().Text.Text);
+				run.Press(KeyCode.Return, 30);
+				Assert.Equal(StatePlay.Id, run.Top);
+				Assert.True(volume == null);
+			}
+
+			hero.Move(Object.FindObjectOfType<TriggerTalkBox>().transform.position - hero.transform.position);
+			run.Frames(2);
+			Assert.Equal(StateTalkBox.Id, run.Top);
 			run.Frames(10);
-			Assert.Equal("TUTORIAL_TIP_1", Object.FindObjectOfType<UIMessageBox>().Text.Text);
-
 			run.Press(KeyCode.Return, 30);
 			Assert.Equal(StatePlay.Id, run.Top);
-			Vector3 at = hero.position;
-			Input.SetKey(KeyCode.W, true);
-			run.Frames(30);
-			Input.SetKey(KeyCode.W, false);
-			Assert.True((hero.position - at).magnitude > 0.5f);
+			Vector3 at = hero.transform.position;
+			run.Hold(30, KeyCode.W);
+			Assert.True((hero.transform.position - at).magnitude > 0.5f);
 		}
 	}
 }
