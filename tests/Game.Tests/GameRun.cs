@@ -11,8 +11,10 @@ class GameRun : IDisposable
 	readonly WorkingFolder _folder = new WorkingFolder();
 	public MainScript Main { get; private set; }
 
-	public GameRun(eStartUp startUp)
+	/// <summary>Starts the program with Random seeded (as GAME_SEED does), so that the run repeats.</summary>
+	public GameRun(eStartUp startUp, int seed = 1)
 	{
+		UnityEngine.Random.InitState(seed);
 		// As in a new run of the program: MainScript's statics start over.
 		MainScript.HasPlayedSplash = false;
 		MainScript.TrophyManager = null;

@@ -76,8 +76,7 @@ public class Job03ContinueTests
 	[Fact]
 	public void AJourneySavedWithAHiredCrewMemberContinuesWithHimOnTheShip()
 	{
-		Random.InitState(3);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			MainScript main = run.Main;

@@ -71,8 +71,7 @@ public class Job05PlayTests
 	[Fact]
 	public void AKeyPickedUpInARoomOpensTheDoorItGuards()
 	{
-		Random.InitState(1);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			StateMachine actions = run.Main.PlayState.PlayerAction;
@@ -102,8 +101,7 @@ public class Job05PlayTests
 	[Fact]
 	public void AHealingTreeIsShakenWithTheInteractKeyAndDropsItsFruit()
 	{
-		Random.InitState(1);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			StateMachine actions = run.Main.PlayState.PlayerAction;

@@ -22,8 +22,7 @@ public class Job06CreaturesTests
 	[Fact]
 	public void CrittersSpawnedOnTheIslandWakeWhenTheHeroEntersAndAttackHim()
 	{
-		Random.InitState(6);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 6))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
@@ -55,8 +54,7 @@ public class Job06CreaturesTests
 	[Fact]
 	public void AHitOnACritterTakesItsHealthAndMarksItKnockedBack()
 	{
-		Random.InitState(6);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 6))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
@@ -84,8 +82,7 @@ public class Job06CreaturesTests
 	[Fact]
 	public void ASlashingCavemansSwipeHurtsTheHero()
 	{
-		Random.InitState(2);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 2))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
@@ -107,8 +104,7 @@ public class Job06CreaturesTests
 	[Fact]
 	public void ASpawnerWithNoTriggerPutsItsCritterOutOnTheIsland()
 	{
-		Random.InitState(6);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 6))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter[] free = Object.FindObjectsOfType<SpawnerZoneCritter>().Where(s => s.Trigger == null).ToArray();

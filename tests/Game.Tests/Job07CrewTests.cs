@@ -13,8 +13,7 @@ public class Job07CrewTests
 	[Fact]
 	public void AStrandedCrewMemberIsHiredIntoTheHerosLine()
 	{
-		Random.InitState(3);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			CrewStats crew = run.Main.Island.GetComponentsInChildren<CrewStats>().First();

@@ -15,8 +15,7 @@ public class Job08LootTests
 	[Fact]
 	public void ACrateBrokenOnTheIslandGivesCoinsAndATabletCarriedToTheMapTableRevealsACross()
 	{
-		Random.InitState(3);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			PlayerScript player = run.Main.PlayerScript;

@@ -9,8 +9,7 @@ public class Job09MapTests
 	public void TheMapKeyOpensTheIslandMapFromPlayAndClosesIt()
 	{
 		// An island with crew on it.
-		Random.InitState(3);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
 			run.Press(KeyCode.Tab, 5);
@@ -38,8 +37,7 @@ public class Job09MapTests
 	[Fact]
 	public void WalkingIntoARoomMarksItDiscoveredOnTheMap()
 	{
-		Random.InitState(1);
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
 			Assert.True(run.RunUntil(() => run.Main.PlayerScript.CurrentHex != null, 30));

@@ -15,8 +15,7 @@ public class Job13BossTests
 	[Fact]
 	public void WalkingThroughTheBossDoorStartsTheBossRoomAndItsCyclesRun()
 	{
-		Random.InitState(3);
-		using (var run = new GameRun(eStartUp.SkipToJungleBoss))
+		using (var run = new GameRun(eStartUp.SkipToJungleBoss, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			Assert.True(run.Main.JourneyData.Current.Boss);

@@ -67,8 +67,7 @@ public class Job19TrophyTests
 	[Fact]
 	public void ATrophyWonInOneRunIsNotAwardedInTheNextAndACounterGoesOnToItsTrophy()
 	{
-		UnityEngine.Random.InitState(3);
-		using (var run = new GameRun(eStartUp.IslandChoose))
+		using (var run = new GameRun(eStartUp.IslandChoose, 3))
 		{
 			string log = SkipTheTutorialAndHire(run);
 			Assert.Contains("UNLOCKING T: SkipTutorial", log);
