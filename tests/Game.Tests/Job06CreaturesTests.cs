@@ -15,9 +15,9 @@ public class Job06CreaturesTests
 
 	/// <summary>
 	/// The first island's rooms spawn their critters hidden; the hero walking into a room (the
-	/// CharacterController's move raising the room's spawn trigger) wakes its critter. A caveman
-	/// that sees the hero goes from its chase to its slam: it turns to him (half a second), then
-	/// comes at him.
+	/// CharacterController's move raising the room's spawn trigger) wakes its critter. A plain
+	/// caveman (not the one that slashes) that sees the hero goes from its chase to its slam: it
+	/// turns to him (half a second), then comes at him.
 	/// </summary>
 	[Fact]
 	public void CrittersSpawnedOnTheIslandWakeWhenTheHeroEntersAndAttackHim()
@@ -27,7 +27,7 @@ public class Job06CreaturesTests
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
 				.First(s => s.Trigger != null && s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
-					.Any(c => c.CritterType == eCritterType.Caveman));
+					.Any(c => c.CritterVariantType == eCritterType.Caveman));
 			Brain critter = spawner.GetComponentInChildren<Brain>(true);
 			Assert.False(critter.gameObject.activeSelf);
 			Assert.IsType<BSChase>(critter.State);
