@@ -15,7 +15,8 @@ public class Job08LootTests
 	[Fact]
 	public void ACrateBrokenOnTheIslandGivesCoinsAndATabletCarriedToTheMapTableRevealsACross()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
+		// Seeded so that no woken critter stands between the hero and the crate, or hits him as he carries the tablet.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			PlayerScript player = run.Main.PlayerScript;
