@@ -37,7 +37,9 @@ public class Job09MapTests
 	[Fact]
 	public void WalkingIntoARoomMarksItDiscoveredOnTheMap()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
+		// An island with a room not yet discovered next to the dock (the hero walks about two and a
+		// half units a second, and a critter met on a long walk knocks him about).
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
 			Assert.True(run.RunUntil(() => run.Main.PlayerScript.CurrentHex != null, 30));
@@ -47,7 +49,8 @@ public class Job09MapTests
 			HexMetadata next = rooms.Where(h => !h.PlayerDiscovered).OrderBy(h => (h.transform.position - hero).magnitude).First();
 			int before = rooms.Count(h => h.PlayerDiscovered);
 
-			Assert.True(run.WalkTo(next.transform.position, 5f));
+			// Walks toward its middle until the ground ray under him finds it.
+			run.WalkTo(next.transform.position, 5f, 1200, () => next.PlayerDiscovered);
 			Assert.True(run.RunUntil(() => next.PlayerDiscovered, 30));
 			Assert.Same(next, run.Main.PlayerScript.CurrentHex);
 			int after = rooms.Count(h => h.PlayerDiscovered);
