@@ -669,6 +669,11 @@ public static partial class GameScene
 		generator.GenerationSettings.LandHexPlaceholder = Prefab("Land", typeof(MeshRenderer), typeof(HexMetadata));
 		GameObject cap = Prefab("EmbarkCap");
 		Child(cap, "NavNode").AddComponent<NavNode>();
+		// The cap is land by the ship, as wide as a room: a floor like the rooms', on no layer the
+		// ground ray looks on (it has no room's HexMetadata).
+		BoxCollider capFloor = cap.AddComponent<BoxCollider>();
+		capFloor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
+		capFloor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
 		generator.PrefabEmbarkCap = cap.AddComponent<CapMetadata>();
 		generator.PrefabKey = Prefab("Key");
 		generator.PrefabTablet = Prefab("Tablet", typeof(TabletScript));

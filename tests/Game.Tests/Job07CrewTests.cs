@@ -6,21 +6,23 @@ using Xunit;
 public class Job07CrewTests
 {
 	/// <summary>
-	/// A stranded crew member on the first island is talked to (its IPlayerTrigger.OnUse, which the
-	/// talk button calls for the nearest trigger), the hire screen opens, and accepting hires it
-	/// into the hero's line.
+	/// The hero walks to a stranded crew member on the first island and talks to him (the talk
+	/// key), the hire screen opens, and accepting hires him into the hero's line.
 	/// </summary>
 	[Fact]
 	public void AStrandedCrewMemberIsHiredIntoTheHerosLine()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
+		// Seed 26 puts a crew member about 32 units from the ship.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 26))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
-			CrewStats crew = run.Main.Island.GetComponentsInChildren<CrewStats>().First();
+			Transform hero = run.Main.PlayerObject.transform;
+			CrewStats crew = run.Main.Island.GetComponentsInChildren<CrewStats>()
+				.OrderBy(c => (c.transform.position - hero.position).magnitude).First();
 			Assert.True(crew.IsActive);
 
-			crew.OnUse();
-			run.Frames(30);
+			Assert.True(run.WalkTo(() => crew.transform.position, 1.5f));
+			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateCrewHire.Id, run.Top);
 			run.Press(KeyCode.Return, 60);
 
