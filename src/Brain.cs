@@ -555,7 +555,7 @@ public class Brain : MonoBehaviour, IHitListener
 
 		case eActorStatus.Dead:
 			MoveToState( "ko" );
-			break;
+			return;
 		case eActorStatus.Knockback:
 			MoveToState( "knockback" );
 			break;
@@ -584,7 +584,7 @@ public class Brain : MonoBehaviour, IHitListener
 			break;
 		case eActorStatus.Dead:
 			MoveToState( "ko" );
-			break;
+			return;
 		case eActorStatus.Knockback:
 			MoveToState( "knockback" );
 			break;
@@ -685,7 +685,7 @@ public class Brain : MonoBehaviour, IHitListener
 			break;
 		case eActorStatus.Dead:
 			MoveToState( "ko" );
-			break;
+			return;
 		case eActorStatus.Knockback:
 			MoveToState( "knockback" );
 			break;
@@ -788,7 +788,7 @@ public class Brain : MonoBehaviour, IHitListener
 			break;
 		case eActorStatus.Dead:
 			MoveToState( "ko" );
-			break;
+			return;
 		case eActorStatus.Cooloff:
 			MoveToState( "cooloff" );
 			break;
@@ -868,7 +868,7 @@ public class Brain : MonoBehaviour, IHitListener
 			break;
 		case eActorStatus.Dead:
 			MoveToState( "ko" );
-			break;
+			return;
 		case eActorStatus.SpecialAlt:
 			MoveToState( "egg_lay" );
 			break;
@@ -989,7 +989,7 @@ public class Brain : MonoBehaviour, IHitListener
 			break;
 		case eActorStatus.Dead:
 			MoveToState( "ko" );
-			break;
+			return;
 		case eActorStatus.SpecialAlt:
 			MoveToState( "lurk" );
 			break;
@@ -1058,7 +1058,7 @@ public class Brain : MonoBehaviour, IHitListener
 			break;
 		case eActorStatus.Dead:
 			MoveToState( "ko" );
-			break;
+			return;
 		case eActorStatus.Flinch:
 			MoveToState( "flinch" );
 			break;

@@ -24,6 +24,7 @@ public class TriggerTutorialCreatureSpawn : MonoBehaviour
                     continue;
                 }
                 cs[i].gameObject.SetActive(true);
+                cs[i].GetComponent<ApproachRadius>().ManualInitMonitor(MainScript.Main.LocationMonitor);
             }
 
             Destroy(this.gameObject);
