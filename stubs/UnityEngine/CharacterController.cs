@@ -126,13 +126,9 @@ namespace UnityEngine
 		{
 			Vector3 centre = transform.position + center;
 			var now = new List<Collider>();
-			foreach (Collider other in Object.FindObjectsOfType<Collider>())
+			foreach (Collider other in Physics.OverlapSphere(centre, radius))
 			{
-				if (other == this || !other.enabled || !other.isTrigger || !other.gameObject.activeInHierarchy)
-					continue;
-				if (other.transform.IsChildOf(transform))
-					continue;
-				if (other.OverlapsSphere(centre, radius))
+				if (other.isTrigger && other != this && !other.transform.IsChildOf(transform))
 					now.Add(other);
 			}
 			foreach (Collider other in _touching.ToArray())

@@ -8,14 +8,15 @@ namespace UnityEngine
 
 		public bool isTrigger;
 
-		/// <summary>Whether this collider overlaps the world-space sphere; shapes other than box and sphere never do.</summary>
+		/// <summary>Whether this collider overlaps the world-space sphere; shapes other than box, sphere and character controller never do.</summary>
 		internal virtual bool OverlapsSphere(Vector3 centre, float radius)
 		{
 			return false;
 		}
 
 		/// <summary>Where a sphere of the radius (0 for a ray) moved along the ray first meets this collider, with the
-		/// surface normal there; false when it never does or starts inside. Shapes other than box and sphere never do.</summary>
+		/// surface normal there; false when it never does or starts inside. Shapes other than box, sphere and character
+		/// controller never do.</summary>
 		internal virtual bool Intersect(Ray ray, float radius, out float distance, out Vector3 normal)
 		{
 			distance = 0f;

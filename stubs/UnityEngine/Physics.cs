@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Physics: there is no physics engine and nothing is simulated; casts and overlaps
 // are answered against the scene's enabled colliders on active objects (boxes, spheres, and character controllers
-// taken as spheres), within the layer mask, triggers included unless QueryTriggerInteraction.Ignore says otherwise.
+// taken as upright capsules), within the layer mask, triggers included unless QueryTriggerInteraction.Ignore says otherwise.
 // As in Unity, a cast finds no collider that it starts inside.
 using System.Collections.Generic;
 
