@@ -14,16 +14,14 @@ class GameRun : IDisposable
 	/// <summary>Starts the program with Random seeded (as GAME_SEED does), so that the run repeats.</summary>
 	public GameRun(eStartUp startUp, int seed = 1)
 	{
-		UnityEngine.Random.InitState(seed);
-		// As in a new run of the program: MainScript's statics start over.
-		MainScript.HasPlayedSplash = false;
-		MainScript.TrophyManager = null;
-		Main = GameScene.Build(startUp);
+		StartAgain(startUp, seed);
 	}
 
 	/// <summary>Starts the program again in the same working folder, as its next run would.</summary>
-	public void StartAgain(eStartUp startUp)
+	public void StartAgain(eStartUp startUp, int seed = 1)
 	{
+		UnityEngine.Random.InitState(seed);
+		// As in a new run of the program: MainScript's statics start over.
 		MainScript.HasPlayedSplash = false;
 		MainScript.TrophyManager = null;
 		Main = GameScene.Build(startUp);
@@ -136,18 +134,24 @@ class GameRun : IDisposable
 	/// <summary>What the start's screen command prints now.</summary>
 	public string Screen()
 	{
-		System.IO.TextWriter console = Console.Out;
-		System.IO.StringWriter text = new System.IO.StringWriter();
-		Console.SetOut(text);
+		return Output(ScreenPrint.Print);
+	}
+
+	/// <summary>What the game printed while the action ran.</summary>
+	public static string Output(Action action)
+	{
+		System.IO.TextWriter before = Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		Console.SetOut(output);
 		try
 		{
-			ScreenPrint.Print();
+			action();
 		}
 		finally
 		{
-			Console.SetOut(console);
+			Console.SetOut(before);
 		}
-		return text.ToString();
+		return output.ToString();
 	}
 
 	public void Dispose()

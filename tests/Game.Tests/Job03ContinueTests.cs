@@ -6,6 +6,28 @@ using Xunit;
 [Collection("Engine")]
 public class Job03ContinueTests
 {
+	/// <summary>Pause, "save and quit", yes: the game saves and loads its scene again (the start menu's).</summary>
+	static void SaveAndQuit(GameRun run)
+	{
+		MainScript main = run.Main;
+		EngineLoop.SceneLoader = level => GameScene.Create(eStartUp.Full, null);
+		try
+		{
+			run.Press(KeyCode.Escape, 5);
+			Assert.Equal(StatePause.Id, run.Top);
+			for (int i = 0; i < 3; i++)
+				run.Press(KeyCode.DownArrow, 3);
+			run.Press(KeyCode.Return, 30);
+			run.Press(KeyCode.LeftArrow, 5);
+			run.Press(KeyCode.Return, 0);
+			Assert.True(run.RunUntil(() => MainScript.Main != main));
+		}
+		finally
+		{
+			EngineLoop.SceneLoader = null;
+		}
+	}
+
 	[Fact]
 	public void AJourneySavedOnAnIslandContinuesFromTheStartMenu()
 	{
@@ -24,22 +46,7 @@ public class Job03ContinueTests
 			// Pause, "save and quit", yes: the journey is saved and the game loads its scene again.
 			string saved = Path.Combine(Application.persistentDataPath, "continue.sav");
 			Assert.False(File.Exists(saved));
-			EngineLoop.SceneLoader = level => GameScene.Create(eStartUp.Full, null);
-			try
-			{
-				run.Press(KeyCode.Escape, 5);
-				Assert.Equal(StatePause.Id, run.Top);
-				for (int i = 0; i < 3; i++)
-					run.Press(KeyCode.DownArrow, 3);
-				run.Press(KeyCode.Return, 30);
-				run.Press(KeyCode.LeftArrow, 5);
-				run.Press(KeyCode.Return, 0);
-				Assert.True(run.RunUntil(() => MainScript.Main != main));
-			}
-			finally
-			{
-				EngineLoop.SceneLoader = null;
-			}
+			SaveAndQuit(run);
 			Assert.True(File.Exists(saved));
 
 			// The next start finds it and offers Continue first.
@@ -91,21 +98,7 @@ public class Job03ContinueTests
 			Assert.True(crew.GetComponent<AITracker>().Hired);
 			eCrewType archetype = crew.Archetype;
 
-			EngineLoop.SceneLoader = level => GameScene.Create(eStartUp.Full, null);
-			try
-			{
-				run.Press(KeyCode.Escape, 5);
-				for (int i = 0; i < 3; i++)
-					run.Press(KeyCode.DownArrow, 3);
-				run.Press(KeyCode.Return, 30);
-				run.Press(KeyCode.LeftArrow, 5);
-				run.Press(KeyCode.Return, 0);
-				Assert.True(run.RunUntil(() => MainScript.Main != main));
-			}
-			finally
-			{
-				EngineLoop.SceneLoader = null;
-			}
+			SaveAndQuit(run);
 
 			// Continue, then the island at the saved position.
 			MainScript next = MainScript.Main;

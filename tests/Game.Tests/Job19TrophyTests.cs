@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Steamworks;
 using UnityEngine;
@@ -13,23 +11,6 @@ public class Job19TrophyTests
 		bool achieved;
 		SteamUserStats.GetAchievement(id, out achieved);
 		return achieved;
-	}
-
-	/// <summary>What the game printed while the action ran.</summary>
-	static string Output(Action action)
-	{
-		TextWriter before = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(before);
-		}
-		return output.ToString();
 	}
 
 	static string Top()
@@ -48,7 +29,7 @@ public class Job19TrophyTests
 		MainScript.Main.TrophySettings.HireAmount = 2;
 		Assert.True(run.RunUntil(() => Top() == StateChooseIsland.Id, 60));
 		run.Frames(30);
-		string log = Output(() =>
+		string log = GameRun.Output(() =>
 		{
 			run.Press(KeyCode.Return, 0);
 			Assert.True(run.RunUntil(() => Top() == StatePlay.Id, 600));
@@ -78,10 +59,7 @@ public class Job19TrophyTests
 			Assert.False(Achieved("HireCountEver"));
 
 			// The next start (a new process: only what is on disk is kept), in the same folder.
-			MainScript.HasPlayedSplash = false;
-			MainScript.TrophyManager = null;
-			UnityEngine.Random.InitState(3);
-			GameScene.Build(eStartUp.IslandChoose);
+			run.StartAgain(eStartUp.IslandChoose, 3);
 			log = SkipTheTutorialAndHire(run);
 			Assert.DoesNotContain("SkipTutorial", log);
 			Assert.DoesNotContain("Achievement Stored", log);

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -7,23 +5,6 @@ using Xunit;
 [Collection("Engine")]
 public class Job25DebugComponentsTests
 {
-	/// <summary>What the game printed while the action ran.</summary>
-	static string Output(Action action)
-	{
-		TextWriter before = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(before);
-		}
-		return output.ToString();
-	}
-
 	/// <summary>The GUI text shown after the given one in the last frame's OnGUI pass, and its colour.</summary>
 	static string ShownAfter(string text)
 	{
@@ -54,7 +35,7 @@ public class Job25DebugComponentsTests
 
 			// JoystickTester shows the buttons it reads and logs the triggers (dash and sprint on the keyboard).
 			Assert.StartsWith("Buttons\nBtn Square:False", debug.Find("ButtonsText").GetComponent<TextMesh>().text);
-			string log = Output(() =>
+			string log = GameRun.Output(() =>
 			{
 				run.Press(KeyCode.RightShift, 1);
 				run.Press(KeyCode.LeftShift, 1);
