@@ -57,8 +57,7 @@ public static partial class GameScene
 		GameObject actorPoolObj = Child(root, "ActorPool");
 		GameObject crewPrefab = BuildCrewPrefab();
 		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = crewPrefab;
-		actorPoolObj.AddComponent<BulletManager>();
-		actorPoolObj.GetComponent<BulletManager>().PrefabBullet = BuildBulletPrefab();
+		actorPoolObj.AddComponent<BulletManager>().PrefabBullet = BuildBulletPrefab();
 
 		// ---- The island and its generator ----
 		Island island = Child(root, "Island").AddComponent<Island>();
@@ -128,9 +127,10 @@ public static partial class GameScene
 		player.AddComponent<RollData>();
 		player.AddComponent<DashAttackData>();
 		player.AddComponent<SpinAttackData>();
-		AddTutorialExits(Child(player, "Mesh").AddComponent<Animator>());
+		Animator heroAnimator = Child(player, "Mesh").AddComponent<Animator>();
+		AddTutorialExits(heroAnimator);
 		AddPlayerAnimEvents(player);
-		AddHeroAnimations(player.transform.Find("Mesh").GetComponent<Animator>());
+		AddHeroAnimations(heroAnimator);
 		Child(player, "Swipe").AddComponent<Swipe>();
 		Child(player, "Targeting").AddComponent<Targeting>();
 		Child(player, "Lantern").AddComponent<Light>();
@@ -645,11 +645,7 @@ public static partial class GameScene
 			AddRoomCrate(room, generator.ActualHexThickness);
 			room.AddComponent<MeshRenderer>();
 			room.layer = FloorLayer;
-			// The room's floor, a hex's thickness from its base, that the hero's controller stands on: it
-			// covers the hex, across its flats in x and from corner to corner in z.
-			BoxCollider floor = room.AddComponent<BoxCollider>();
-			floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
-			floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
+			AddHexFloor(room, generator);
 			HexMetadata md = room.AddComponent<HexMetadata>();
 			md.Walls = (Wall)walls;
 			md.TabletAndKeySpawnLocators = new[] { tabletSpot, tabletSpot2 };
@@ -671,9 +667,7 @@ public static partial class GameScene
 		Child(cap, "NavNode").AddComponent<NavNode>();
 		// The cap is land by the ship, as wide as a room: a floor like the rooms', on no layer the
 		// ground ray looks on (it has no room's HexMetadata).
-		BoxCollider capFloor = cap.AddComponent<BoxCollider>();
-		capFloor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
-		capFloor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
+		AddHexFloor(cap, generator);
 		generator.PrefabEmbarkCap = cap.AddComponent<CapMetadata>();
 		generator.PrefabKey = Prefab("Key");
 		generator.PrefabTablet = Prefab("Tablet", typeof(TabletScript));
@@ -726,6 +720,17 @@ public static partial class GameScene
 			buttons[i] = button.AddComponent<LogoController>();
 		}
 		return buttons;
+	}
+
+	/// <summary>
+	/// A room's floor, a hex's thickness from its base, that the hero's controller stands on: it covers
+	/// the hex, across its flats in x and from corner to corner in z.
+	/// </summary>
+	static void AddHexFloor(GameObject room, MapGenerator generator)
+	{
+		BoxCollider floor = room.AddComponent<BoxCollider>();
+		floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
+		floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
 	}
 
 	/// <summary>A new object under parent.</summary>

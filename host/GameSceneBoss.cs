@@ -67,9 +67,7 @@ public static partial class GameScene
 		room.transform.position = new Vector3(axial.x * 2f * generator.HexRadius, 0f, 0f);
 		Child(Child(room, "Nav"), "NavNode").AddComponent<NavNode>().Radius = 40f;
 		room.layer = FloorLayer;
-		BoxCollider floor = room.AddComponent<BoxCollider>();
-		floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
-		floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
+		AddHexFloor(room, generator);
 		room.AddComponent<MeshRenderer>();
 		HexMetadata md = room.AddComponent<HexMetadata>();
 		md.Axial = axial;

@@ -111,9 +111,7 @@ public static partial class GameScene
 		Child(Child(room, "Nav"), "NavNode").AddComponent<NavNode>().Radius = 40f;
 		room.AddComponent<MeshRenderer>();
 		room.layer = FloorLayer;
-		BoxCollider floor = room.AddComponent<BoxCollider>();
-		floor.size = new Vector3(2f * generator.HexRadius, generator.ActualHexThickness, 2f * generator.GenerationSettings.HexSize);
-		floor.center = new Vector3(0f, generator.ActualHexThickness * 0.5f, 0f);
+		AddHexFloor(room, generator);
 		HexMetadata md = room.AddComponent<HexMetadata>();
 		md.Axial = axial;
 		md.Terrain = eTerrain.Land;
