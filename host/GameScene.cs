@@ -301,8 +301,8 @@ public static partial class GameScene
 		}
 		sounds.SoundPointPrefab = Prefab("SoundPoint", typeof(AudioSource));
 		// Crew voices read the length of their yawn clip.
-		sounds.CrewMale = new CrewSoundEffects { Yawn = new AdjustableSoundEffect { Clip = AudioClip.Create("yawn_male", 44100, 1, 44100, false) } };
-		sounds.CrewFemale = new CrewSoundEffects { Yawn = new AdjustableSoundEffect { Clip = AudioClip.Create("yawn_female", 44100, 1, 44100, false) } };
+		sounds.CrewMale = new CrewSoundEffects { Yawn = new AdjustableSoundEffect { Clip = SilentClip("yawn_male") } };
+		sounds.CrewFemale = new CrewSoundEffects { Yawn = new AdjustableSoundEffect { Clip = SilentClip("yawn_female") } };
 		AddSoundClips(sounds);
 	}
 

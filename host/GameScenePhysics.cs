@@ -20,8 +20,8 @@ public static partial class GameScene
 	/// The masks the casts read: hits (the hero's slash, the critters' slams and slashes) reach
 	/// the hit zones, which HitMeta puts on the Slashable layer; the ground is the floors' layer;
 	/// the critters' sight looks for the hero; the crew's traits and items count the crew near him.
-	/// The hero's hit zone is his HitMeta's. His body, the controller (a sphere to the stand-in), is
-	/// centred on his middle, where the critters' sight aims, and reaches from his foot to his head.
+	/// The hero's hit zone is his HitMeta's. His body, the controller (an upright capsule to the stand-in),
+	/// is centred on his middle, where the critters' sight aims, and reaches from his foot to his head.
 	/// </summary>
 	static void SetPhysicsMasks(MainScript main, GameObject player)
 	{
