@@ -587,7 +587,7 @@ public class Brain : MonoBehaviour, IHitListener
 			return;
 		case eActorStatus.Knockback:
 			MoveToState( "knockback" );
-			break;
+			return;
 		case eActorStatus.RunAway:
 			
         	if( AvoidSettings != null )

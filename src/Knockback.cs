@@ -26,7 +26,7 @@ public class Knockback
     /// </summary>
     public float Speed = 10f;
     /// <summary>
-    /// Speed lost per second.
+    /// Share of the speed lost per second; the speed nears zero without reaching it.
     /// </summary>
     public float Decelerate = 5f;
 
@@ -50,7 +50,8 @@ public class Knockback
 
     /// <summary>
     /// Moves the controller along dir at the current speed, with gravity pulling down, then lets the
-    /// speed decay; with speed 10 and decelerate 5 the push stops after 2 seconds.
+    /// speed decay toward zero; with speed 10 and decelerate 5 it is down to 0.25 (where its callers
+    /// end the push) after about 0.7 seconds and 2 units.
     /// </summary>
     public void Update(GameObject go, CharacterController controller, Vector3 dir, float gravity)
     {
@@ -61,6 +62,6 @@ public class Knockback
         motion.y -= gravity;
         controller.Move(motion * Time.deltaTime);
 
-        CurrentSpeed = Mathf.Max(0f, CurrentSpeed - Decelerate * Time.deltaTime);
+        CurrentSpeed = Mathf.Lerp(CurrentSpeed, 0f, Decelerate * Time.deltaTime);
     }
 }

@@ -37,30 +37,33 @@ public class Job02NewGameTests
 			Assert.False(run.Main.PlayerScript.HasUpgrade(eUpgrade.Player_Machete));
 			Assert.True(AcceptUntil(run, () => Action(run) == StateFreeControl.Id));
 
-			Transform hero = run.Main.PlayerObject.transform;
-			hero.position = Object.FindObjectOfType<TriggerMachetePickUp>().transform.position;
-			run.Frames(5);
+			Assert.False(run.WalkTo(Object.FindObjectOfType<TriggerMachetePickUp>().transform, 0f, 600, () => Action(run) == StatePickUpMachete.Id));
 			Assert.Equal(StatePickUpMachete.Id, Action(run));
 			Assert.True(AcceptUntil(run, () => Action(run) == StateFreeControl.Id));
 			Assert.True(run.Main.PlayerScript.HasUpgrade(eUpgrade.Player_Machete));
 			Assert.Null(Object.FindObjectOfType<TriggerMachetePickUp>());
 
-			// Heading out wakes the critter beside the guide; its death sets the guide walking.
-			hero.position = Object.FindObjectOfType<TriggerTutorialCreatureSpawn>().transform.position;
-			run.Frames(3);
+			// Heading out wakes the critter beside the guide; slashed to death, its death scene sets
+			// the guide walking.
+			Assert.False(run.WalkTo(Object.FindObjectOfType<TriggerTutorialCreatureSpawn>().transform, 0f, 600, () => run.Top == StateMessageBox.Id));
 			Assert.Equal(StateMessageBox.Id, run.Top);
 			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
 			Brain critter = Object.FindObjectOfType<TutorialCritterNearFoolSpawner>().GameObject.GetComponent<Brain>();
 			Assert.True(critter.gameObject.activeInHierarchy);
-			critter.OnHit(Vector3.forward, critter.transform.position, 1000, run.Main.PlayerObject, eHitType.Default);
-			Assert.True(run.RunUntil(() => run.Top == StateRunCutscene.Id, 120));
+			for (int i = 0; i < 1200 && run.Top == StatePlay.Id; i++)
+			{
+				if (run.WalkTo(critter.transform, 3f, 1))
+					run.Press(KeyCode.RightControl, 1);
+			}
+			Assert.Equal(eActorStatus.Dead, critter.Tracker.Status);
+			Assert.Equal(StateRunCutscene.Id, run.Top);
 			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
 
 			// At the dock the guide can be talked to; the talk brings out the assistant.
 			IPlayerTrigger guide = Object.FindObjectOfType<TriggerFool>();
 			Assert.True(run.RunUntil(() => guide.IsActive, 600));
 			Assert.False(run.Main.Island.Assistant.gameObject.activeSelf);
-			hero.position = guide.TriggerPosition;
+			Assert.True(run.WalkTo(guide.TriggerPosition, 1f));
 			Assert.True(run.RunUntil(() => run.Main.TriggerSet.CalcNearest() != null, 120));
 			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateRunCutscene.Id, run.Top);
