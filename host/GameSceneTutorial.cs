@@ -21,6 +21,8 @@ public static partial class GameScene
 		GameObject dockRoom = TutorialRoom(generator, island, new Vector2(-1, 2), Vector3.zero);
 		GameObject room = TutorialRoom(generator, island, new Vector2(0, 1), HexDirection(1) * 2f * generator.HexRadius);
 		NavNode roomNode = room.GetComponentInChildren<NavNode>(true);
+		// The map draws out from the room at axial (0, 0), beyond the room where the hero wakes.
+		TutorialRoom(generator, island, new Vector2(0, 0), room.transform.position + HexDirection(2) * 2f * generator.HexRadius);
 
 		GameObject cap = Child(island, "EmbarkCap");
 		cap.transform.position = HexDirection(4) * 1.5f * generator.HexRadius;
@@ -36,7 +38,9 @@ public static partial class GameScene
 		machete.AddComponent<BoxCollider>().isTrigger = true;
 		machete.AddComponent<TriggerMachetePickUp>();
 		// The assistant the guide brings out at the dock.
-		Child(room, "Assistant").AddComponent<SpawnerCrew>().ForTutorial = true;
+		GameObject assistant = Child(room, "Assistant");
+		assistant.transform.localPosition = new Vector3(-4f, generator.ActualHexThickness, -1f);
+		assistant.AddComponent<SpawnerCrew>().ForTutorial = true;
 
 		// Critters sleep until the hero heads out toward the guide.
 		GameObject wake = Child(room, "CreatureSpawnTrigger");

@@ -1742,6 +1742,7 @@ public class PlayerScript : MonoBehaviour, IHitListener, ILineMember, IInvListen
                 brain.gameObject.transform.position = MainScript.Main.Island.Ship.CrewSpawnLocators[i].transform.position;
                 stat.gameObject.transform.parent = MainScript.Main.Island.gameObject.transform;
                 stat.gameObject.SetActive(true);
+                stat.GetComponent<ApproachRadius>().ManualInitMonitor(MainScript.Main.LocationMonitor);
                 StartCoroutine(DelayPlace(brain.gameObject, MainScript.Main.Island.Ship.CrewSpawnLocators[i].transform.position));
                 stat.Native = false;
                 unpackedCrew.Add(stat);

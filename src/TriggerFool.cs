@@ -296,6 +296,7 @@ public class TriggerFool : MonoBehaviour, IHitListener, IPlayerTrigger, ITutoria
 
         MainScript.Main.States.Push(MainScript.Main.Cutscene);
         MainScript.Main.Island.Assistant.gameObject.SetActive(true);
+        MainScript.Main.Island.Assistant.GetComponent<ApproachRadius>().ManualInitMonitor(MainScript.Main.LocationMonitor);
         this._state = eFoolState.ThirdTalk;
     }
 

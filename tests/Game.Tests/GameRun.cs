@@ -75,8 +75,8 @@ class GameRun : IDisposable
 	};
 
 	/// <summary>
-	/// Walks the hero toward the point as a player would: each frame it holds the move keys (one, or
-	/// two together) whose way on screen (up moves away from the camera) is nearest the way there.
+	/// Walks the hero toward the point as a player would: each frame it holds the move keys toward it
+	/// (KeysToward).
 	/// True once he is within reach of the point (on the ground plane), the keys released; it stops
 	/// early, false, once stop (if given) holds.
 	/// </summary>
@@ -95,31 +95,13 @@ class GameRun : IDisposable
 	public bool WalkTo(Func<Vector3> point, float reach, int maxFrames = 3000, Func<bool> stop = null)
 	{
 		Transform hero = Main.PlayerObject.transform;
-		Transform camera = Main.CameraController.Camera.transform;
 		for (int i = 0; i < maxFrames; i++)
 		{
 			Vector3 way = point() - hero.position;
 			way.y = 0f;
 			if (way.magnitude <= reach || (stop != null && stop()))
 				break;
-			Vector3 up = camera.forward;
-			up.y = 0f;
-			up.Normalize();
-			Vector3 right = -Vector3.Cross(up, Vector3.up);
-			KeyCode[] best = MoveKeys[0];
-			float bestDot = float.MinValue;
-			foreach (KeyCode[] keys in MoveKeys)
-			{
-				Vector3 dir = Vector3.zero;
-				foreach (KeyCode key in keys)
-					dir += key == KeyCode.W ? up : key == KeyCode.S ? -up : key == KeyCode.D ? right : -right;
-				float dot = Vector3.Dot(dir.normalized, way.normalized);
-				if (dot > bestDot)
-				{
-					bestDot = dot;
-					best = keys;
-				}
-			}
+			KeyCode[] best = KeysToward(point());
 			foreach (KeyCode key in best)
 				Input.SetKey(key, true);
 			EngineLoop.Step();
@@ -129,6 +111,35 @@ class GameRun : IDisposable
 		Vector3 left = point() - hero.position;
 		left.y = 0f;
 		return left.magnitude <= reach;
+	}
+
+	/// <summary>
+	/// The move keys (one, or two together) whose way on screen (up moves away from the camera) is
+	/// nearest the way from the hero to the point.
+	/// </summary>
+	public KeyCode[] KeysToward(Vector3 point)
+	{
+		Vector3 way = point - Main.PlayerObject.transform.position;
+		way.y = 0f;
+		Vector3 up = Main.CameraController.Camera.transform.forward;
+		up.y = 0f;
+		up.Normalize();
+		Vector3 right = -Vector3.Cross(up, Vector3.up);
+		KeyCode[] best = MoveKeys[0];
+		float bestDot = float.MinValue;
+		foreach (KeyCode[] keys in MoveKeys)
+		{
+			Vector3 dir = Vector3.zero;
+			foreach (KeyCode key in keys)
+				dir += key == KeyCode.W ? up : key == KeyCode.S ? -up : key == KeyCode.D ? right : -right;
+			float dot = Vector3.Dot(dir.normalized, way.normalized);
+			if (dot > bestDot)
+			{
+				bestDot = dot;
+				best = keys;
+			}
+		}
+		return best;
 	}
 
 	/// <summary>What the start's screen command prints now.</summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -50,12 +51,12 @@ public class Job02NewGameTests
 			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
 			Brain critter = Object.FindObjectOfType<TutorialCritterNearFoolSpawner>().GameObject.GetComponent<Brain>();
 			Assert.True(critter.gameObject.activeInHierarchy);
-			for (int i = 0; i < 1200 && run.Top == StatePlay.Id; i++)
+			for (int i = 0; i < 1200 && run.Top != StateRunCutscene.Id; i++)
 			{
 				if (run.WalkTo(critter.transform, 3f, 1))
-					run.Press(KeyCode.RightControl, 1);
+					run.Hold(1, run.KeysToward(critter.transform.position).Append(KeyCode.RightControl).ToArray());
 			}
-			Assert.Equal(eActorStatus.Dead, critter.Tracker.Status);
+			Assert.True(critter.Stats.IsDead());
 			Assert.Equal(StateRunCutscene.Id, run.Top);
 			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
 
@@ -69,6 +70,21 @@ public class Job02NewGameTests
 			Assert.Equal(StateRunCutscene.Id, run.Top);
 			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
 			Assert.True(run.Main.Island.Assistant.gameObject.activeSelf);
+
+			// The assistant is hired with the talk key; the hire's tips end on the map's key, the map
+			// opens with its own tips, and once it is closed she follows the hero in line.
+			CrewStats assistant = run.Main.Island.Assistant;
+			Assert.True(run.WalkTo(assistant.transform, 1.5f));
+			run.Press(KeyCode.E, 30);
+			Assert.Equal(StateCrewHire.Id, run.Top);
+			run.Press(KeyCode.Return, 60);
+			run.Press(KeyCode.Return, 30);
+			run.Press(KeyCode.Tab, 30);
+			Assert.Contains(run.Main.States.Stack, state => state is StateMap);
+			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
+			run.Hold(240, KeyCode.D);
+			Assert.IsType<BSFollow>(assistant.GetComponent<Brain>().State);
+			Assert.True((assistant.transform.position - run.Main.PlayerObject.transform.position).magnitude < 6f);
 
 			// Sailing from the tutorial island shows its tip over the choice of the first Jungle island.
 			run.Main.WarpNext();

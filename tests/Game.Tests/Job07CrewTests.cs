@@ -7,7 +7,8 @@ public class Job07CrewTests
 {
 	/// <summary>
 	/// The hero walks to a stranded crew member on the first island and talks to him (the talk
-	/// key), the hire screen opens, and accepting hires him into the hero's line.
+	/// key), the hire screen opens, and accepting hires him into the hero's line; he follows the
+	/// hero there and, once the ship has sailed on, on the next island.
 	/// </summary>
 	[Fact]
 	public void AStrandedCrewMemberIsHiredIntoTheHerosLine()
@@ -32,18 +33,28 @@ public class Job07CrewTests
 			Assert.Equal(eCrewState.Following, crew.State);
 			Assert.False(crew.IsActive);
 
-			// The hero walks onto the island and across it for longer than a creature's off-screen
-			// shutdown time, and the new crew member follows him in line. The exit from the hire's
-			// air punch back to idle stands in for the animator controller's (the scene gives none yet).
-			crew.GetComponent<Brain>().Animator.ExitsTo[AnimatorParamIds.AirPunchId] = AnimatorStateIds.StandIdle[0];
-			foreach (KeyCode key in new[] { KeyCode.A, KeyCode.W })
-			{
-				Input.SetKey(key, true);
-				run.Frames(300);
-				Input.SetKey(key, false);
-			}
+			// The hero walks back to the workbench by the ship, for longer than a creature's
+			// off-screen shutdown time, and the new crew member follows him in line.
+			Assert.True(run.WalkTo(Object.FindObjectOfType<WorkbenchScript>().transform, 2f));
 			Assert.IsType<BSFollow>(crew.GetComponent<Brain>().State);
-			Assert.True((crew.transform.position - run.Main.PlayerObject.transform.position).magnitude < 6f);
+			Assert.True((crew.transform.position - hero.position).magnitude < 6f);
+
+			// With a tablet found, the workbench sails on; on the island the tablet's roll reaches
+			// he comes off the ship with the hero and follows him again.
+			run.Main.PlayerScript.TabletAmount = 1;
+			run.Press(KeyCode.E, 5);
+			for (int i = 0; i < StateMenuWB.LeaveIsland; i++)
+				run.Press(KeyCode.DownArrow, 2);
+			run.Press(KeyCode.Return, 1);
+			Assert.True(run.RunUntil(() => run.Top == StateChooseIsland.Id, 3000));
+			run.Frames(30);
+			for (int i = ((StateChooseIsland)run.Main.States.Top)._rollData[0]; i > 0; i--)
+				run.Press(KeyCode.RightArrow, 5);
+			run.Press(KeyCode.Return, 0);
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 3000));
+			run.Hold(600, KeyCode.W);
+			Assert.IsType<BSFollow>(crew.GetComponent<Brain>().State);
+			Assert.True((crew.transform.position - hero.position).magnitude < 6f);
 		}
 	}
 
