@@ -71,22 +71,20 @@ public class Job05PlayTests
 	[Fact]
 	public void AKeyPickedUpInARoomOpensTheDoorItGuards()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
+		// Seed 39: an island whose walks to the key and on to the door cross no ledge and no critter's reach.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 39))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			StateMachine actions = run.Main.PlayState.PlayerAction;
-			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
 			KeyScript key = Object.FindObjectOfType<KeyScript>();
 			StoneDoor door = Object.FindObjectOfType<StoneDoor>();
 			Assert.Contains(key, run.Main.Island.MapCache.TempKeyList);
 
-			hero.Move(key.transform.position - hero.transform.position);
-			run.Frames(2);
+			Assert.False(run.WalkTo(key.transform, 0f, 3000, () => run.Main.PlayerScript.HasKey));
 			Assert.True(run.Main.PlayerScript.HasKey);
 			Assert.True(key == null);
 
-			hero.Move(door.transform.position + door.transform.forward * 2f - hero.transform.position);
-			run.Frames(2);
+			Assert.True(run.WalkTo(door.transform.position + door.transform.forward * 2f, 0.5f));
 			run.Press(KeyCode.E, 0);
 			Assert.Equal(StateOpenDoor.Id, actions.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => door.IsOpen, 600));
@@ -113,8 +111,7 @@ public class Job05PlayTests
 			CrewStats stats = run.Main.PlayerScript.Stats;
 			stats.Health = stats.Health / 2;
 			int hurt = stats.Health;
-			hero.Move(tree.transform.position + new Vector3(2.5f, 0f, 0f) - hero.transform.position);
-			run.Frames(2);
+			Assert.True(run.WalkTo(tree.transform.position + new Vector3(2.5f, 0f, 0f), 0.5f));
 			run.Press(KeyCode.E, 0);
 			Assert.Equal(StateUseTree.Id, actions.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 600));
@@ -165,8 +162,7 @@ public class Job05PlayTests
 			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
 			TriggerBalance ledge = Object.FindObjectsOfType<TriggerBalance>()
 				.OrderBy(t => (t.transform.position - hero.transform.position).magnitude).First();
-			hero.Move(ledge.transform.position - hero.transform.position);
-			run.Frames(2);
+			Assert.False(run.WalkTo(ledge.transform, 0f, 3000, () => actions.Current.IdForCompare == StateBalance.Id));
 			Assert.Equal(StateBalance.Id, actions.Current.IdForCompare);
 
 			// The move key whose way on screen is most against the ledge's.
