@@ -22,7 +22,7 @@ public class Job06CreaturesTests
 	[Fact]
 	public void CrittersSpawnedOnTheIslandWakeWhenTheHeroEntersAndAttackHim()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 6))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
@@ -33,7 +33,7 @@ public class Job06CreaturesTests
 			Assert.IsType<BSChase>(critter.State);
 
 			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
-			hero.Move(spawner.transform.position + new Vector3(20f, 0f, 0f) - hero.transform.position);
+			run.WalkTo(spawner.transform.position, 0f, 3000, () => critter.gameObject.activeSelf);
 			Assert.True(critter.gameObject.activeSelf);
 			float before = FlatDistance(critter.transform.position, hero.transform.position);
 			run.Frames(60);
@@ -54,15 +54,14 @@ public class Job06CreaturesTests
 	[Fact]
 	public void AHitOnACritterTakesItsHealthAndMarksItKnockedBack()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 6))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 11))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
 				.First(s => s.Trigger != null && s.Trigger.gameObject.activeSelf && s.GetComponentsInChildren<CritterStats>(true)
 					.Any(c => c.CritterType == eCritterType.Caveman || c.CritterType == eCritterType.Pigman));
 			Brain critter = spawner.GetComponentInChildren<Brain>(true);
-			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
-			hero.Move(spawner.transform.position + new Vector3(20f, 0f, 0f) - hero.transform.position);
+			run.WalkTo(spawner.transform.position, 0f, 3000, () => critter.gameObject.activeSelf);
 			run.Frames(2);
 
 			int health = critter.Stats.Health;
@@ -75,22 +74,21 @@ public class Job06CreaturesTests
 	}
 
 	/// <summary>
-	/// A caveman that slashes, woken by the hero walking up to its room's centre, sees him, comes at
+	/// A caveman that slashes, woken by the hero walking up to it in its room, sees him, comes at
 	/// him and swipes: the swipe finds him (the overlap around it) and hurts him, and he shows the
 	/// take-damage state.
 	/// </summary>
 	[Fact]
 	public void ASlashingCavemansSwipeHurtsTheHero()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 2))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 10))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()
 				.First(s => s.GetComponentsInChildren<CritterStats>(true).Any(c => c.CritterVariantType == eCritterType.CavemanSlash));
 			Brain critter = spawner.GetComponentInChildren<Brain>(true);
-			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
 			int health = run.Main.PlayerScript.Stats.Health;
-			hero.Move(spawner.transform.position + new Vector3(6f, 0f, 0f) - hero.transform.position);
+			Assert.True(run.WalkTo(critter.transform, 6f));
 			Assert.True(run.RunUntil(() => critter.State is BSSlash, 60));
 			Assert.True(run.RunUntil(() => run.Top == "tk_dmg", 120));
 			Assert.True(run.Main.PlayerScript.Stats.Health < health);
