@@ -54,7 +54,7 @@ public class Job15PauseTests
 			foreach (string tip in new[] { "BushTip", "DoorTip" })
 			{
 				TriggerMessageBox volume = System.Array.Find(Object.FindObjectsOfType<TriggerMessageBox>(), t => t.name == tip);
-				hero.Move(volume.transform.position - hero.transform.position);
+				run.WalkTo(volume.transform.position, 0.5f, 3000, () => run.Top == StateMessageBox.Id);
 				run.Frames(2);
 				Assert.Equal(StateMessageBox.Id, run.Top);
 				Assert.Equal(Localisation.Get("TUTORIAL_TIP_1"), Object.FindObjectOfType<UIMessageBox>().Text.Text);
@@ -63,8 +63,7 @@ public class Job15PauseTests
 				Assert.True(volume == null);
 			}
 
-			hero.Move(Object.FindObjectOfType<TriggerTalkBox>().transform.position - hero.transform.position);
-			run.Frames(2);
+			run.WalkTo(Object.FindObjectOfType<TriggerTalkBox>().transform.position, 0.5f, 3000, () => run.Top == StateTalkBox.Id);
 			Assert.Equal(StateTalkBox.Id, run.Top);
 			run.Frames(10);
 			run.Press(KeyCode.Return, 30);

@@ -36,7 +36,7 @@ public class Job19TrophyTests
 		});
 
 		CrewStats crew = MainScript.Main.Island.GetComponentsInChildren<CrewStats>().First(c => c.IsActive);
-		MainScript.Main.PlayerObject.transform.position = crew.TriggerPosition;
+		Assert.True(run.WalkTo(crew.transform, 1.5f));
 		Assert.True(run.RunUntil(() => MainScript.Main.TriggerSet.CalcNearest() != null && MainScript.Main.TriggerSet.CalcNearest().Owner == (IPlayerTrigger)crew, 120));
 		run.Press(KeyCode.E, 30);
 		Assert.Equal(StateCrewHire.Id, Top());
@@ -48,7 +48,7 @@ public class Job19TrophyTests
 	[Fact]
 	public void ATrophyWonInOneRunIsNotAwardedInTheNextAndACounterGoesOnToItsTrophy()
 	{
-		using (var run = new GameRun(eStartUp.IslandChoose, 3))
+		using (var run = new GameRun(eStartUp.IslandChoose, 2))
 		{
 			string log = SkipTheTutorialAndHire(run);
 			Assert.Contains("UNLOCKING T: SkipTutorial", log);
@@ -59,7 +59,7 @@ public class Job19TrophyTests
 			Assert.False(Achieved("HireCountEver"));
 
 			// The next start (a new process: only what is on disk is kept), in the same folder.
-			run.StartAgain(eStartUp.IslandChoose, 3);
+			run.StartAgain(eStartUp.IslandChoose, 2);
 			log = SkipTheTutorialAndHire(run);
 			Assert.DoesNotContain("SkipTutorial", log);
 			Assert.DoesNotContain("Achievement Stored", log);
