@@ -48,6 +48,7 @@ public class Job19TrophyTests
 	[Fact]
 	public void ATrophyWonInOneRunIsNotAwardedInTheNextAndACounterGoesOnToItsTrophy()
 	{
+		// Seeded so that the hero's straight walk to the crew member stays on the island and no critter kills him on the way.
 		using (var run = new GameRun(eStartUp.IslandChoose, 2))
 		{
 			string log = SkipTheTutorialAndHire(run);
