@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows debug dialogue lines through a soft-paused cutscene, then returns to "control" and pops
-/// itself off the state stack once it ends.
+/// Shows debug dialogue lines through a soft-paused cutscene, then hands control back (a carry
+/// goes on) and pops itself off the state stack once it ends.
 /// </summary>
 public class StateTalkBox : IState
 {
@@ -36,7 +36,7 @@ public class StateTalkBox : IState
     _boxCutscene.Update();
     if (_boxCutscene.IsFinished)
     {
-      _main.PlayState.PlayerAction.Change("control");
+      _main.PlayState.GivePlayerControl();
       _main.States.Pop();
     }
   }

@@ -86,9 +86,34 @@ public class Job02NewGameTests
 			Assert.IsType<BSFollow>(assistant.GetComponent<Brain>().State);
 			Assert.True((assistant.transform.position - run.Main.PlayerObject.transform.position).magnitude < 6f);
 
-			// Sailing from the tutorial island shows its tip over the choice of the first Jungle island.
-			run.Main.WarpNext();
-			Assert.True(run.RunUntil(() => run.Top == "s_tut_cis", 1200));
+			// The key the guide turned up opens the door; the tablet behind it, carried to the map table
+			// on the ship (past the dock room's talk box), lets the workbench sail on, and sailing from
+			// the tutorial island shows its tip over the choice of the first Jungle island.
+			Assert.False(run.WalkTo(Object.FindObjectOfType<KeyScript>().transform, 0f, 3000, () => run.Main.PlayerScript.HasKey));
+			Assert.True(run.Main.PlayerScript.HasKey);
+			StoneDoor door = Object.FindObjectOfType<StoneDoor>();
+			Assert.True(run.WalkTo(door.transform.position + door.transform.forward * 2f, 0.5f));
+			run.Press(KeyCode.E, 0);
+			Assert.True(run.RunUntil(() => door.IsOpen && Action(run) == StateFreeControl.Id, 900));
+			TabletScript tablet = Object.FindObjectOfType<TabletScript>();
+			Assert.True(run.WalkTo(tablet.transform, 1.5f));
+			run.Press(KeyCode.E, 0);
+			Assert.True(run.RunUntil(() => tablet.transform.IsChildOf(run.Main.PlayerObject.transform), 120));
+			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
+			Transform table = run.Main.Island.Workbench.MapTable.transform;
+			run.WalkTo(table, 2f, 3000, () => run.Top != StatePlay.Id);
+			Assert.Equal(StateTalkBox.Id, run.Top);
+			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
+			Assert.False(run.WalkTo(table, 2f, 3000, () => tablet.State == eTabletCarryState.Deposit));
+			Assert.True(run.RunUntil(() => Action(run) == StateFreeControl.Id, 600));
+			Assert.Equal(1, run.Main.PlayerScript.TabletAmount);
+			Assert.True(run.WalkTo(run.Main.Island.Workbench.transform, 2f));
+			run.Press(KeyCode.E, 5);
+			Assert.Equal(StateMenuWB.Id, run.Top);
+			for (int i = 0; i < StateMenuWB.LeaveIsland; i++)
+				run.Press(KeyCode.DownArrow, 2);
+			run.Press(KeyCode.Return, 1);
+			Assert.True(run.RunUntil(() => run.Top == "s_tut_cis", 3000));
 			Assert.Equal(eZone.Jungle, run.Main.JourneyData.Zone);
 			Assert.True(AcceptUntil(run, () => run.Top == StateChooseIsland.Id));
 		}
