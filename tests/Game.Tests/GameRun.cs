@@ -21,9 +21,10 @@ class GameRun : IDisposable
 	public void StartAgain(eStartUp startUp, int seed = 1)
 	{
 		UnityEngine.Random.InitState(seed);
-		// As in a new run of the program: MainScript's statics start over.
+		// As in a new run of the program: MainScript's statics and the preferences in memory start over.
 		MainScript.HasPlayedSplash = false;
 		MainScript.TrophyManager = null;
+		PlayerPrefsMock.Clear();
 		Main = GameScene.Build(startUp);
 	}
 
