@@ -177,7 +177,12 @@ public static partial class GameScene
 		main.DayNightUIElement = menus.HUD.DayNightUI;
 		main.LocalisationFile = new TextAsset(File.ReadAllText(Path.Combine(data, "Localisation.txt")));
 		main.KeyboardSettings = new TextAsset(File.ReadAllText(Path.Combine(data, "KeyboardSettings.yaml")));
-		main.PrefabDodgeTrail = Prefab("DodgeTrail", typeof(FlatTrail));
+		// The ratmen's dodge trail: a strip with a renderer, laid out by FlatTrail.
+		GameObject dodgeTrail = Prefab("DodgeTrail", typeof(FlatTrail));
+		GameObject strip = Child(dodgeTrail, "Strip");
+		strip.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		dodgeTrail.GetComponent<FlatTrail>().Strip = strip;
+		main.PrefabDodgeTrail = dodgeTrail;
 		main.PrefabHuddler = BuildHuddlerPrefab();
 		main.BoatPrefab = BuildBoatPrefab();
 		main.WorkbenchPrefab = BuildWorkbenchPrefab();

@@ -45,7 +45,7 @@ public static partial class GameScene
 		pool.PrefabPigman = Critter(eCritterType.Pigman, eCritterType.Pigman);
 		pool.PrefabPigmanAngry = Critter(eCritterType.Pigman, eCritterType.PigmanAngry);
 		pool.PrefabPigmanRetreat = Critter(eCritterType.Pigman, eCritterType.PigmanRetreat, typeof(AvoidSettings));
-		pool.PrefabRatmanDodge = Critter(eCritterType.Ratman, eCritterType.Ratman, typeof(DodgeSettings));
+		pool.PrefabRatmanDodge = Critter(eCritterType.Ratman, eCritterType.Ratman, typeof(DodgeSettings), typeof(DodgeEffect));
 		pool.PrefabRatmanThief = Critter(eCritterType.Ratman, eCritterType.RatmanThief);
 		pool.PrefabRatmanTunnel = Critter(eCritterType.Ratman, eCritterType.RatmanBurrow);
 	}

@@ -1,9 +1,13 @@
+/// <summary>
+/// What the hero holds. The first four are the stances that index the animation tables of
+/// AnimatorStateIds (hands free, machete, lantern, lantern and machete).
+/// </summary>
 public enum ePlayerEquipState
 {
-	None,
 	HandsFree,
 	Machete,
 	Lantern,
 	MacheteAndLantern,
 	Carrying,
+	None,
 }
