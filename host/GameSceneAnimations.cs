@@ -70,7 +70,9 @@ public static partial class GameScene
 		Events(critter, AnimatorCritterStateIds.AttackBase, "OnAttackSweetSpot", 0.5f);
 		Events(critter, AnimatorCritterStateIds.SpitId, "OnAttackSweetSpot", 0.5f);
 		Events(critter, AnimatorCritterStateIds.ActionThrow, "OnThrowRelease", 0.5f);
+		// The caveman's slash ends, then he stands again, so that the next slash plays it anew.
 		Events(critter, AnimatorCritterStateIds.CavemanSlashId, "OnSlashFinished", 0.9f);
+		critter.ExitsTo[AnimatorCritterStateIds.CavemanSlashId] = AnimatorCritterStateIds.IdleId;
 		// The ratman's tunnel: down into the earth, then up out of it.
 		Events(critter, Animator.StringToHash("Base.BurrowIn"), "OnTunnelBreakEarth", 0.3f, "OnTunnelInDone", 0.9f);
 		Events(critter, Animator.StringToHash("Base.BurrowOut"), "OnTunnelOutStart", 0f, "OnTunnelOutBreakEarth", 0.1f, "OnTunnelOutDone", 0.9f);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,17 +10,28 @@ public class Job16DeathTests
 	public void AKillingBlowEndsTheRunAndItsStatsJoinTheLifetimeOnes()
 	{
 		PlayerPrefsMock.Clear();
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		// Seed 10 puts a slashing caveman in the room by the ship.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 10))
 		{
 			try
 			{
-				Assert.True(run.RunUntil(() => run.Top == StatePlay.Id));
+				Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 				MainScript main = run.Main;
 				PlayerScript player = main.PlayerScript;
 				long deaths = main.StatTracking.GlobalStats.Deaths;
 
-				player.TakeDamage(player.transform.position + Vector3.forward, player.Stats.Health);
+				// The hero walks up to the caveman and stays in reach until its swipes kill him; he
+				// falls with the death clip of his stance (hands free).
+				Brain critter = UnityEngine.Object.FindObjectsOfType<SpawnerZoneCritter>()
+					.First(s => s.GetComponentsInChildren<CritterStats>(true).Any(c => c.CritterVariantType == eCritterType.CavemanSlash))
+					.GetComponentInChildren<Brain>(true);
+				for (int i = 0; i < 6000 && player.Stats.Health > 0; i++)
+				{
+					if (run.WalkTo(critter.transform, 2.5f, 1))
+						run.Frames(1);
+				}
 				Assert.Equal(0, player.Stats.Health);
+				Assert.Equal(Animator.StringToHash("hands_free.death"), player.Animator.GetCurrentAnimatorStateInfo(0).nameHash);
 				Assert.True(run.RunUntil(() => run.Top == "death"));
 				Assert.Equal(1L, main.StatTracking.SessionStats.Deaths);
 

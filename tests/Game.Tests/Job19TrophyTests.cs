@@ -49,7 +49,7 @@ public class Job19TrophyTests
 	public void ATrophyWonInOneRunIsNotAwardedInTheNextAndACounterGoesOnToItsTrophy()
 	{
 		// Seeded so that the hero's straight walk to the crew member stays on the island and no critter kills him on the way.
-		using (var run = new GameRun(eStartUp.IslandChoose, 2))
+		using (var run = new GameRun(eStartUp.IslandChoose, 12))
 		{
 			string log = SkipTheTutorialAndHire(run);
 			Assert.Contains("UNLOCKING T: SkipTutorial", log);
@@ -60,7 +60,7 @@ public class Job19TrophyTests
 			Assert.False(Achieved("HireCountEver"));
 
 			// The next start (a new process: only what is on disk is kept), in the same folder.
-			run.StartAgain(eStartUp.IslandChoose, 2);
+			run.StartAgain(eStartUp.IslandChoose, 12);
 			log = SkipTheTutorialAndHire(run);
 			Assert.DoesNotContain("SkipTutorial", log);
 			Assert.DoesNotContain("Achievement Stored", log);
