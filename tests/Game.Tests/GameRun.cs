@@ -46,6 +46,14 @@ class GameRun : IDisposable
 		Frames(framesAfter);
 	}
 
+	/// <summary>In the workbench's menu, goes down to "leave island" and accepts it.</summary>
+	public void ChooseLeaveIsland()
+	{
+		for (int i = 0; i < StateMenuWB.LeaveIsland; i++)
+			Press(KeyCode.DownArrow, 2);
+		Press(KeyCode.Return, 1);
+	}
+
 	/// <summary>Runs frames until the condition holds; false if it never did within maxFrames.</summary>
 	public bool RunUntil(Func<bool> condition, int maxFrames = 600)
 	{

@@ -110,9 +110,7 @@ public class Job02NewGameTests
 			Assert.True(run.WalkTo(run.Main.Island.Workbench.transform, 2f));
 			run.Press(KeyCode.E, 5);
 			Assert.Equal(StateMenuWB.Id, run.Top);
-			for (int i = 0; i < StateMenuWB.LeaveIsland; i++)
-				run.Press(KeyCode.DownArrow, 2);
-			run.Press(KeyCode.Return, 1);
+			run.ChooseLeaveIsland();
 			Assert.True(run.RunUntil(() => run.Top == "s_tut_cis", 3000));
 			Assert.Equal(eZone.Jungle, run.Main.JourneyData.Zone);
 			Assert.True(AcceptUntil(run, () => run.Top == StateChooseIsland.Id));

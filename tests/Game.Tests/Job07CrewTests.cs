@@ -43,9 +43,7 @@ public class Job07CrewTests
 			// he comes off the ship with the hero and follows him again.
 			run.Main.PlayerScript.TabletAmount = 1;
 			run.Press(KeyCode.E, 5);
-			for (int i = 0; i < StateMenuWB.LeaveIsland; i++)
-				run.Press(KeyCode.DownArrow, 2);
-			run.Press(KeyCode.Return, 1);
+			run.ChooseLeaveIsland();
 			Assert.True(run.RunUntil(() => run.Top == StateChooseIsland.Id, 3000));
 			run.Frames(30);
 			for (int i = ((StateChooseIsland)run.Main.States.Top)._rollData[0]; i > 0; i--)

@@ -20,9 +20,7 @@ public class Job12SailTests
 			run.Press(KeyCode.W, 1); // a step, so that the workbench's trigger notices the hero
 			run.Press(KeyCode.E, 5);
 			Assert.Equal(StateMenuWB.Id, run.Top);
-			for (int i = 0; i < StateMenuWB.LeaveIsland; i++)
-				run.Press(KeyCode.DownArrow, 2);
-			run.Press(KeyCode.Return, 1);
+			run.ChooseLeaveIsland();
 			Assert.Equal(StateSail.Id, run.Top);
 			Assert.True(run.RunUntil(() => run.Top == StateChooseIsland.Id, 600));
 		}
