@@ -349,16 +349,20 @@ public static partial class GameScene
 	}
 
 	/// <summary>
-	/// The upgrade shop: its navbar and the prefab of one upgrade in the grid. The upgrades on sale
-	/// are scene data that is not here: every upgrade the game has text for is on sale, at the
-	/// placeholder price UpgradePrice, with no requirements.
+	/// The upgrade shop: its navbar, the cost panel (hidden over an owned upgrade) and the prefab of
+	/// one upgrade in the grid. The upgrades on sale are scene data that is not here: every upgrade
+	/// the game has text for is on sale, with no requirements, at the placeholder price UpgradePrice,
+	/// which a crate or a kill on the first island pays.
 	/// </summary>
-	const int UpgradePrice = 100;
+	const int UpgradePrice = 2;
 
 	static ScreenUpgrade BuildUpgradeScreen(GameObject ui)
 	{
 		ScreenUpgrade screen = Child(ui, "Upgrades").AddComponent<ScreenUpgrade>();
 		screen.Navbar = BuildNavbar(screen.gameObject);
+		screen.CostContainer = Child(screen.gameObject, "CostContainer").AddComponent<dfControl>();
+		screen.CostAmountLabel = Child(screen.CostContainer.gameObject, "CostAmountLabel").AddComponent<dfLabel>();
+		screen.CostProgressBar = Child(screen.CostContainer.gameObject, "CostProgressBar").AddComponent<dfProgressBar>();
 		var onSale = new System.Collections.Generic.List<UpgradeData>();
 		foreach (eUpgrade sale in StateMenuUpgrades.UpgradeToKey.Keys)
 		{

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,43 +17,75 @@ public class Job10WorkbenchTests
 
 	static bool Locked(UIUpgradeItem item) { return item.LockIcon.IsVisible; }
 
+	/// <summary>
+	/// On the first island the hero earns coins from a crate and XP from a critter he kills, walks
+	/// back to the workbench and uses it (the interact key): the XP buys the roll, whose row then
+	/// shows no cost when it is focused again, and the roll key rolls; the coins buy a ship upgrade.
+	/// </summary>
 	[Fact]
-	public void AtTheWorkbenchXPBuysAPlayerUpgradeAndCoinsAShipUpgrade()
+	public void CoinsAndXPEarnedOnTheIslandBuyUpgradesAtTheWorkbench()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		// Seeded so that the nearest critter is a dodo, which the hero kills before it kills him.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 8))
 		{
-			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id));
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			MainScript main = run.Main;
 			PlayerScript player = main.PlayerScript;
-			Assert.False(player.HasUpgrade(eUpgrade.Player_Roll) || player.HasUpgrade(eUpgrade.Ship_Regen));
-			player.Stats.XP = 70;
-			player.Coins = 300;
-			main.Menus.ScreenUpgrade.PlayerUpgrades = new[] { Sale(eUpgrade.Player_Roll, 50) };
-			main.Menus.ScreenUpgrade.ShipUpgrades = new[] { Sale(eUpgrade.Ship_Regen, 120) };
+			Transform hero = main.PlayerObject.transform;
+			Assert.Equal(1, player.Stats.XP);
 
-			// The hero uses the island's workbench; its screens are hidden until then.
-			Assert.False(main.Menus.ScreenWorkbench.gameObject.activeSelf || main.Menus.ScreenUpgrade.gameObject.activeSelf);
-			main.Island.Workbench.OnUse();
-			run.Frames(5);
+			ContainerScript crate = Object.FindObjectsOfType<ContainerScript>().OrderBy(c => (c.transform.position - hero.position).magnitude).First();
+			Assert.True(run.WalkTo(crate.transform.position, 2f));
+			run.Press(KeyCode.RightControl, 120);
+			int coins = player.Coins;
+			Assert.InRange(coins, 3, 5);
+
+			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>().Where(s => s.Trigger != null && s.Trigger.gameObject.activeSelf)
+				.OrderBy(s => (s.transform.position - hero.position).magnitude).First();
+			Brain critter = spawner.GetComponentInChildren<Brain>(true);
+			run.WalkTo(spawner.transform.position, 0f, 3000, () => critter.gameObject.activeSelf);
+			for (int i = 0; i < 40 && critter.Stats.Health > 0; i++)
+			{
+				run.WalkTo(critter.transform, 2f, 200);
+				run.Hold(2, run.KeysToward(critter.transform.position).Append(KeyCode.RightControl).ToArray());
+				run.Frames(30);
+			}
+			Assert.True(run.RunUntil(() => player.Stats.XP == 2, 300));
+
+			Assert.True(run.WalkTo(main.Island.Workbench.transform.position, 2f));
+			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateMenuWB.Id, run.Top);
-
 			run.Press(KeyCode.Return, 60);
 			Assert.Equal("menu_upgr", run.Top);
-			run.Press(KeyCode.Return);
+			// The roll is third in the player's list.
+			run.Press(KeyCode.DownArrow, 2);
+			run.Press(KeyCode.DownArrow, 2);
+			Assert.Contains("CostAmountLabel: 002/002", run.Screen());
+			run.Press(KeyCode.Return, 30);
 			Assert.True(player.HasUpgrade(eUpgrade.Player_Roll));
-			Assert.Equal(20, player.Stats.XP);
-			Assert.Equal(300, player.Coins);
+			Assert.Equal(0, player.Stats.XP);
+			// Back on its row, the bought roll shows no cost.
+			run.Press(KeyCode.UpArrow, 2);
+			run.Press(KeyCode.DownArrow, 2);
+			Assert.DoesNotContain("CostAmountLabel", run.Screen());
 
-			// Back (Escape would pause the game).
 			run.Press(KeyCode.Backspace);
 			Assert.True(run.RunUntil(() => run.Top == StateMenuWB.Id));
 			run.Press(KeyCode.DownArrow, 2);
 			run.Press(KeyCode.Return, 60);
-			Assert.Equal("menu_upgr", run.Top);
 			run.Press(KeyCode.Return);
-			Assert.True(player.HasUpgrade(eUpgrade.Ship_Regen));
-			Assert.Equal(180, player.Coins);
-			Assert.Equal(20, player.Stats.XP);
+			Assert.True(player.HasUpgrade(eUpgrade.Ship_Tablet_Unique_Numbers));
+			Assert.Equal(coins - 2, player.Coins);
+
+			run.Press(KeyCode.Backspace);
+			Assert.True(run.RunUntil(() => run.Top == StateMenuWB.Id));
+			run.Press(KeyCode.Backspace);
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id));
+			Input.SetKey(KeyCode.S, true);
+			run.Frames(10);
+			run.Press(KeyCode.Space, 0);
+			Input.SetKey(KeyCode.S, false);
+			Assert.Equal("roll", main.PlayState.PlayerAction.Current.IdForCompare);
 		}
 	}
 
