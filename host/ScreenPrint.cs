@@ -81,18 +81,23 @@ public static class ScreenPrint
 		}
 	}
 
-	/// <summary>Visible, and so are the controls above it.</summary>
+	/// <summary>
+	/// Visible, and so are the controls above it; and drawn with some alpha: DFGUI multiplies the
+	/// opacities down the hierarchy and draws with the product as a colour byte (255 steps).
+	/// </summary>
 	static bool Shown(dfControl control)
 	{
+		float opacity = 1f;
 		for (Transform t = control.transform; t != null; t = t.parent)
 		{
 			dfControl c = t.GetComponent<dfControl>();
-			if (c != null && (!c.IsVisible || c.Opacity <= 0f))
+			if (c != null && !c.IsVisible)
 			{
 				return false;
 			}
+			opacity *= c != null ? c.Opacity : 1f;
 		}
-		return true;
+		return opacity * 255f >= 1f;
 	}
 
 	/// <summary>An object of the world: it holds a collider, a renderer or a creature's brain.</summary>
