@@ -276,15 +276,24 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "StartMenu");
 		ScreenStart screen = obj.AddComponent<ScreenStart>();
+		screen.Control = obj.AddComponent<dfControl>();
 		GameObject logo = Child(obj, "Logo");
 		screen.Logo = logo.AddComponent<dfSprite>();
 		logo.AddComponent<LogoController>();
-		screen.StartMenuLabelsNormal = Labels(obj, "Normal", 5);
-		screen.StartMenuLabelsContinue = Labels(obj, "Continue", 6);
-		screen.WarpMenuLabels = Labels(obj, "Warp", 4);
-		screen.ButtonsNormal = Buttons(obj, "ButtonNormal", 5);
-		screen.ButtonsContinue = Buttons(obj, "ButtonContinue", 6);
-		screen.WarpButtons = Buttons(obj, "ButtonWarp", 4);
+		// Each menu's labels and buttons are under its container, which StateStart shows (the start
+		// menu's on entering, the warp menu's on choosing warp) and fades; all three start hidden.
+		screen.StartMenuContainerNormal = Child(obj, "MenuNormal").AddComponent<dfControl>();
+		screen.StartMenuContainerContinue = Child(obj, "MenuContinue").AddComponent<dfControl>();
+		screen.WarpMenuContainer = Child(obj, "MenuWarp").AddComponent<dfControl>();
+		screen.StartMenuLabelsNormal = Labels(screen.StartMenuContainerNormal.gameObject, "Normal", 5);
+		screen.StartMenuLabelsContinue = Labels(screen.StartMenuContainerContinue.gameObject, "Continue", 6);
+		screen.WarpMenuLabels = Labels(screen.WarpMenuContainer.gameObject, "Warp", 4);
+		screen.ButtonsNormal = Buttons(screen.StartMenuContainerNormal.gameObject, "ButtonNormal", 5);
+		screen.ButtonsContinue = Buttons(screen.StartMenuContainerContinue.gameObject, "ButtonContinue", 6);
+		screen.WarpButtons = Buttons(screen.WarpMenuContainer.gameObject, "ButtonWarp", 4);
+		StartHidden(screen.StartMenuContainerNormal);
+		StartHidden(screen.StartMenuContainerContinue);
+		StartHidden(screen.WarpMenuContainer);
 		screen.FrontEndCamera = Child(obj, "FrontEndCamera");
 		screen.FrontEndCamera.AddComponent<Camera>();
 		return screen;
