@@ -324,9 +324,13 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "HUD");
 		UIHUD hud = obj.AddComponent<UIHUD>();
-		// One enabled and one disabled sprite for each of the four item slots on the d-pad.
-		hud.DpadEnabled = Sprites(obj, "DpadEnabled", 4);
-		hud.DpadDisabled = Sprites(obj, "DpadDisabled", 4);
+		// The HUD's root control: HUD.Opacity fades it and all under it.
+		hud.ControlParent = obj.AddComponent<dfControl>();
+		// One enabled and one disabled sprite for each of the four item slots on the d-pad, under the
+		// d-pad's control, which the hero fades in and out.
+		hud.DpadParent = Child(obj, "Dpad").AddComponent<dfControl>();
+		hud.DpadEnabled = Sprites(hud.DpadParent.gameObject, "DpadEnabled", 4);
+		hud.DpadDisabled = Sprites(hud.DpadParent.gameObject, "DpadDisabled", 4);
 		hud.DamageNumberList = Labels(obj, "DamageNumber", 10);
 		// Each damage number bounces up from where the hit landed.
 		foreach (dfLabel number in hud.DamageNumberList)
@@ -343,6 +347,16 @@ public static partial class GameScene
 		currency.CoinLabel.Text = "0000";
 		currency.XPLabel = Child(obj, "XPLabel").AddComponent<dfLabel>();
 		currency.XPLabel.Text = "0000";
+		// The hint beside the nearest trigger: its accept and triangle buttons and their texts (its
+		// camera is the UI's).
+		GameObject tipObj = Child(obj, "TriggerTip");
+		UITriggerTip tip = tipObj.AddComponent<UITriggerTip>();
+		tip.Camera = ui.GetComponent<Camera>();
+		tip.Control = tipObj.AddComponent<dfControl>();
+		tip.LabelA = Child(tipObj, "LabelA").AddComponent<dfLabel>();
+		tip.LabelB = Child(tipObj, "LabelB").AddComponent<dfLabel>();
+		tip.ButtonA = Child(tipObj, "ButtonA").AddComponent<dfSprite>();
+		tip.ButtonB = Child(tipObj, "ButtonB").AddComponent<dfSprite>();
 		return hud;
 	}
 
@@ -420,10 +434,26 @@ public static partial class GameScene
 		return atlas;
 	}
 
+	/// <summary>A bar: its control, the main bar, and the container and prefab of its pips.</summary>
 	static Pipbar BuildPipbar(GameObject parent, string name)
 	{
-		Pipbar bar = Child(parent, name).AddComponent<Pipbar>();
-		bar.PipPrefab = Prefab("Pip", typeof(dfControl), typeof(FlashBar));
+		GameObject obj = Child(parent, name);
+		Pipbar bar = obj.AddComponent<Pipbar>();
+		bar.Control = obj.AddComponent<dfControl>();
+		bar.MainHealthBar = AddFlashBar(Child(obj, "MainBar"));
+		bar.PipContainer = Child(obj, "Pips").AddComponent<dfControl>();
+		GameObject pip = Prefab("Pip", typeof(dfControl));
+		AddFlashBar(pip);
+		bar.PipPrefab = pip;
+		return bar;
+	}
+
+	/// <summary>A bar's fill (the foreground) over the fill that trails it down after a hit (the middleground).</summary>
+	static FlashBar AddFlashBar(GameObject obj)
+	{
+		FlashBar bar = obj.AddComponent<FlashBar>();
+		bar.Middleground = Child(obj, "Middleground").AddComponent<dfSprite>();
+		bar.Foreground = Child(obj, "Foreground").AddComponent<dfSprite>();
 		return bar;
 	}
 

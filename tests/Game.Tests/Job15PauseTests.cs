@@ -71,6 +71,14 @@ public class Job15PauseTests
 			Vector3 at = hero.transform.position;
 			run.Hold(30, KeyCode.W);
 			Assert.True((hero.transform.position - at).magnitude > 0.5f);
+
+			// The pause hides the HUD until it is left.
+			Assert.Contains(" CoinLabel: ", run.Screen());
+			run.Press(KeyCode.Escape, 5);
+			Assert.Equal(StatePause.Id, run.Top);
+			Assert.DoesNotContain(" CoinLabel: ", run.Screen());
+			run.Press(KeyCode.Escape, 5);
+			Assert.Contains(" CoinLabel: ", run.Screen());
 		}
 	}
 }

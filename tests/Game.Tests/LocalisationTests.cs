@@ -39,13 +39,14 @@ public class LocalisationTests
 		Assert.Equal("#", Localisation.Get("#"));
 	}
 
+	/// <summary>The keys the code looks up, and the triggers' prompts, which the trigger tip looks up.</summary>
 	[Fact]
 	public void EveryKeyTheGameAsksForIsInTheShippedTable()
 	{
 		string src = Path.Combine(TestFiles.RepoRoot, "src");
 		string table = File.ReadAllText(Path.Combine(src, "Data", "Localisation.txt"));
 		var keys = Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories)
-			.SelectMany(f => Regex.Matches(File.ReadAllText(f), "Localisation\\.Get\\(\\s*\"([A-Za-z0-9_]+)\"\\s*\\)").Select(m => m.Groups[1].Value))
+			.SelectMany(f => Regex.Matches(File.ReadAllText(f), "Localisation\\.Get\\(\\s*\"(?<k>[A-Za-z0-9_]+)\"\\s*\\)|(?:Accept|Triangle)Key \\{ get \\{ return \"(?<k>[A-Za-z0-9_]+)\";").Select(m => m.Groups["k"].Value))
 			.Distinct().ToList();
 		Assert.NotEmpty(keys);
 
