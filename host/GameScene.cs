@@ -81,6 +81,10 @@ public static partial class GameScene
 		Menus menus = Child(ui, "Menus").AddComponent<Menus>();
 		menus.UICamera = uiCamera;
 		menus.Navbar = BuildNavbar(ui);
+		// The game's bar slides itself on and off the screen, hidden while off. (The screens' own bars
+		// show and hide with their screens: their screens start hidden, so a slide-in's first Start,
+		// which hides its bar, would come after their state had turned the bar on.)
+		menus.Navbar.SlideIn = menus.Navbar.gameObject.AddComponent<UISlideIn>();
 		menus.HUD = BuildHUD(ui);
 		AddResourceIcons(menus.HUD);
 		menus.PrefabFloater = BuildFloaterPrefab();
@@ -97,6 +101,9 @@ public static partial class GameScene
 		menus.ScreenMap = BuildMapScreen(ui);
 		menus.ScreenWorkbench = Child(ui, "Workbench").AddComponent<ScreenWorkbench>();
 		menus.ScreenWorkbench.Navbar = BuildNavbar(menus.ScreenWorkbench.gameObject);
+		// The workbench's options are under its elements' parent, which the upgrade lists fade out.
+		menus.ScreenWorkbench.WorkbenchElementsParent = Child(menus.ScreenWorkbench.gameObject, "Elements").AddComponent<dfControl>();
+		menus.ScreenWorkbench.MenuOptions = Child(menus.ScreenWorkbench.WorkbenchElementsParent.gameObject, "MenuOptions").AddComponent<dfPanel>();
 		menus.ScreenUpgrade = BuildUpgradeScreen(ui);
 		menus.ScreenSettingsGraphicsWin = BuildGraphicsScreen(ui);
 		menus.ScreenVault = BuildVaultScreen(ui);

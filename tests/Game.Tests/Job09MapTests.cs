@@ -25,8 +25,12 @@ public class Job09MapTests
 			Assert.True(crew > 0);
 			Assert.Equal("0/" + crew, screen.KeyEntryList[4].Count.Text);
 
+			// The navbar's tips slide off the screen once the map is closed.
+			string exit = ": " + Localisation.Get("EXIT") + System.Environment.NewLine;
+			Assert.Contains(exit, run.Screen());
 			run.Press(KeyCode.Tab, 0);
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 120));
+			Assert.True(run.RunUntil(() => !run.Screen().Contains(exit), 120));
 		}
 	}
 

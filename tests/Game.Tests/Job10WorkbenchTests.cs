@@ -30,14 +30,19 @@ public class Job10WorkbenchTests
 			main.Menus.ScreenUpgrade.PlayerUpgrades = new[] { Sale(eUpgrade.Player_Roll, 50) };
 			main.Menus.ScreenUpgrade.ShipUpgrades = new[] { Sale(eUpgrade.Ship_Regen, 120) };
 
-			// The hero uses the island's workbench; its screens are hidden until then.
+			// The hero lands by the island's workbench, its tip beside him, and uses it with the
+			// interact key; its screens are hidden until then.
+			Assert.Contains("LabelA: " + Localisation.Get("WORKBENCH_TRIGGER"), run.Screen());
 			Assert.False(main.Menus.ScreenWorkbench.gameObject.activeSelf || main.Menus.ScreenUpgrade.gameObject.activeSelf);
-			main.Island.Workbench.OnUse();
-			run.Frames(5);
+			run.Press(KeyCode.E, 5);
 			Assert.Equal(StateMenuWB.Id, run.Top);
 
+			// The upgrade list shows without the workbench's options.
+			string option = ": " + Localisation.Get("UPGRADE_SHIP") + System.Environment.NewLine;
+			Assert.Contains(option, run.Screen());
 			run.Press(KeyCode.Return, 60);
 			Assert.Equal("menu_upgr", run.Top);
+			Assert.DoesNotContain(option, run.Screen());
 			run.Press(KeyCode.Return);
 			Assert.True(player.HasUpgrade(eUpgrade.Player_Roll));
 			Assert.Equal(20, player.Stats.XP);
