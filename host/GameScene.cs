@@ -81,6 +81,10 @@ public static partial class GameScene
 		Menus menus = Child(ui, "Menus").AddComponent<Menus>();
 		menus.UICamera = uiCamera;
 		menus.Navbar = BuildNavbar(ui);
+		// The game's bar slides itself on and off the screen, hidden while off. (The screens' own bars
+		// show and hide with their screens: their screens start hidden, so a slide-in's first Start,
+		// which hides its bar, would come after their state had turned the bar on.)
+		menus.Navbar.SlideIn = menus.Navbar.gameObject.AddComponent<UISlideIn>();
 		menus.HUD = BuildHUD(ui);
 		AddResourceIcons(menus.HUD);
 		menus.PrefabFloater = BuildFloaterPrefab();
@@ -97,6 +101,9 @@ public static partial class GameScene
 		menus.ScreenMap = BuildMapScreen(ui);
 		menus.ScreenWorkbench = Child(ui, "Workbench").AddComponent<ScreenWorkbench>();
 		menus.ScreenWorkbench.Navbar = BuildNavbar(menus.ScreenWorkbench.gameObject);
+		// The workbench's options are under its elements' parent, which the upgrade lists fade out.
+		menus.ScreenWorkbench.WorkbenchElementsParent = Child(menus.ScreenWorkbench.gameObject, "Elements").AddComponent<dfControl>();
+		menus.ScreenWorkbench.MenuOptions = Child(menus.ScreenWorkbench.WorkbenchElementsParent.gameObject, "MenuOptions").AddComponent<dfPanel>();
 		menus.ScreenUpgrade = BuildUpgradeScreen(ui);
 		menus.ScreenSettingsGraphicsWin = BuildGraphicsScreen(ui);
 		menus.ScreenVault = BuildVaultScreen(ui);
@@ -276,15 +283,24 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "StartMenu");
 		ScreenStart screen = obj.AddComponent<ScreenStart>();
+		screen.Control = obj.AddComponent<dfControl>();
 		GameObject logo = Child(obj, "Logo");
 		screen.Logo = logo.AddComponent<dfSprite>();
 		logo.AddComponent<LogoController>();
-		screen.StartMenuLabelsNormal = Labels(obj, "Normal", 5);
-		screen.StartMenuLabelsContinue = Labels(obj, "Continue", 6);
-		screen.WarpMenuLabels = Labels(obj, "Warp", 4);
-		screen.ButtonsNormal = Buttons(obj, "ButtonNormal", 5);
-		screen.ButtonsContinue = Buttons(obj, "ButtonContinue", 6);
-		screen.WarpButtons = Buttons(obj, "ButtonWarp", 4);
+		// Each menu's labels and buttons are under its container, which StateStart shows (the start
+		// menu's on entering, the warp menu's on choosing warp) and fades; all three start hidden.
+		screen.StartMenuContainerNormal = Child(obj, "MenuNormal").AddComponent<dfControl>();
+		screen.StartMenuContainerContinue = Child(obj, "MenuContinue").AddComponent<dfControl>();
+		screen.WarpMenuContainer = Child(obj, "MenuWarp").AddComponent<dfControl>();
+		screen.StartMenuLabelsNormal = Labels(screen.StartMenuContainerNormal.gameObject, "Normal", 5);
+		screen.StartMenuLabelsContinue = Labels(screen.StartMenuContainerContinue.gameObject, "Continue", 6);
+		screen.WarpMenuLabels = Labels(screen.WarpMenuContainer.gameObject, "Warp", 4);
+		screen.ButtonsNormal = Buttons(screen.StartMenuContainerNormal.gameObject, "ButtonNormal", 5);
+		screen.ButtonsContinue = Buttons(screen.StartMenuContainerContinue.gameObject, "ButtonContinue", 6);
+		screen.WarpButtons = Buttons(screen.WarpMenuContainer.gameObject, "ButtonWarp", 4);
+		StartHidden(screen.StartMenuContainerNormal);
+		StartHidden(screen.StartMenuContainerContinue);
+		StartHidden(screen.WarpMenuContainer);
 		screen.FrontEndCamera = Child(obj, "FrontEndCamera");
 		screen.FrontEndCamera.AddComponent<Camera>();
 		return screen;
@@ -315,9 +331,13 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "HUD");
 		UIHUD hud = obj.AddComponent<UIHUD>();
-		// One enabled and one disabled sprite for each of the four item slots on the d-pad.
-		hud.DpadEnabled = Sprites(obj, "DpadEnabled", 4);
-		hud.DpadDisabled = Sprites(obj, "DpadDisabled", 4);
+		// The HUD's root control: HUD.Opacity fades it and all under it.
+		hud.ControlParent = obj.AddComponent<dfControl>();
+		// One enabled and one disabled sprite for each of the four item slots on the d-pad, under the
+		// d-pad's control, which the hero fades in and out.
+		hud.DpadParent = Child(obj, "Dpad").AddComponent<dfControl>();
+		hud.DpadEnabled = Sprites(hud.DpadParent.gameObject, "DpadEnabled", 4);
+		hud.DpadDisabled = Sprites(hud.DpadParent.gameObject, "DpadDisabled", 4);
 		hud.DamageNumberList = Labels(obj, "DamageNumber", 10);
 		// Each damage number bounces up from where the hit landed.
 		foreach (dfLabel number in hud.DamageNumberList)
@@ -334,6 +354,16 @@ public static partial class GameScene
 		currency.CoinLabel.Text = "0000";
 		currency.XPLabel = Child(obj, "XPLabel").AddComponent<dfLabel>();
 		currency.XPLabel.Text = "0000";
+		// The hint beside the nearest trigger: its accept and triangle buttons and their texts (its
+		// camera is the UI's).
+		GameObject tipObj = Child(obj, "TriggerTip");
+		UITriggerTip tip = tipObj.AddComponent<UITriggerTip>();
+		tip.Camera = ui.GetComponent<Camera>();
+		tip.Control = tipObj.AddComponent<dfControl>();
+		tip.LabelA = Child(tipObj, "LabelA").AddComponent<dfLabel>();
+		tip.LabelB = Child(tipObj, "LabelB").AddComponent<dfLabel>();
+		tip.ButtonA = Child(tipObj, "ButtonA").AddComponent<dfSprite>();
+		tip.ButtonB = Child(tipObj, "ButtonB").AddComponent<dfSprite>();
 		return hud;
 	}
 
@@ -415,10 +445,26 @@ public static partial class GameScene
 		return atlas;
 	}
 
+	/// <summary>A bar: its control, the main bar, and the container and prefab of its pips.</summary>
 	static Pipbar BuildPipbar(GameObject parent, string name)
 	{
-		Pipbar bar = Child(parent, name).AddComponent<Pipbar>();
-		bar.PipPrefab = Prefab("Pip", typeof(dfControl), typeof(FlashBar));
+		GameObject obj = Child(parent, name);
+		Pipbar bar = obj.AddComponent<Pipbar>();
+		bar.Control = obj.AddComponent<dfControl>();
+		bar.MainHealthBar = AddFlashBar(Child(obj, "MainBar"));
+		bar.PipContainer = Child(obj, "Pips").AddComponent<dfControl>();
+		GameObject pip = Prefab("Pip", typeof(dfControl));
+		AddFlashBar(pip);
+		bar.PipPrefab = pip;
+		return bar;
+	}
+
+	/// <summary>A bar's fill (the foreground) over the fill that trails it down after a hit (the middleground).</summary>
+	static FlashBar AddFlashBar(GameObject obj)
+	{
+		FlashBar bar = obj.AddComponent<FlashBar>();
+		bar.Middleground = Child(obj, "Middleground").AddComponent<dfSprite>();
+		bar.Foreground = Child(obj, "Foreground").AddComponent<dfSprite>();
 		return bar;
 	}
 

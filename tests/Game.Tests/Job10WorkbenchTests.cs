@@ -52,11 +52,17 @@ public class Job10WorkbenchTests
 			}
 			Assert.True(run.RunUntil(() => player.Stats.XP == 2, 300));
 
+			// Back by the workbench, its tip beside him, he uses it with the interact key.
 			Assert.True(run.WalkTo(main.Island.Workbench.transform.position, 2f));
+			Assert.Contains("LabelA: " + Localisation.Get("WORKBENCH_TRIGGER"), run.Screen());
 			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateMenuWB.Id, run.Top);
+			// The upgrade list shows without the workbench's options.
+			string option = ": " + Localisation.Get("UPGRADE_SHIP") + System.Environment.NewLine;
+			Assert.Contains(option, run.Screen());
 			run.Press(KeyCode.Return, 60);
 			Assert.Equal("menu_upgr", run.Top);
+			Assert.DoesNotContain(option, run.Screen());
 			// The roll is third in the player's list.
 			run.Press(KeyCode.DownArrow, 2);
 			run.Press(KeyCode.DownArrow, 2);
