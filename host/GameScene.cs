@@ -422,10 +422,16 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "CharacterSelect");
 		ScreenCharSelect screen = obj.AddComponent<ScreenCharSelect>();
+		// The pips of the characters are laid out across the screen.
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Control.Size = GuiScreen;
+		screen.Backing = Child(obj, "Backing").AddComponent<dfPanel>();
 		GameObject scenery = Child(obj, "Scenery");
 		screen.Navbar = BuildNavbar(obj);
 		screen.BackingScenery = scenery.AddComponent<SelectCharScene>();
 		screen.BackingScenery.Camera = Child(scenery, "Camera").AddComponent<Camera>();
+		// Where the character chosen stands.
+		screen.BackingScenery.CenterPos = Child(scenery, "CenterPos");
 		// The two characters the scene walks on and off are copies of this prefab.
 		GameObject character = Prefab("SelectorCharacter");
 		Child(character, "Mesh").AddComponent<Animator>();
@@ -583,11 +589,29 @@ public static partial class GameScene
 		return box;
 	}
 
-	/// <summary>The island map: a legend row for each of StateMap.LabelKeys, and the icon it copies.</summary>
+	/// <summary>
+	/// The island map: a legend row for each of StateMap.LabelKeys, and the icon it copies. The
+	/// rooms' tiles go under MapParent, inside the scroll that pans it, at the frame's centre; the
+	/// map is fit to the frame between TopLeft and BottomRight (the middle of the screen), and its
+	/// hexes, laid out in world space, are 64 GUI units apart.
+	/// </summary>
 	static ScreenMap BuildMapScreen(GameObject ui)
 	{
 		GameObject obj = Child(ui, "Map");
 		ScreenMap screen = obj.AddComponent<ScreenMap>();
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Control.Size = GuiScreen;
+		screen.CenterLocator = Child(obj, "CenterLocator").AddComponent<dfControl>();
+		PlaceAt(screen.CenterLocator.gameObject, GuiScreen.x / 2f, GuiScreen.y / 2f);
+		screen.TopLeft = Child(obj, "TopLeft").AddComponent<dfControl>();
+		PlaceAt(screen.TopLeft.gameObject, GuiScreen.x * 0.05f, GuiScreen.y * 0.125f);
+		screen.BottomRight = Child(obj, "BottomRight").AddComponent<dfControl>();
+		PlaceAt(screen.BottomRight.gameObject, GuiScreen.x * 0.95f, GuiScreen.y * 0.875f);
+		screen.MapParentScroll = Child(obj, "MapParentScroll").AddComponent<dfControl>();
+		PlaceAt(screen.MapParentScroll.gameObject, GuiScreen.x / 2f, GuiScreen.y / 2f);
+		screen.MapParent = Child(screen.MapParentScroll.gameObject, "MapParent").AddComponent<dfControl>();
+		screen.HexSize = 64f * GuiUnit;
+		screen.HexPlacementConstant = screen.HexSize;
 		screen.KeyEntryList = new ScreenMap.KeyEntry[StateMap.LabelKeys.Length];
 		for (int i = 0; i < screen.KeyEntryList.Length; i++)
 		{
@@ -601,10 +625,25 @@ public static partial class GameScene
 		return screen;
 	}
 
+	/// <summary>
+	/// The credits: they rise from the screen's bottom edge, fade in over the screen's lowest
+	/// quarter and out over its highest (ScreenCredits.FadeDistance is half a world unit, a quarter
+	/// of the screen), and the last one hangs at the middle.
+	/// </summary>
 	static ScreenCredits BuildCreditsScreen(GameObject ui)
 	{
 		GameObject obj = Child(ui, "Credits");
 		ScreenCredits screen = obj.AddComponent<ScreenCredits>();
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Control.Size = GuiScreen;
+		screen.CreditLocator = Child(obj, "CreditLocator");
+		PlaceAt(screen.CreditLocator, GuiScreen.x / 2f, GuiScreen.y);
+		screen.FadeInGameObject = Child(obj, "FadeIn");
+		PlaceAt(screen.FadeInGameObject, GuiScreen.x / 2f, GuiScreen.y * 0.75f);
+		screen.FadeOutGameObject = Child(obj, "FadeOut");
+		PlaceAt(screen.FadeOutGameObject, GuiScreen.x / 2f, GuiScreen.y * 0.25f);
+		screen.CenterHang = Child(obj, "CenterHang");
+		PlaceAt(screen.CenterHang, GuiScreen.x / 2f, GuiScreen.y / 2f);
 		screen.Music = ScreenMusic(obj);
 		GameObject credit = Prefab("Credit");
 		dfLabel title = Child(credit, "Title").AddComponent<dfLabel>();
@@ -653,6 +692,8 @@ public static partial class GameScene
 			AddHexFloor(room, generator);
 			HexMetadata md = room.AddComponent<HexMetadata>();
 			md.Walls = (Wall)walls;
+			// The map places a thing by its distance from its room's centre, as a share of this.
+			md.HexSize = 2f * generator.HexRadius;
 			md.TabletAndKeySpawnLocators = new[] { tabletSpot, tabletSpot2 };
 			md.TreasureSpawnLocators = new[] { treasureSpot };
 			pool.Add(md);

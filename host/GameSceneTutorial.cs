@@ -119,6 +119,7 @@ public static partial class GameScene
 		HexMetadata md = room.AddComponent<HexMetadata>();
 		md.Axial = axial;
 		md.Terrain = eTerrain.Land;
+		md.HexSize = 2f * generator.HexRadius;
 		md.TabletAndKeySpawnLocators = new[] { Child(room, "TabletSpawn") };
 		md.TreasureSpawnLocators = new[] { Child(room, "TreasureSpawn") };
 		return room;

@@ -28,6 +28,11 @@ public class Job02NewGameTests
 			Assert.True(run.RunUntil(() => !run.Main.Menus.Splash.gameObject.activeSelf, 1200));
 			run.Press(KeyCode.Return, 30);
 			Assert.Equal(StateCharacterSelect.Id, run.Top);
+			// A pip for each character, in a row across the screen.
+			dfControl select = run.Main.Menus.ScreenCharacterSelect.Control;
+			float[] pips = select.GetComponentsInChildren<dfSprite>().Where(s => s.SpriteName == "pip_bright").Select(s => s.Position.x).ToArray();
+			Assert.NotEmpty(pips);
+			Assert.True(pips.Min() > 0f && pips.Max() < select.Width);
 			run.Press(KeyCode.Return, 0);
 			Assert.True(run.RunUntil(() => run.Top == StateGenerate.Id, 600));
 			Assert.Equal(eZone.Tutorial, run.Main.JourneyData.Zone);

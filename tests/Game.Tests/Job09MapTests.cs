@@ -20,6 +20,13 @@ public class Job09MapTests
 			int rooms = run.Main.Island.AxialToRoom.Count;
 			Assert.EndsWith("/" + rooms, screen.KeyEntryList[6].Count.Text);
 			Assert.Equal(rooms + 1, screen.MapParent.GetComponentsInChildren<dfSprite>().Length);
+			// Every piece of it is laid out within the map's frame.
+			Vector3 topLeft = screen.TopLeft.transform.position, bottomRight = screen.BottomRight.transform.position;
+			foreach (dfSprite piece in screen.MapParent.GetComponentsInChildren<dfSprite>())
+			{
+				Vector3 at = piece.transform.position;
+				Assert.True(at.x > topLeft.x && at.x < bottomRight.x && at.y < topLeft.y && at.y > bottomRight.y, piece.name + " at " + at);
+			}
 			// and the crew met on it, none hired yet.
 			int crew = run.Main.Island.GetComponentsInChildren<CrewStats>().Length;
 			Assert.True(crew > 0);

@@ -18,15 +18,18 @@ public class Job18CreditsTests
 				run.Press(KeyCode.DownArrow, 2);
 			ScreenCredits screen = run.Main.Menus.ScreenCredits;
 			Vector3 start = screen.CreditLocator.transform.position;
-			run.Press(KeyCode.Return, 10);
+			run.Press(KeyCode.Return, 0);
 
 			Assert.Equal(StateCredits.Id, run.Top);
 			Assert.IsType<StateCredits>(run.Main.States.Top);
 			CreditScript[] credits = screen.GetComponentsInChildren<CreditScript>();
 			Assert.NotEmpty(credits);
 			Assert.Equal(Localisation.Get("TITLE_CREDITS"), credits[0].Title.Text);
+			// They start at the screen's bottom edge and fade in as they rise.
+			Assert.DoesNotContain("  Name: ", run.Screen());
 			run.Frames(60);
 			Assert.True(screen.CreditLocator.transform.position.y > start.y);
+			Assert.Contains("  Name: " + Localisation.Get("TITLE_CREDITS"), run.Screen());
 
 			run.Press(KeyCode.Backspace, 5);
 			Assert.True(run.RunUntil(() => run.Top == StateSettings.Id, 300));
