@@ -101,6 +101,8 @@ public static partial class GameScene
 		menus.ScreenSettingsGraphicsWin = BuildGraphicsScreen(ui);
 		menus.ScreenVault = BuildVaultScreen(ui);
 		menus.ScreenTreasureFound = BuildTreasureFoundScreen(ui);
+		menus.ScreenChooseIsland = BuildChooseIslandScreen(ui);
+		menus.ScreenControls = BuildControlsScreen(ui);
 		StartHidden(menus.ScreenWorkbench);
 		StartHidden(menus.ScreenUpgrade);
 		StartHidden(menus.ScreenVault);

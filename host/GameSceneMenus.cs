@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The screens laid out over the whole screen; where the code places things by world position,
-/// its locators sit at GUI positions turned to world units.
+/// The screens laid out over the whole screen (the island choice, the controls page); where the
+/// code places things by world position, its locators sit at GUI positions turned to world units.
 /// </summary>
 public static partial class GameScene
 {
@@ -16,5 +16,69 @@ public static partial class GameScene
 	static void PlaceAt(GameObject obj, float x, float y)
 	{
 		obj.transform.localPosition = new Vector3(x, -y, 0f) * GuiUnit;
+	}
+
+	/// <summary>
+	/// The island choice: the hardness panel (the hardness of the island under the cursor, or a
+	/// message for the tutorial's and the boss's) and the shelf shown while tablets were rolled.
+	/// </summary>
+	static ScreenChooseIsland BuildChooseIslandScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "ChooseIsland");
+		ScreenChooseIsland screen = obj.AddComponent<ScreenChooseIsland>();
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Control.Size = GuiScreen;
+		GameObject panel = Child(obj, "HardnessPanel");
+		screen.HardnessPanel = panel.AddComponent<UIHardnessPanel>();
+		screen.HardnessPanel.Label = Child(panel, "Label").AddComponent<dfLabel>();
+		screen.HardnessPanel.Icon = Child(panel, "Icon").AddComponent<dfSprite>();
+		screen.HardnessPanel.Message = Child(panel, "Message").AddComponent<dfLabel>();
+		screen.Shelf = Child(obj, "Shelf").AddComponent<dfControl>();
+		return screen;
+	}
+
+	/// <summary>
+	/// The controls page: the keyboard's and the gamepad's pictures, each with the labels of
+	/// UIController's controls. The keyboard's labels are named after the keys they point at (the
+	/// key map's defaults, SchemeKeyboard's), and the hint to use a gamepad.
+	/// </summary>
+	static ScreenControls BuildControlsScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "Controls");
+		ScreenControls screen = obj.AddComponent<ScreenControls>();
+		screen.Control = obj.AddComponent<dfControl>();
+		SchemeKeyboard keys = new SchemeKeyboard();
+		string[] keyNames =
+		{
+			string.Join(" ", SchemeKeyboard.DpadUp, SchemeKeyboard.DpadLeft, SchemeKeyboard.DpadDown, SchemeKeyboard.DpadRight),
+			string.Join(" ", SchemeKeyboard.MoveUp, SchemeKeyboard.MoveLeft, SchemeKeyboard.MoveDown, SchemeKeyboard.MoveRight),
+			string.Join(" ", SchemeKeyboard.RotateLeft, SchemeKeyboard.RotateRight),
+			keys.Accept.ToString(),
+			keys.Decline.ToString(),
+			keys.Triangle.ToString(),
+			keys.Square.ToString(),
+			keys.R1.ToString(),
+			keys.R2.ToString(),
+			keys.Options.ToString(),
+			keys.Touchpad.ToString(),
+			"NoUse1",
+			"NoUse2",
+			keys.L3.ToString(),
+		};
+		GameObject keyboard = Child(obj, "ControlsKeyboard");
+		screen.ControlsKeyboard = keyboard.AddComponent<dfControl>();
+		dfLabel[] keyLabels = new dfLabel[keyNames.Length];
+		for (int i = 0; i < keyLabels.Length; i++)
+		{
+			keyLabels[i] = Child(keyboard, keyNames[i]).AddComponent<dfLabel>();
+		}
+		keyboard.AddComponent<UIController>().ControlLabelList = keyLabels;
+		GameObject pad = Child(obj, "ControlsXboxOne");
+		screen.ControlsXboxOne = pad.AddComponent<dfControl>();
+		pad.AddComponent<UIController>().ControlLabelList = Labels(pad, "Control", keyNames.Length);
+		screen.GamepadRecommended = Child(obj, "GamepadRecommended").AddComponent<dfLabel>();
+		// Built hidden: the labels take their text when it first shows, once the text table is read.
+		obj.SetActive(false);
+		return screen;
 	}
 }

@@ -33,9 +33,15 @@ public class Job12SailTests
 		{
 			Assert.True(run.RunUntil(() => run.Top == StateChooseIsland.Id, 60));
 			run.Frames(30);
-			// From the first island to the last (the boss's, open to the debug warp).
-			for (int i = 0; i < 13; i++)
+			// The hardness panel tells of the island under the cursor: the tutorial's, left of the first,
+			run.Press(KeyCode.LeftArrow, 2);
+			Assert.Contains("  Message: " + Localisation.Get("TUTORIAL_ISLAND"), run.Screen());
+			// and the last (the boss's, open to the debug warp), reached from the first.
+			for (int i = 0; i < 14; i++)
 				run.Press(KeyCode.RightArrow, 2);
+			string chart = run.Screen();
+			Assert.Contains("  Message: " + Localisation.Get("BOSS_ISLAND"), chart);
+			Assert.DoesNotContain("  Label: ", chart);
 			run.Press(KeyCode.Return, 0);
 			Assert.True(run.RunUntil(() => run.Top == StateGenerate.Id, 3000));
 			Assert.Equal(14, run.Main.JourneyData.Position);

@@ -125,11 +125,15 @@ public class Job17SettingsTests
 			ScreenControls screen = run.Main.Menus.ScreenControls;
 			Assert.True(screen.ControlsKeyboard.gameObject.activeSelf);
 			Assert.False(screen.ControlsXboxOne.gameObject.activeSelf);
+			// The keyboard's picture names the controls by their keys.
+			string interact = "  E: " + Localisation.Get("CONTROL_INTERACT");
+			Assert.Contains(interact, run.Screen());
 
 			// The shipped key map binds "order_crew" (the triangle button) to Q.
 			run.Press(KeyCode.Q, 2);
 			Assert.False(screen.ControlsKeyboard.gameObject.activeSelf);
 			Assert.True(screen.ControlsXboxOne.gameObject.activeSelf);
+			Assert.DoesNotContain(interact, run.Screen());
 
 			run.Press(KeyCode.Backspace, 60);
 			Assert.Equal(StateSettings.Id, run.Top);
