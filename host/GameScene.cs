@@ -94,6 +94,9 @@ public static partial class GameScene
 		menus.ScreenCredits = BuildCreditsScreen(ui);
 		menus.ScreenPause = Child(ui, "Pause").AddComponent<ScreenPause>();
 		menus.ScreenPause.PauseOptions = Labels(menus.ScreenPause.gameObject, "PauseOption", 4);
+		// The yes/no box of leaving for the start menu is centred on the pause screen.
+		menus.ScreenPause.Control = menus.ScreenPause.gameObject.AddComponent<dfControl>();
+		menus.ScreenPause.Control.Size = GuiScreen;
 		menus.ScreenMap = BuildMapScreen(ui);
 		menus.ScreenWorkbench = Child(ui, "Workbench").AddComponent<ScreenWorkbench>();
 		menus.ScreenWorkbench.Navbar = BuildNavbar(menus.ScreenWorkbench.gameObject);
@@ -103,6 +106,8 @@ public static partial class GameScene
 		menus.ScreenTreasureFound = BuildTreasureFoundScreen(ui);
 		menus.ScreenChooseIsland = BuildChooseIslandScreen(ui);
 		menus.ScreenControls = BuildControlsScreen(ui);
+		AddMenusControls(menus);
+		BuildNotices(menus, ui);
 		StartHidden(menus.ScreenWorkbench);
 		StartHidden(menus.ScreenUpgrade);
 		StartHidden(menus.ScreenVault);

@@ -231,9 +231,7 @@ public static partial class GameScene
 		screen.CrewDetails = Child(obj, "CrewDetails").AddComponent<dfControl>();
 		screen.TraitNames = Labels(obj, "TraitName", CrewTraitSettings.MaxTraits);
 		screen.TraitDescriptions = Labels(obj, "TraitDescription", CrewTraitSettings.MaxTraits);
-		GameObject card = Child(obj, "Card");
-		screen.Card = card.AddComponent<UICrewCard2>();
-		screen.Card.Control = card.AddComponent<dfControl>();
+		screen.Card = CrewCard(obj, "Card");
 		return screen;
 	}
 }

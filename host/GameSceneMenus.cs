@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The screens laid out over the whole screen (the island choice, the controls page); where the
-/// code places things by world position, its locators sit at GUI positions turned to world units.
+/// The screens laid out over the whole screen (the island choice, the controls page), the menus'
+/// own controls and the notices that slide in over play; where the code places things by world
+/// position, its locators sit at GUI positions turned to world units.
 /// </summary>
 public static partial class GameScene
 {
@@ -80,5 +81,38 @@ public static partial class GameScene
 		// Built hidden: the labels take their text when it first shows, once the text table is read.
 		obj.SetActive(false);
 		return screen;
+	}
+
+	/// <summary>
+	/// The menus' own parts: the control the message boxes are placed in, centred or low on it, and
+	/// the quad that fades the screen to and from black.
+	/// </summary>
+	static void AddMenusControls(Menus menus)
+	{
+		menus.Control = Child(menus.gameObject, "Control").AddComponent<dfControl>();
+		menus.Control.Size = GuiScreen;
+		menus.FadeQuad = Child(menus.gameObject, "FadeQuad").AddComponent<dfPanel>();
+		menus.FadeQuad.Size = GuiScreen;
+	}
+
+	/// <summary>
+	/// The bonus message and the item's duration notice: each slides in a panel holding its labels
+	/// (UISlideIn hides the panel until it is sent on screen).
+	/// </summary>
+	static void BuildNotices(Menus menus, GameObject ui)
+	{
+		GameObject bonus = Child(ui, "BonusMessage");
+		menus.BonusMessage = bonus.AddComponent<UIBonusMessage>();
+		GameObject bonusPanel = Child(bonus, "Panel");
+		bonusPanel.AddComponent<dfControl>();
+		menus.BonusMessage.SlideIn = bonusPanel.AddComponent<UISlideIn>();
+		menus.BonusMessage.Title = Child(bonusPanel, "Title").AddComponent<dfLabel>();
+		menus.BonusMessage.Desc = Child(bonusPanel, "Desc").AddComponent<dfLabel>();
+		GameObject duration = Child(ui, "DurationBonus");
+		menus.DurationBonus = duration.AddComponent<DurationBonus>();
+		GameObject durationPanel = Child(duration, "Panel");
+		durationPanel.AddComponent<dfControl>();
+		menus.DurationBonus.SlideIn = durationPanel.AddComponent<UISlideIn>();
+		menus.DurationBonus.Notice = Child(durationPanel, "Notice").AddComponent<dfLabel>();
 	}
 }

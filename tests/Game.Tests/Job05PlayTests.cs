@@ -55,11 +55,17 @@ public class Job05PlayTests
 
 			run.Press(KeyCode.LeftArrow, 0);
 			Assert.Equal(StateShootGun.Id, actions.Current.IdForCompare);
+			// The item's notice slides in.
+			string notice = "Notice: " + Localisation.Get("ITEM_BULLET");
+			Assert.Contains(notice, run.Screen());
 			Assert.Empty(System.Linq.Enumerable.Where(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject));
 			Assert.True(run.RunUntil(() => System.Linq.Enumerable.Any(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject), 60));
 			Assert.Equal(StateShootGun.Id, actions.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 120));
 			Assert.True(run.Main.PlayerScript.ItemSlotList[0].IsEmpty);
+			// Its notice has slid out after its time.
+			run.Frames(300);
+			Assert.DoesNotContain(notice, run.Screen());
 		}
 	}
 
