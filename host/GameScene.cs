@@ -542,12 +542,15 @@ public static partial class GameScene
 		return screen;
 	}
 
-	/// <summary>The reveal of a found treasure: its set's row, a sparkle per slot and a mesh per treasure.</summary>
+	/// <summary>The reveal of a found treasure: its set's row, its titled banner, a sparkle per slot and a mesh per treasure.</summary>
 	static ScreenTreasureFound BuildTreasureFoundScreen(GameObject ui)
 	{
 		GameObject obj = Child(ui, "TreasureFound");
 		ScreenTreasureFound screen = obj.AddComponent<ScreenTreasureFound>();
 		screen.Collection = BuildTreasureCollection(obj, "Collection");
+		// The banner that slides and fades in carries the title.
+		screen.BannerControl = Child(obj, "Banner").AddComponent<dfControl>();
+		screen.TitleText = Child(screen.BannerControl.gameObject, "TitleText").AddComponent<dfLabel>();
 		screen.RevealSparkles = new GameObject[3];
 		for (int i = 0; i < screen.RevealSparkles.Length; i++)
 		{

@@ -58,9 +58,13 @@ public class Job11VaultTests
 			ScreenTreasureFound screen = run.Main.Menus.ScreenTreasureFound;
 			Assert.True(screen.TreasureMesh.Treasures[16].activeSelf);
 			Assert.False(screen.TreasureMesh.Treasures[15].activeSelf);
+			// Its banner, titled, fades in with the set.
+			string title = "TitleText: " + Localisation.Get("TITLE_TREASURE_FOUND");
+			Assert.DoesNotContain(title, run.Screen());
 			// The boat is the second of the last set (anchor, boat, shark).
 			Assert.True(run.RunUntil(() => screen.Collection.Foregrounds[1].Opacity == 1f, 600));
 			Assert.Equal("boat", screen.Collection.Foregrounds[1].SpriteName);
+			Assert.Contains(title, run.Screen());
 
 			run.Press(KeyCode.Return, 5);
 			Assert.True(run.RunUntil(() => run.Top == StateStart.Id, 300));
