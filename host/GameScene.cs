@@ -98,6 +98,9 @@ public static partial class GameScene
 		menus.ScreenCredits = BuildCreditsScreen(ui);
 		menus.ScreenPause = Child(ui, "Pause").AddComponent<ScreenPause>();
 		menus.ScreenPause.PauseOptions = Labels(menus.ScreenPause.gameObject, "PauseOption", 4);
+		// The yes/no box of leaving for the start menu is centred on the pause screen.
+		menus.ScreenPause.Control = menus.ScreenPause.gameObject.AddComponent<dfControl>();
+		menus.ScreenPause.Control.Size = GuiScreen;
 		menus.ScreenMap = BuildMapScreen(ui);
 		menus.ScreenWorkbench = Child(ui, "Workbench").AddComponent<ScreenWorkbench>();
 		menus.ScreenWorkbench.Navbar = BuildNavbar(menus.ScreenWorkbench.gameObject);
@@ -108,6 +111,10 @@ public static partial class GameScene
 		menus.ScreenSettingsGraphicsWin = BuildGraphicsScreen(ui);
 		menus.ScreenVault = BuildVaultScreen(ui);
 		menus.ScreenTreasureFound = BuildTreasureFoundScreen(ui);
+		menus.ScreenChooseIsland = BuildChooseIslandScreen(ui);
+		menus.ScreenControls = BuildControlsScreen(ui);
+		AddMenusControls(menus);
+		BuildNotices(menus, ui);
 		StartHidden(menus.ScreenWorkbench);
 		StartHidden(menus.ScreenUpgrade);
 		StartHidden(menus.ScreenVault);
@@ -472,10 +479,16 @@ public static partial class GameScene
 	{
 		GameObject obj = Child(ui, "CharacterSelect");
 		ScreenCharSelect screen = obj.AddComponent<ScreenCharSelect>();
+		// The pips of the characters are laid out across the screen.
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Control.Size = GuiScreen;
+		screen.Backing = Child(obj, "Backing").AddComponent<dfPanel>();
 		GameObject scenery = Child(obj, "Scenery");
 		screen.Navbar = BuildNavbar(obj);
 		screen.BackingScenery = scenery.AddComponent<SelectCharScene>();
 		screen.BackingScenery.Camera = Child(scenery, "Camera").AddComponent<Camera>();
+		// Where the character chosen stands.
+		screen.BackingScenery.CenterPos = Child(scenery, "CenterPos");
 		// The two characters the scene walks on and off are copies of this prefab.
 		GameObject character = Prefab("SelectorCharacter");
 		Child(character, "Mesh").AddComponent<Animator>();
@@ -579,12 +592,15 @@ public static partial class GameScene
 		return screen;
 	}
 
-	/// <summary>The reveal of a found treasure: its set's row, a sparkle per slot and a mesh per treasure.</summary>
+	/// <summary>The reveal of a found treasure: its set's row, its titled banner, a sparkle per slot and a mesh per treasure.</summary>
 	static ScreenTreasureFound BuildTreasureFoundScreen(GameObject ui)
 	{
 		GameObject obj = Child(ui, "TreasureFound");
 		ScreenTreasureFound screen = obj.AddComponent<ScreenTreasureFound>();
 		screen.Collection = BuildTreasureCollection(obj, "Collection");
+		// The banner that slides and fades in carries the title.
+		screen.BannerControl = Child(obj, "Banner").AddComponent<dfControl>();
+		screen.TitleText = Child(screen.BannerControl.gameObject, "TitleText").AddComponent<dfLabel>();
 		screen.RevealSparkles = new GameObject[3];
 		for (int i = 0; i < screen.RevealSparkles.Length; i++)
 		{
@@ -633,11 +649,29 @@ public static partial class GameScene
 		return box;
 	}
 
-	/// <summary>The island map: a legend row for each of StateMap.LabelKeys, and the icon it copies.</summary>
+	/// <summary>
+	/// The island map: a legend row for each of StateMap.LabelKeys, and the icon it copies. The
+	/// rooms' tiles go under MapParent, inside the scroll that pans it, at the frame's centre; the
+	/// map is fit to the frame between TopLeft and BottomRight (the middle of the screen), and its
+	/// hexes, laid out in world space, are 64 GUI units apart.
+	/// </summary>
 	static ScreenMap BuildMapScreen(GameObject ui)
 	{
 		GameObject obj = Child(ui, "Map");
 		ScreenMap screen = obj.AddComponent<ScreenMap>();
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Control.Size = GuiScreen;
+		screen.CenterLocator = Child(obj, "CenterLocator").AddComponent<dfControl>();
+		PlaceAt(screen.CenterLocator.gameObject, GuiScreen.x / 2f, GuiScreen.y / 2f);
+		screen.TopLeft = Child(obj, "TopLeft").AddComponent<dfControl>();
+		PlaceAt(screen.TopLeft.gameObject, GuiScreen.x * 0.05f, GuiScreen.y * 0.125f);
+		screen.BottomRight = Child(obj, "BottomRight").AddComponent<dfControl>();
+		PlaceAt(screen.BottomRight.gameObject, GuiScreen.x * 0.95f, GuiScreen.y * 0.875f);
+		screen.MapParentScroll = Child(obj, "MapParentScroll").AddComponent<dfControl>();
+		PlaceAt(screen.MapParentScroll.gameObject, GuiScreen.x / 2f, GuiScreen.y / 2f);
+		screen.MapParent = Child(screen.MapParentScroll.gameObject, "MapParent").AddComponent<dfControl>();
+		screen.HexSize = 64f * GuiUnit;
+		screen.HexPlacementConstant = screen.HexSize;
 		screen.KeyEntryList = new ScreenMap.KeyEntry[StateMap.LabelKeys.Length];
 		for (int i = 0; i < screen.KeyEntryList.Length; i++)
 		{
@@ -651,10 +685,25 @@ public static partial class GameScene
 		return screen;
 	}
 
+	/// <summary>
+	/// The credits: they rise from the screen's bottom edge, fade in over the screen's lowest
+	/// quarter and out over its highest (ScreenCredits.FadeDistance is half a world unit, a quarter
+	/// of the screen), and the last one hangs at the middle.
+	/// </summary>
 	static ScreenCredits BuildCreditsScreen(GameObject ui)
 	{
 		GameObject obj = Child(ui, "Credits");
 		ScreenCredits screen = obj.AddComponent<ScreenCredits>();
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Control.Size = GuiScreen;
+		screen.CreditLocator = Child(obj, "CreditLocator");
+		PlaceAt(screen.CreditLocator, GuiScreen.x / 2f, GuiScreen.y);
+		screen.FadeInGameObject = Child(obj, "FadeIn");
+		PlaceAt(screen.FadeInGameObject, GuiScreen.x / 2f, GuiScreen.y * 0.75f);
+		screen.FadeOutGameObject = Child(obj, "FadeOut");
+		PlaceAt(screen.FadeOutGameObject, GuiScreen.x / 2f, GuiScreen.y * 0.25f);
+		screen.CenterHang = Child(obj, "CenterHang");
+		PlaceAt(screen.CenterHang, GuiScreen.x / 2f, GuiScreen.y / 2f);
 		screen.Music = ScreenMusic(obj);
 		GameObject credit = Prefab("Credit");
 		dfLabel title = Child(credit, "Title").AddComponent<dfLabel>();
@@ -703,6 +752,8 @@ public static partial class GameScene
 			AddHexFloor(room, generator);
 			HexMetadata md = room.AddComponent<HexMetadata>();
 			md.Walls = (Wall)walls;
+			// The map places a thing by its distance from its room's centre, as a share of this.
+			md.HexSize = 2f * generator.HexRadius;
 			md.TabletAndKeySpawnLocators = new[] { tabletSpot, tabletSpot2 };
 			md.TreasureSpawnLocators = new[] { treasureSpot };
 			pool.Add(md);
