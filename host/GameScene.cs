@@ -84,6 +84,7 @@ public static partial class GameScene
 		menus.HUD = BuildHUD(ui);
 		AddResourceIcons(menus.HUD);
 		menus.PrefabFloater = BuildFloaterPrefab();
+		menus.ScreenAnnounceBoss = BuildAnnounceBossScreen(ui);
 		menus.ScreenCrewHire = BuildCrewHireScreen(ui);
 		menus.ScreenManageCrew = BuildManageCrewScreen(ui);
 		menus.ScreenStats = BuildStatsScreen(ui);

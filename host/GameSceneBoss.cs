@@ -27,22 +27,63 @@ public static partial class GameScene
 		BombCycle bombs = settingsObj.AddComponent<BombCycle>();
 		bombs.PrefabBomb = Prefab("Canonball", typeof(Canonball));
 		bombs.PrefabExplosion = Prefab("Explosion", typeof(Explosion));
+		// The drop zones' grid, centred on the arena's floor.
+		bombs.TopLeftDropZoneLocator = Child(arena.gameObject, "TopLeftDropZoneLocator");
+		bombs.TopLeftDropZoneLocator.transform.localPosition = new Vector3(-(bombs.DropZoneDepth - 1), 0f, -(bombs.DropZonesWidth - 1)) * bombs.DropZoneRadius + Vector3.up * generator.ActualHexThickness;
 		settingsObj.AddComponent<SlamCycle>();
 		settingsObj.AddComponent<ChargeCycle>();
 		settingsObj.AddComponent<SpinCycle>();
-		settingsObj.AddComponent<GunCycle>();
+		// The spots the gunning boss lands on, four about the arena's middle (off the cannon's side), facing it.
+		GunCycle gun = settingsObj.AddComponent<GunCycle>();
+		gun.DropLocatorList = new GameObject[4];
+		for (int i = 0; i < gun.DropLocatorList.Length; i++)
+		{
+			gun.DropLocatorList[i] = Child(arena.gameObject, "GunDropLocator" + i);
+			gun.DropLocatorList[i].transform.localPosition = Quaternion.AngleAxis(45f + 90f * i, Vector3.up) * Vector3.forward * (generator.HexRadius * 0.5f);
+			gun.DropLocatorList[i].transform.forward = -gun.DropLocatorList[i].transform.localPosition;
+		}
 		GameObject mine = Prefab("Mine", typeof(SphereCollider));
-		Child(mine, "Mesh").AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		MeshRenderer mineMesh = Child(mine, "Mesh").AddComponent<MeshRenderer>();
+		mineMesh.sharedMaterial = new Material();
 		Child(mine, "HitMeta").AddComponent<HitMeta>();
-		mine.AddComponent<SporeScript>();
+		SporeScript spore = mine.AddComponent<SporeScript>();
+		spore.Mesh = mineMesh;
+		spore.Collider = mine.GetComponent<SphereCollider>();
 		settingsObj.AddComponent<MineCycle>().PrefabMine = mine;
 		settings.PrefabPirate = BuildPiratePrefab();
+		// The slams' blast, as the bombs'; the arena's six sides, facing out, keep the tracking and
+		// the charging boss in.
+		settings.PirateBossSettings.PrefabExplosion = bombs.PrefabExplosion;
+		settings.PirateBossSettings.ArenaLimits = new GameObject[6];
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject side = Child(arena.gameObject, "ArenaLimit" + i);
+			side.transform.localPosition = HexDirection(i) * generator.HexRadius;
+			side.transform.forward = HexDirection(i);
+			settings.PirateBossSettings.ArenaLimits[i] = side;
+		}
+		settings.PirateBossSettings.ChargeLimits = settings.PirateBossSettings.ArenaLimits;
+		// Where the boss leaps to, off screen: above the arena, as high as the cannonballs fall from.
+		settings.BossJumpOffscreenLocator = Child(arena.gameObject, "BossJumpOffscreenLocator");
+		settings.BossJumpOffscreenLocator.transform.localPosition = Vector3.up * bombs.BombYOffset;
 		// The shooters spawned on the drop zones between attacks.
 		settings.CritterSpawnSettings.PrefabShooter = Critter(eCritterType.Plant, eCritterType.Shooter, typeof(Shooter));
 		settings.Canon = Child(arena.gameObject, "Canon").AddComponent<BossCanon>();
 		settings.Canon.gameObject.AddComponent<Animator>();
 		settings.LocatorBehindCanon = Child(arena.gameObject, "LocatorBehindCanon");
 		settings.LocatorBehindCanon.transform.localPosition = new Vector3(0f, 0f, 20f);
+		// The Atlantis outro, about the portal in the arena's middle: the hero's spot before it, facing
+		// it (the spiral's joint carries him from there), and the cameras' poses looking at it.
+		settings.PortalPlayerPos = Child(settingsObj, "PortalPlayerPos");
+		settings.PortalPlayerPos.transform.localPosition = new Vector3(-4f, generator.ActualHexThickness, 0f);
+		settings.PortalPlayerPos.transform.forward = Vector3.right;
+		settings.ChildPlayerToThisObject = Child(settings.PortalPlayerPos, "ChildPlayerToThisObject");
+		settings.OutroCamera = Child(settingsObj, "OutroCamera");
+		settings.OutroCamera.transform.localPosition = new Vector3(-14f, 12f, 0f);
+		settings.OutroCamera.transform.LookAt(settingsObj.transform.position);
+		settings.PortalCloseUpCam = Child(settingsObj, "PortalCloseUpCam");
+		settings.PortalCloseUpCam.transform.localPosition = new Vector3(-6f, 3f, 0f);
+		settings.PortalCloseUpCam.transform.LookAt(settingsObj.transform.position);
 
 		// The door between the rooms, facing back to the entrance: it fires once the hero is past it.
 		GameObject door = Child(island, "BossDoor");
@@ -50,15 +91,35 @@ public static partial class GameScene
 		door.transform.forward = Vector3.left;
 		BoxCollider doorVolume = door.AddComponent<BoxCollider>();
 		doorVolume.isTrigger = true;
-		doorVolume.size = new Vector3(4f, 6f, 20f);
+		// Across the doorway, a step into the arena.
+		doorVolume.size = new Vector3(20f, 6f, 4f);
+		doorVolume.center = new Vector3(0f, 0f, -3f);
 		BossDoorTrigger trigger = door.AddComponent<BossDoorTrigger>();
 		trigger.Settings = settings;
+		// Its gate: a row of spears across the doorway, down (open) until the intro raises them.
 		trigger.Blocker = Child(door, "Blocker").AddComponent<Blocker>();
+		trigger.Blocker.OpenStyle = Blocker.eOpenStyle.MoveMulti;
+		trigger.Blocker.StartOpen = true;
+		trigger.Blocker.SpearPrefab = Prefab("Spear");
+		trigger.Blocker.LocatorLeftSpear = Child(trigger.Blocker.gameObject, "LocatorLeftSpear");
+		trigger.Blocker.LocatorLeftSpear.transform.localPosition = new Vector3(-(trigger.Blocker.SpearAmount - 1) * trigger.Blocker.SpearSpacing * 0.5f, generator.ActualHexThickness, 0f);
 
 		foreach (ZoneData zone in generator.Zones)
 		{
 			zone.HexPrefabBoss = island;
 		}
+	}
+
+	/// <summary>The banner naming the boss as its room starts: a backing and the name.</summary>
+	static ScreenAnnounceBoss BuildAnnounceBossScreen(GameObject ui)
+	{
+		GameObject obj = Child(ui, "AnnounceBoss");
+		ScreenAnnounceBoss screen = obj.AddComponent<ScreenAnnounceBoss>();
+		screen.Control = obj.AddComponent<dfControl>();
+		screen.Backing = Child(obj, "Backing").AddComponent<dfPanel>();
+		screen.BossName = Child(obj, "BossName").AddComponent<dfLabel>();
+		StartHidden(screen);
+		return screen;
 	}
 
 	static HexMetadata BossRoom(GameObject island, MapGenerator generator, string name, Vector2 axial)
