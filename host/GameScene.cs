@@ -54,7 +54,9 @@ public static partial class GameScene
 		BuildCritterPrefabs(critterPool);
 		AddCritterSounds(critterPool);
 
-		GameObject actorPoolObj = Child(root, "ActorPool");
+		// The actor pool and the bullets are on the pool's object: MainScript looks up the bullets on
+		// the actor pool's object, the turrets and mines on the pool's.
+		GameObject actorPoolObj = pool.gameObject;
 		GameObject crewPrefab = BuildCrewPrefab();
 		actorPoolObj.AddComponent<ActorPoolScript>().PrefabMaster = crewPrefab;
 		actorPoolObj.AddComponent<BulletManager>().PrefabBullet = BuildBulletPrefab();
