@@ -398,11 +398,12 @@ public class StateBossRoom : IBossDeathListener, ISpawner, IMineOwner, IState, I
 
                     _bossState = eBossState.WaitForGameOverTrigger;
 
-                    // Outside Atlantis the room shuts down here; in Atlantis it stays up for the
-                    // portal outro, which deactivates it after the second outro cutscene.
+                    // Outside Atlantis the boss door is told here: it marks the zone complete and
+                    // shuts the room down; in Atlantis the room stays up for the portal outro,
+                    // which deactivates it after the second outro cutscene.
                     if (MainScript.Main.JourneyData.Zone != eZone.Atlantis)
                     {
-                        _main.Island.DeactivateBossRoom();
+                        _bossDeathListener.OnDeath();
                     }
 
 				}
