@@ -36,4 +36,60 @@ public class Job13BossTests
 			Assert.True(run.RunUntil(() => run.Top == "tk_dmg", 300));
 		}
 	}
+
+	/// <summary>
+	/// The jungle boss fought to the end by play: the hero waits between the door and the drop
+	/// zones, just beyond where the slam's shadow can follow him from the arena's middle, runs
+	/// from the shadow of the cannonball aimed at him, and slashes the pirate each time he lies
+	/// dazed after a slam, until the boss dies. The zone is then complete: the workbench lets him
+	/// leave, and the sail brings up the new zone's screen.
+	/// </summary>
+	[Fact]
+	public void TheHeroDodgesAndSlashesTheBossUntilItDiesThenSailsToTheNextZone()
+	{
+		using (var run = new GameRun(eStartUp.SkipToJungleBoss, 3))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			BossDoorTrigger door = Object.FindObjectOfType<BossDoorTrigger>();
+			run.WalkTo(door.transform.position + new Vector3(3f, 0f, 0f), 1f, 3000, () => run.Main.Island.IsBossRoomActive);
+			StateBossRoom boss = run.Main.Island.BossSettings;
+			BombCycle bombs = boss.Settings.GetComponent<BombCycle>();
+			BossLevelSettings.PirateBoss pirate = boss.Settings.PirateBossSettings;
+			Transform hero = run.Main.PlayerObject.transform;
+			Vector3 spot = boss.Settings.transform.position + Vector3.left * (pirate.ShadowTrackSpeed * pirate.ShadowTrackDuration + pirate.DamageRadius);
+			System.Func<bool> bombsFalling = () => bombs.State == BombCycle.eBombCycleState.GrowBombShadows || bombs.State == BombCycle.eBombCycleState.DropBombs;
+
+			string output = GameRun.Output(() =>
+			{
+				for (int i = 0; i < 8000 && run.Main.Island.IsBossRoomActive && run.Main.PlayerScript.Stats.Health > 0; i++)
+				{
+					if (bombsFalling())
+					{
+						// Away from the shadow at his feet, the way he was going (or toward the door).
+						Vector3 away = hero.position - boss.CanonballList[0].transform.position;
+						away.y = 0f;
+						run.WalkTo(hero.position + (away.magnitude < 0.3f ? Vector3.left : away.normalized) * 10f, 0f, 120, () => !bombsFalling());
+					}
+					else if (boss.BossIsVunerable && !boss.HasBossBeenHitThisTurn)
+					{
+						if (run.WalkTo(boss.Boss.transform, 2f, 1))
+							run.Hold(1, KeyCode.RightControl);
+					}
+					else if (run.WalkTo(spot, 1f, 1))
+						run.Frames(1);
+				}
+			});
+			Assert.Contains("Boss die cutscene.", output);
+			Assert.DoesNotContain("Exception", output);
+			Assert.True(run.Main.Island.Workbench.ZoneComplete);
+
+			Assert.True(run.WalkTo(run.Main.Island.Workbench.transform, 3f, 4000));
+			run.Press(KeyCode.W, 1);
+			run.Press(KeyCode.E, 5);
+			Assert.Equal(StateMenuWB.Id, run.Top);
+			run.ChooseLeaveIsland();
+			Assert.True(run.RunUntil(() => run.Top == StateNewZone.Id, 600));
+			Assert.Equal(eZone.Desert, run.Main.JourneyData.Zone);
+		}
+	}
 }
