@@ -82,12 +82,13 @@ public static class ScreenPrint
 	}
 
 	/// <summary>
-	/// Visible, and so are the controls above it; and drawn with some alpha: DFGUI multiplies the
-	/// opacities down the hierarchy and draws with the product as a colour byte (255 steps).
+	/// Visible, and so are the controls above it; and drawn with some alpha: DFGUI multiplies its
+	/// colour's alpha by the opacities down the hierarchy and draws with the product as a colour byte
+	/// (255 steps).
 	/// </summary>
 	static bool Shown(dfControl control)
 	{
-		float opacity = 1f;
+		float opacity = control.Color.a / 255f;
 		for (Transform t = control.transform; t != null; t = t.parent)
 		{
 			dfControl c = t.GetComponent<dfControl>();
