@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The rooms' part of the scene: what the room pieces hold besides their spawners and crates (a
 /// healing tree, a balance ledge, a room light, prop spawners and a critter spawner with no
-/// trigger), the key and the stone door the generator
+/// trigger) and their walls, the key and the stone door the generator
 /// places, and the pool's bombs and blasts. Art is blank.
 /// </summary>
 public static partial class GameScene
@@ -12,11 +12,35 @@ public static partial class GameScene
 	static void AddRoomParts(MapGenerator generator)
 	{
 		BuildKeyPrefab(generator.PrefabKey);
-		BuildStoneDoorPrefab(generator.PrefabStoneDoor.gameObject);
+		BuildStoneDoorPrefab(generator.PrefabStoneDoor.gameObject, generator);
 		GameObject prop = BuildPropPrefab();
 		foreach (HexMetadata room in generator.Zones[0].HexPool)
 		{
 			AddRoomContents(room.gameObject, generator, prop);
+			AddRoomWalls(room, generator);
+		}
+	}
+
+	/// <summary>
+	/// A solid wall, higher than the hero, along each walled side of a room piece (HexMetadata.Walls:
+	/// side s of the unturned piece faces the neighbour at MapGenerator.NeighourOffsets[(s + 3) % 6],
+	/// world direction 60 * s degrees); the linked sides stay open.
+	/// </summary>
+	static void AddRoomWalls(HexMetadata room, MapGenerator generator)
+	{
+		float height = generator.ActualHexThickness + 3f;
+		for (int side = 0; side < 6; side++)
+		{
+			if (((int)room.Walls & (1 << side)) == 0)
+			{
+				continue;
+			}
+			GameObject wall = Child(room.gameObject, "Wall" + side);
+			wall.transform.localRotation = Quaternion.AngleAxis(60f * side, Vector3.up);
+			wall.transform.localPosition = wall.transform.localRotation * new Vector3(generator.HexRadius, 0f, 0f);
+			BoxCollider box = wall.AddComponent<BoxCollider>();
+			box.size = new Vector3(1f, height, generator.GenerationSettings.HexSize);
+			box.center = new Vector3(0f, height * 0.5f, 0f);
 		}
 	}
 
@@ -32,15 +56,19 @@ public static partial class GameScene
 
 	/// <summary>
 	/// The stone door between two rooms: the volume on both sides of it where the hero can use it
-	/// (wide enough to hold the spot StateOpenDoor walks him to), its animated mesh and the two
-	/// spots the key is set in, in front and behind.
+	/// (wide enough to hold the spot StateOpenDoor walks him to), the solid stone across the link
+	/// (a room's side long) that StoneDoor.OpenDoor disables, its animated mesh and the two spots
+	/// the key is set in, in front and behind.
 	/// </summary>
-	static void BuildStoneDoorPrefab(GameObject door)
+	static void BuildStoneDoorPrefab(GameObject door, MapGenerator generator)
 	{
 		BoxCollider reach = door.AddComponent<BoxCollider>();
 		reach.isTrigger = true;
 		reach.size = new Vector3(8f, 4f, 10f);
 		reach.center = new Vector3(0f, 2f, 0f);
+		BoxCollider stone = door.AddComponent<BoxCollider>();
+		stone.size = new Vector3(generator.GenerationSettings.HexSize, 4f, 1f);
+		stone.center = new Vector3(0f, 2f, 0f);
 		GameObject mesh = Child(door, "Mesh");
 		mesh.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 		mesh.AddComponent<Animator>();

@@ -1,7 +1,8 @@
-// Stand-in for Unity's UnityEngine.CharacterController: Move shifts the transform by the motion; a downward move
+// Stand-in for Unity's UnityEngine.CharacterController: Move shifts the transform by the motion; sideways its
+// capsule stops at a solid (non-trigger) enabled collider it would enter, and slides along it, and a downward move
 // stops on the top of a solid box collider below (the floor, or one up to Unity's default step offset above the
-// foot), nothing else blocks it. It sends trigger messages for the trigger colliders its sphere enters and leaves,
-// and Physics' casts and overlaps take it as an upright capsule of Unity's default height around its centre.
+// foot). It sends trigger messages for the trigger colliders its sphere enters and leaves, and Physics' casts and
+// overlaps take it as an upright capsule of Unity's default height around its centre.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,8 +26,9 @@ namespace UnityEngine
 			if (!enabled)
 				return CollisionFlags.None;
 			Vector3 from = transform.position;
-			Vector3 to = from + motion;
 			CollisionFlags flags = CollisionFlags.None;
+			Vector3 to = from + Slide(new Vector3(motion.x, 0f, motion.z), ref flags);
+			to.y += motion.y;
 			float floor;
 			if (motion.y < 0f && FloorBelow(to, from.y, out floor))
 			{
@@ -41,6 +43,70 @@ namespace UnityEngine
 
 		/// <summary>Unity's default height: the controller is an upright capsule of this height around its centre.</summary>
 		private const float Height = 2f;
+
+		/// <summary>Unity's default skin width, the gap kept to a collider the capsule stops at.</summary>
+		private const float SkinWidth = 0.08f;
+
+		/// <summary>
+		/// The sideways part of a move, as Unity's controller makes it: the capsule (the spheres along its axis) goes
+		/// along the way until it would enter a solid collider it is not already inside, stops a skin's width short of
+		/// it and slides along its face with the rest of the way, a few times over.
+		/// </summary>
+		private Vector3 Slide(Vector3 way, ref CollisionFlags flags)
+		{
+			List<Collider> solids = Solids();
+			Vector3 moved = Vector3.zero;
+			for (int pass = 0; pass < 3 && way.sqrMagnitude > 1e-10f; pass++)
+			{
+				float length = way.magnitude;
+				Vector3 direction = way / length;
+				float nearest = float.PositiveInfinity;
+				Vector3 normal = Vector3.zero;
+				Vector3 bottom = NearestOnAxis(new Vector3(0f, float.NegativeInfinity, 0f)) + moved;
+				float axis = NearestOnAxis(new Vector3(0f, float.PositiveInfinity, 0f)).y - bottom.y;
+				for (float up = 0f; up <= axis + 1e-4f; up += Mathf.Max(radius, 0.1f))
+				{
+					Ray ray = new Ray(bottom + Vector3.up * Mathf.Min(up, axis), direction);
+					foreach (Collider solid in solids)
+					{
+						float distance;
+						Vector3 face;
+						if (solid.Intersect(ray, radius, out distance, out face) && distance < nearest)
+						{
+							nearest = distance;
+							normal = new Vector3(face.x, 0f, face.z).normalized;
+						}
+					}
+				}
+				if (nearest > length + SkinWidth)
+					return moved + way;
+				flags |= CollisionFlags.Sides;
+				float go = Mathf.Clamp(nearest - SkinWidth, 0f, length);
+				moved += direction * go;
+				way = direction * (length - go);
+				way -= normal * Vector3.Dot(way, normal);
+			}
+			return moved;
+		}
+
+		/// <summary>The solid colliders a sideways move can meet: enabled, on active objects, not this controller's own,
+		/// and no box whose top lies within the step offset above the foot (that is stepped onto, as the floor is).</summary>
+		private List<Collider> Solids()
+		{
+			var solids = new List<Collider>();
+			float foot = transform.position.y;
+			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+			{
+				if (!collider.enabled || collider.isTrigger || !collider.gameObject.activeInHierarchy || collider.transform.IsChildOf(transform))
+					continue;
+				BoxCollider box = collider as BoxCollider;
+				float top;
+				if (box != null && box.TopAt(box.transform.TransformPoint(box.center), out top) && top <= foot + StepOffset)
+					continue;
+				solids.Add(collider);
+			}
+			return solids;
+		}
 
 		internal override bool OverlapsSphere(Vector3 centre, float otherRadius)
 		{

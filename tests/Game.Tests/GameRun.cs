@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -120,6 +122,41 @@ class GameRun : IDisposable
 		Vector3 left = point() - hero.position;
 		left.y = 0f;
 		return left.magnitude <= reach;
+	}
+
+	/// <summary>
+	/// As WalkTo the point, from room to room through the middles of the links between them (the
+	/// rooms' other sides are walled), on the fewest links from the room the hero is in to the point's.
+	/// </summary>
+	public bool WalkThroughRooms(Vector3 point, float reach, Func<bool> stop = null)
+	{
+		Dictionary<Vector2, GameObject> rooms = Main.Island.AxialToRoom;
+		Func<Vector3, Vector2> roomAt = at => rooms.Keys.OrderBy(a => Vector3.Scale(rooms[a].transform.position - at, new Vector3(1f, 0f, 1f)).magnitude).First();
+		Vector2 from = roomAt(Main.PlayerObject.transform.position);
+		var cameFrom = new Dictionary<Vector2, Vector2> { { from, from } };
+		var open = new Queue<Vector2>(new[] { from });
+		while (open.Count > 0)
+		{
+			Vector2 room = open.Dequeue();
+			for (int i = 0; i < 6; i++)
+			{
+				Vector2 next = room + MapGenerator.NeighourOffsets[i];
+				if (rooms[room].GetComponent<HexMetadata>().LinkedHexes[i] && rooms.ContainsKey(next) && !cameFrom.ContainsKey(next))
+				{
+					cameFrom[next] = room;
+					open.Enqueue(next);
+				}
+			}
+		}
+		var links = new List<Vector3>();
+		for (Vector2 room = roomAt(point); room != from; room = cameFrom[room])
+			links.Insert(0, (rooms[room].transform.position + rooms[cameFrom[room]].transform.position) * 0.5f);
+		foreach (Vector3 link in links)
+		{
+			if (!WalkTo(link, 1f, 3000, stop))
+				return false;
+		}
+		return WalkTo(point, reach, 3000, stop);
 	}
 
 	/// <summary>

@@ -36,6 +36,14 @@ public class Job05PlayTests
 			run.Press(KeyCode.RightControl, 0);
 			Assert.Equal("slash", actions.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 300));
+
+			// From the middle of the room by the ship, a walk out through one of its walls stops at
+			// the wall (its local right points out of the room).
+			Transform room = run.Main.Island.AxialToRoom[run.Main.MapGenerator.EmbarkPoint.LandAxial].transform;
+			Assert.True(run.WalkTo(room.position, 2f));
+			Transform wall = room.GetComponentsInChildren<BoxCollider>().First(b => b.name.StartsWith("Wall")).transform;
+			Assert.False(run.WalkTo(wall.position + wall.right * 3f, 0.5f, 1500));
+			Assert.InRange(Vector3.Dot(hero.position - wall.position, wall.right), -1.7f, -1.4f);
 		}
 	}
 
@@ -65,8 +73,9 @@ public class Job05PlayTests
 
 	/// <summary>
 	/// On the first island the hero walks into the room's key (the CharacterController's move
-	/// raising its trigger) and picks it up; at the door it opens, the interact key plays the
-	/// open-door scene (walk up, turn, the key in the lock) and the door opens.
+	/// raising its trigger) and picks it up; the locked door stops him, until at the door the
+	/// interact key plays the open-door scene (walk up, turn, the key in the lock), the door opens
+	/// and he walks through.
 	/// </summary>
 	[Fact]
 	public void AKeyPickedUpInARoomOpensTheDoorItGuards()
@@ -85,10 +94,14 @@ public class Job05PlayTests
 			Assert.True(key == null);
 
 			Assert.True(run.WalkTo(door.transform.position + door.transform.forward * 2f, 0.5f));
+			Vector3 beyond = door.transform.position - door.transform.forward * 3f;
+			Assert.False(run.WalkTo(beyond, 0.5f, 120));
+			Assert.True(Vector3.Dot(run.Main.PlayerObject.transform.position - door.transform.position, door.transform.forward) > 1f);
 			run.Press(KeyCode.E, 0);
 			Assert.Equal(StateOpenDoor.Id, actions.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => door.IsOpen, 600));
 			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 300));
+			Assert.True(run.WalkTo(beyond, 0.5f));
 		}
 	}
 

@@ -33,13 +33,15 @@ public class Job08LootTests
 
 			TabletScript tablet = Object.FindObjectsOfType<TabletScript>().First();
 			MapTableScript table = run.Main.Island.Workbench.MapTable;
-			hero.Move(tablet.transform.position + new Vector3(1.5f, 0f, 0f) - hero.transform.position);
+			// The tablet lies rooms away, past their critters: the hero is put beside it.
+			hero.transform.position = tablet.transform.position + new Vector3(1.5f, 0f, 0f);
+			run.Frames(1);
 			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateTabletCarry.Id, run.Main.PlayState.PlayerAction.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => tablet.transform.IsChildOf(run.Main.PlayerObject.transform), 120));
 			Assert.True(player.IsCarryingTablet);
 
-			hero.Move(table.transform.position + new Vector3(2f, 0f, 0f) - hero.transform.position);
+			hero.transform.position = table.transform.position + new Vector3(2f, 0f, 0f);
 			run.Frames(2);
 			Assert.Equal(eTabletCarryState.Deposit, tablet.State);
 			Assert.Equal(1, player.TabletAmount);

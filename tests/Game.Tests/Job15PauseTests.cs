@@ -34,11 +34,11 @@ public class Job15PauseTests
 	/// <summary>
 	/// In the tutorial, the hero heading out of the room he wakes in walks into the bush tip (he has
 	/// no machete yet) and then the door tip (the door to the dock room is locked and he has no key),
-	/// each a message box once; in the dock room a talk box opens, and the accept closes it and hands
-	/// back control.
+	/// each a message box once, which the accept closes, handing back control. (The dock room's talk
+	/// box, past the door, is met in Job02's tutorial once the key has opened it.)
 	/// </summary>
 	[Fact]
-	public void TheTutorialsTipVolumesOpenTheirMessageAndTalkBoxes()
+	public void TheTutorialsTipVolumesOpenTheirMessageBoxes()
 	{
 		using (GameRun run = new GameRun(eStartUp.Full))
 		{
@@ -50,7 +50,6 @@ public class Job15PauseTests
 				run.Press(KeyCode.Return, 30);
 			Assert.NotNull(Object.FindObjectOfType<StoneDoor>());
 
-			CharacterController hero = run.Main.PlayerObject.GetComponent<CharacterController>();
 			foreach (string tip in new[] { "BushTip", "DoorTip" })
 			{
 				TriggerMessageBox volume = System.Array.Find(Object.FindObjectsOfType<TriggerMessageBox>(), t => t.name == tip);
@@ -62,15 +61,6 @@ public class Job15PauseTests
 				Assert.Equal(StatePlay.Id, run.Top);
 				Assert.True(volume == null);
 			}
-
-			run.WalkTo(Object.FindObjectOfType<TriggerTalkBox>().transform.position, 0.5f, 3000, () => run.Top == StateTalkBox.Id);
-			Assert.Equal(StateTalkBox.Id, run.Top);
-			run.Frames(10);
-			run.Press(KeyCode.Return, 30);
-			Assert.Equal(StatePlay.Id, run.Top);
-			Vector3 at = hero.transform.position;
-			run.Hold(30, KeyCode.W);
-			Assert.True((hero.transform.position - at).magnitude > 0.5f);
 		}
 	}
 }

@@ -36,7 +36,7 @@ public class Job19TrophyTests
 		});
 
 		CrewStats crew = MainScript.Main.Island.GetComponentsInChildren<CrewStats>().First(c => c.IsActive);
-		Assert.True(run.WalkTo(crew.transform, 1.5f));
+		Assert.True(run.WalkThroughRooms(crew.transform.position, 2f));
 		Assert.True(run.RunUntil(() => MainScript.Main.TriggerSet.CalcNearest() != null && MainScript.Main.TriggerSet.CalcNearest().Owner == (IPlayerTrigger)crew, 120));
 		run.Press(KeyCode.E, 30);
 		Assert.Equal(StateCrewHire.Id, Top());
@@ -48,7 +48,7 @@ public class Job19TrophyTests
 	[Fact]
 	public void ATrophyWonInOneRunIsNotAwardedInTheNextAndACounterGoesOnToItsTrophy()
 	{
-		// Seeded so that the hero's straight walk to the crew member stays on the island and no critter kills him on the way.
+		// Seeded so that no critter kills the hero on his walk through the rooms to the crew member.
 		using (var run = new GameRun(eStartUp.IslandChoose, 12))
 		{
 			string log = SkipTheTutorialAndHire(run);
