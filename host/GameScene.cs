@@ -234,6 +234,12 @@ public static partial class GameScene
 	static GameObject BuildBoatPrefab()
 	{
 		GameObject boat = Prefab("Boat", typeof(DockScript));
+		// The hero lands by the workbench on the deck's landward half (-x: StateGenerate turns the ship's right out to sea).
+		DockScript dock = boat.GetComponent<DockScript>();
+		dock.PosPlayerSpawn = Child(boat, "PosPlayerSpawn");
+		dock.PosPlayerSpawn.transform.localPosition = new Vector3(-3f, 0f, 0.5f);
+		dock.PosWorkbench = Child(boat, "PosWorkbench");
+		dock.PosWorkbench.transform.localPosition = new Vector3(-1f, 0f, 0.5f);
 		AudioSource ambient = boat.AddComponent<AudioSource>();
 		ambient.clip = SilentClip("Boat.Ambient");
 		ambient.loop = true;

@@ -53,7 +53,7 @@ public class Job08LootTests
 
 	/// <summary>
 	/// With the ship's item-finding upgrade bought (and its chance made sure), arriving on an island
-	/// puts a found item by the workbench, where the hero lands, and he picks it up into his first slot.
+	/// puts a found item by the workbench, beside where the hero lands, and he walks up and picks it up into his first slot.
 	/// </summary>
 	[Fact]
 	public void AnItemFoundOnArrivalIsPickedUpIntoTheFirstSlot()
@@ -66,7 +66,8 @@ public class Job08LootTests
 			player.UpgradeData.FoundItemChance = 1f;
 			Assert.True(player.ItemSlotList[0].IsEmpty);
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
-			Assert.True(run.RunUntil(() => player.ItemSlotList[0].CanUse, 60));
+			run.WalkTo(run.Main.Island.Workbench.transform, 0f, 120, () => player.ItemSlotList[0].CanUse);
+			Assert.True(player.ItemSlotList[0].CanUse);
 		}
 	}
 }
