@@ -195,8 +195,11 @@ public static partial class GameScene
 		GameObject cameraObj = Child(rig, "MainCamera");
 		cameraObj.tag = "MainCamera";
 		Camera camera = cameraObj.AddComponent<Camera>();
-		// The camera follows the hero.
-		cameraObj.AddComponent<IsoCamera>().Focus = player;
+		// The camera follows the hero; its closest view (no key zooms out) holds his crew line, about 10 behind him.
+		IsoCamera isoCamera = cameraObj.AddComponent<IsoCamera>();
+		isoCamera.Focus = player;
+		isoCamera.Distance = isoCamera.DistanceMin = 35f;
+		isoCamera.DistanceMax = 55f;
 		cameraObj.AddComponent<ImageEffectsBridge>();
 		cameraObj.AddComponent<EdgeDetectEffectNormalsPS4>();
 		cameraObj.AddComponent<UnityStandardAssets.ImageEffects.ScreenSpaceAmbientOcclusionPC>();

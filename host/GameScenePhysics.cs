@@ -19,7 +19,8 @@ public static partial class GameScene
 	/// <summary>
 	/// The masks the casts read: hits (the hero's slash, the critters' slams and slashes) reach
 	/// the hit zones, which HitMeta puts on the Slashable layer; the ground is the floors' layer;
-	/// the critters' sight looks for the hero; the crew's traits and items count the crew near him.
+	/// the critters' sight looks for the hero; the crew's traits and items, and the extra life a
+	/// crew member gives, count the crew near him.
 	/// The hero's hit zone is his HitMeta's. His body, the controller (an upright capsule to the stand-in),
 	/// is centred on his middle, where the critters' sight aims, and reaches from his foot to his head.
 	/// </summary>
@@ -30,6 +31,7 @@ public static partial class GameScene
 		main.SightMask = Bit("Player");
 		main.SlamMask = Bit("Slashable");
 		main.CrewMask = Bit("Crew");
+		player.GetComponent<PlayerScript>().ExtraLife.CrewMask = main.CrewMask;
 		player.GetComponentInChildren<Swipe>(true).Targets = Bit("Slashable");
 		CharacterController body = player.GetComponent<CharacterController>();
 		body.center = new Vector3(0f, 1f, 0f);

@@ -8,7 +8,7 @@ public class Job07CrewTests
 	/// <summary>
 	/// The hero walks to a stranded crew member on the first island and talks to him (the talk
 	/// key), the hire screen opens, and accepting hires him into the hero's line; he follows the
-	/// hero there and, once the ship has sailed on, on the next island.
+	/// hero, in view, there and, once the ship has sailed on, on the next island.
 	/// </summary>
 	[Fact]
 	public void AStrandedCrewMemberIsHiredIntoTheHerosLine()
@@ -38,6 +38,7 @@ public class Job07CrewTests
 			Assert.True(run.WalkTo(Object.FindObjectOfType<WorkbenchScript>().transform, 2f));
 			Assert.IsType<BSFollow>(crew.GetComponent<Brain>().State);
 			Assert.True((crew.transform.position - hero.position).magnitude < 6f);
+			Assert.True(crew.GetComponent<Brain>().Mesh.isVisible);
 
 			// With a tablet found, the workbench sails on; on the island the tablet's roll reaches
 			// he comes off the ship with the hero and follows him again.
@@ -50,7 +51,7 @@ public class Job07CrewTests
 				run.Press(KeyCode.RightArrow, 5);
 			run.Press(KeyCode.Return, 0);
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 3000));
-			run.Hold(600, KeyCode.W);
+			run.Hold(240, KeyCode.W);
 			Assert.IsType<BSFollow>(crew.GetComponent<Brain>().State);
 			Assert.True((crew.transform.position - hero.position).magnitude < 6f);
 		}

@@ -6,12 +6,17 @@ using Xunit;
 [Collection("Engine")]
 public class Job16DeathTests
 {
+	/// <summary>
+	/// The hero hires a crew member with the revive trait, then the caveman's swipes kill him: she,
+	/// in his line, gives him her life (the revive scene, then play at full health); killed again,
+	/// with no life left to give, the run is over and its stats join the lifetime ones.
+	/// </summary>
 	[Fact]
 	public void AKillingBlowEndsTheRunAndItsStatsJoinTheLifetimeOnes()
 	{
 		PlayerPrefsMock.Clear();
-		// Seed 10 puts a slashing caveman in the room by the ship.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 10))
+		// Seed 42 puts a crew member with the revive trait by the ship and a slashing caveman beyond her.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 42))
 		{
 			try
 			{
@@ -19,25 +24,41 @@ public class Job16DeathTests
 				MainScript main = run.Main;
 				PlayerScript player = main.PlayerScript;
 				long deaths = main.StatTracking.GlobalStats.Deaths;
+				CrewStats crew = main.Island.GetComponentsInChildren<CrewStats>().First(c => c.IsActive && c.HasTrait(eCrewTrait.Buff_Revive));
+				Assert.True(run.WalkThroughRooms(crew.transform.position, 2f));
+				run.Press(KeyCode.E, 30);
+				run.Press(KeyCode.Return, 60);
+				Assert.True(crew.GetComponent<AITracker>().Hired);
 
 				// The hero walks up to the caveman and stays in reach until its swipes kill him; he
 				// falls with the death clip of his stance (hands free).
 				Brain critter = UnityEngine.Object.FindObjectsOfType<SpawnerZoneCritter>()
 					.First(s => s.GetComponentsInChildren<CritterStats>(true).Any(c => c.CritterVariantType == eCritterType.CavemanSlash))
 					.GetComponentInChildren<Brain>(true);
-				for (int i = 0; i < 6000 && player.Stats.Health > 0; i++)
+				Action killed = () =>
 				{
-					if (run.WalkTo(critter.transform, 2.5f, 1))
-						run.Frames(1);
-				}
-				Assert.Equal(0, player.Stats.Health);
+					for (int i = 0; i < 6000 && player.Stats.Health > 0; i++)
+					{
+						if (run.Top != StatePlay.Id || run.WalkTo(critter.transform, 2.5f, 1))
+							run.Frames(1);
+					}
+					Assert.Equal(0, player.Stats.Health);
+				};
+				killed();
 				Assert.Equal(Animator.StringToHash("hands_free.death"), player.Animator.GetCurrentAnimatorStateInfo(0).nameHash);
 				Assert.True(run.RunUntil(() => run.Top == "death"));
 				Assert.Equal(1L, main.StatTracking.SessionStats.Deaths);
 
-				// No crew member with a halo is near: the run is over.
+				// The crew member near him gives her life.
+				Assert.True(run.RunUntil(() => run.Top == StateRunCutscene.Id));
+				Assert.True(run.RunUntil(() => run.Top == StatePlay.Id));
+				Assert.Equal(player.Stats.MaxHealth, player.Stats.Health);
+				Assert.False(crew.GetComponent<Brain>().LifeSystem.LifeToGive);
+
+				// Killed again, with no life left to give: the run is over.
+				killed();
 				Assert.True(run.RunUntil(() => run.Top == StateGameOver.Id));
-				Assert.Equal(deaths + 1, main.StatTracking.GlobalStats.Deaths);
+				Assert.Equal(deaths + 2, main.StatTracking.GlobalStats.Deaths);
 				Assert.Equal(0L, main.StatTracking.SessionStats.Deaths);
 
 				// The one-time tip is accepted, then the game starts again (the start's scene load).
@@ -48,7 +69,7 @@ public class Job16DeathTests
 				run.Press(KeyCode.Return);
 				Assert.True(run.RunUntil(() => MainScript.Main != main && MainScript.Main.States.Top.IdForCompare == StateStart.Id));
 				// The new scene reads the lifetime stats back from the saved preferences.
-				Assert.Equal(deaths + 1, MainScript.Main.StatTracking.GlobalStats.Deaths);
+				Assert.Equal(deaths + 2, MainScript.Main.StatTracking.GlobalStats.Deaths);
 			}
 			finally
 			{
