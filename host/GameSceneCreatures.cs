@@ -148,7 +148,8 @@ public static partial class GameScene
 
 	/// <summary>
 	/// The crew member the actor pool copies for every crew type: the parts Brain looks up, the
-	/// interaction child the hero walks up to, four trait slots and a look for each crew type.
+	/// interaction child the hero walks up to, four trait slots and a look for each crew type (a mesh
+	/// with a material, which CrewStats.RefreshAvatar puts on the crew member's own mesh).
 	/// </summary>
 	static GameObject BuildCrewPrefab()
 	{
@@ -161,6 +162,7 @@ public static partial class GameScene
 		for (int i = 0; i < stats.Avatars.Length; i++)
 		{
 			stats.Avatars[i] = new AvatarData { AvatarObj = Prefab("CrewAvatar" + (eCrewType)i, typeof(SkinnedMeshRenderer)) };
+			stats.Avatars[i].AvatarObj.GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
 		}
 		crew.AddComponent<AITracker>();
 		crew.AddComponent<ActorController>();

@@ -57,6 +57,44 @@ public class Job07CrewTests
 		}
 	}
 
+	/// <summary>
+	/// A hired crew member whom a caveman's slam catches is hurt, and his hit flash throws nothing:
+	/// the hero goes to the caveman in the next room and, as it comes at him, keeps between it and
+	/// the crew member, 4 from him, where the slam lands (ahead of the caveman).
+	/// </summary>
+	[Fact]
+	public void ACavemansSlamHurtsAHiredCrewMember()
+	{
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 26))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			Transform hero = run.Main.PlayerObject.transform;
+			CrewStats crew = run.Main.Island.GetComponentsInChildren<CrewStats>()
+				.OrderBy(c => (c.transform.position - hero.position).magnitude).First();
+			Assert.True(run.WalkTo(() => crew.transform.position, 1.5f));
+			run.Press(KeyCode.E, 30);
+			run.Press(KeyCode.Return, 60);
+			Assert.True(crew.GetComponent<AITracker>().Hired);
+
+			Brain caveman = Object.FindObjectsOfType<SpawnerZoneCritter>()
+				.Where(s => s.GetComponentsInChildren<CritterStats>(true).Any(c => c.CritterVariantType == eCritterType.Caveman))
+				.OrderBy(s => (s.transform.position - hero.position).magnitude).First().GetComponentInChildren<Brain>(true);
+			int health = crew.Health;
+			string log = GameRun.Output(() =>
+			{
+				run.WalkThroughRooms(caveman.transform.parent.position, 3f, () => caveman.State is BSSlamAttack);
+				for (int i = 0; i < 600 && crew.Health == health; i++)
+				{
+					if (run.WalkTo(crew.transform.position + (caveman.transform.position - crew.transform.position).normalized * 4f, 0.5f, 1))
+						run.Frames(1);
+				}
+				run.Frames(60);
+			});
+			Assert.True(crew.Health < health);
+			Assert.DoesNotContain("Exception", log);
+		}
+	}
+
 	[Fact]
 	public void TheCrewMenuOpensWithItsKeyAndClosesWithBack()
 	{
