@@ -212,8 +212,11 @@ public static partial class GameScene
 		GameObject cameraObj = Child(rig, "MainCamera");
 		cameraObj.tag = "MainCamera";
 		Camera camera = cameraObj.AddComponent<Camera>();
-		// The camera follows the hero.
-		cameraObj.AddComponent<IsoCamera>().Focus = player;
+		// The camera follows the hero; its closest view (no key zooms out) holds his crew line, about 10 behind him.
+		IsoCamera isoCamera = cameraObj.AddComponent<IsoCamera>();
+		isoCamera.Focus = player;
+		isoCamera.Distance = isoCamera.DistanceMin = 35f;
+		isoCamera.DistanceMax = 55f;
 		cameraObj.AddComponent<ImageEffectsBridge>();
 		cameraObj.AddComponent<EdgeDetectEffectNormalsPS4>();
 		cameraObj.AddComponent<UnityStandardAssets.ImageEffects.ScreenSpaceAmbientOcclusionPC>();
@@ -251,6 +254,12 @@ public static partial class GameScene
 	static GameObject BuildBoatPrefab()
 	{
 		GameObject boat = Prefab("Boat", typeof(DockScript));
+		// The hero lands by the workbench on the deck's landward half (-x: StateGenerate turns the ship's right out to sea).
+		DockScript dock = boat.GetComponent<DockScript>();
+		dock.PosPlayerSpawn = Child(boat, "PosPlayerSpawn");
+		dock.PosPlayerSpawn.transform.localPosition = new Vector3(-3f, 0f, 0.5f);
+		dock.PosWorkbench = Child(boat, "PosWorkbench");
+		dock.PosWorkbench.transform.localPosition = new Vector3(-1f, 0f, 0.5f);
 		AudioSource ambient = boat.AddComponent<AudioSource>();
 		ambient.clip = SilentClip("Boat.Ambient");
 		ambient.loop = true;

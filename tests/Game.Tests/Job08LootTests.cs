@@ -33,13 +33,15 @@ public class Job08LootTests
 
 			TabletScript tablet = Object.FindObjectsOfType<TabletScript>().First();
 			MapTableScript table = run.Main.Island.Workbench.MapTable;
-			hero.Move(tablet.transform.position + new Vector3(1.5f, 0f, 0f) - hero.transform.position);
+			// The tablet lies rooms away, past their critters: the hero is put beside it.
+			hero.transform.position = tablet.transform.position + new Vector3(1.5f, 0f, 0f);
+			run.Frames(1);
 			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateTabletCarry.Id, run.Main.PlayState.PlayerAction.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => tablet.transform.IsChildOf(run.Main.PlayerObject.transform), 120));
 			Assert.True(player.IsCarryingTablet);
 
-			hero.Move(table.transform.position + new Vector3(2f, 0f, 0f) - hero.transform.position);
+			hero.transform.position = table.transform.position + new Vector3(2f, 0f, 0f);
 			run.Frames(2);
 			Assert.Equal(eTabletCarryState.Deposit, tablet.State);
 			Assert.Equal(1, player.TabletAmount);
@@ -51,7 +53,7 @@ public class Job08LootTests
 
 	/// <summary>
 	/// With the ship's item-finding upgrade bought (and its chance made sure), arriving on an island
-	/// puts a found item by the workbench, where the hero lands, and he picks it up into his first slot.
+	/// puts a found item by the workbench, beside where the hero lands, and he walks up and picks it up into his first slot.
 	/// </summary>
 	[Fact]
 	public void AnItemFoundOnArrivalIsPickedUpIntoTheFirstSlot()
@@ -64,7 +66,8 @@ public class Job08LootTests
 			player.UpgradeData.FoundItemChance = 1f;
 			Assert.True(player.ItemSlotList[0].IsEmpty);
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
-			Assert.True(run.RunUntil(() => player.ItemSlotList[0].CanUse, 60));
+			run.WalkTo(run.Main.Island.Workbench.transform, 0f, 120, () => player.ItemSlotList[0].CanUse);
+			Assert.True(player.ItemSlotList[0].CanUse);
 		}
 	}
 }
