@@ -264,6 +264,8 @@ public static partial class GameScene
 		ambient.clip = SilentClip("Boat.Ambient");
 		ambient.loop = true;
 		boat.GetComponent<DockScript>().Ambient = ambient;
+		// Its deck: a floor on no layer the casts look on, as the cap's.
+		boat.layer = LayerMask.NameToLayer("Ignore Raycast");
 		BoxCollider deck = boat.AddComponent<BoxCollider>();
 		deck.size = new Vector3(10f, 1f, 10f);
 		deck.center = new Vector3(0f, -0.5f, 0f);
@@ -784,7 +786,8 @@ public static partial class GameScene
 		GameObject cap = Prefab("EmbarkCap");
 		Child(cap, "NavNode").AddComponent<NavNode>();
 		// The cap is land by the ship, as wide as a room: a floor like the rooms', on no layer the
-		// ground ray looks on (it has no room's HexMetadata).
+		// casts look on (no room's HexMetadata for the ground ray, no wall to steer or shoot at).
+		cap.layer = LayerMask.NameToLayer("Ignore Raycast");
 		AddHexFloor(cap, generator);
 		generator.PrefabEmbarkCap = cap.AddComponent<CapMetadata>();
 		generator.PrefabKey = Prefab("Key");
