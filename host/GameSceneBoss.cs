@@ -11,9 +11,11 @@ public static partial class GameScene
 	static void BuildBossIslands(MapGenerator generator)
 	{
 		GameObject island = Prefab("BossIsland");
-		// The room by the dock and the arena beyond it (axial neighbours along +x).
-		HexMetadata entrance = BossRoom(island, generator, "BossEntrance", Vector2.zero);
-		HexMetadata arena = BossRoom(island, generator, "BossArena", new Vector2(1f, 0f));
+		// The room by the dock and the arena beyond it (axial neighbours along +x), walled but where
+		// they meet (side 0 of the entrance, side 3 of the arena) and where the dock's cap meets the
+		// entrance (its side 3).
+		HexMetadata entrance = BossRoom(island, generator, "BossEntrance", Vector2.zero, Wall.Side1 | Wall.Side2 | Wall.Side4 | Wall.Side5);
+		HexMetadata arena = BossRoom(island, generator, "BossArena", new Vector2(1f, 0f), Wall.Side0 | Wall.Side1 | Wall.Side2 | Wall.Side4 | Wall.Side5);
 
 		GameObject cap = Child(island, "EmbarkCap");
 		cap.transform.position = entrance.transform.position - new Vector3(generator.HexRadius, 0f, 0f);
@@ -31,8 +33,9 @@ public static partial class GameScene
 		bombs.TopLeftDropZoneLocator = Child(arena.gameObject, "TopLeftDropZoneLocator");
 		bombs.TopLeftDropZoneLocator.transform.localPosition = new Vector3(-(bombs.DropZoneDepth - 1), 0f, -(bombs.DropZonesWidth - 1)) * bombs.DropZoneRadius + Vector3.up * generator.ActualHexThickness;
 		settingsObj.AddComponent<SlamCycle>();
-		settingsObj.AddComponent<ChargeCycle>();
-		settingsObj.AddComponent<SpinCycle>();
+		// The walls the charging and the spinning boss bounce off (the spin's ray also meets the hero).
+		settingsObj.AddComponent<ChargeCycle>().ColliderMask = Bit("Default");
+		settingsObj.AddComponent<SpinCycle>().ColliderMask = Bit("Default") | Bit("Player");
 		// The spots the gunning boss lands on, four about the arena's middle (off the cannon's side), facing it.
 		GunCycle gun = settingsObj.AddComponent<GunCycle>();
 		gun.DropLocatorList = new GameObject[4];
@@ -85,9 +88,10 @@ public static partial class GameScene
 		settings.PortalCloseUpCam.transform.localPosition = new Vector3(-6f, 3f, 0f);
 		settings.PortalCloseUpCam.transform.LookAt(settingsObj.transform.position);
 
-		// The door between the rooms, facing back to the entrance: it fires once the hero is past it.
+		// The door between the rooms, two steps into the arena (the hero is clear of the gate behind
+		// it), facing back to the entrance: it fires once the hero is past it.
 		GameObject door = Child(island, "BossDoor");
-		door.transform.position = (entrance.transform.position + arena.transform.position) * 0.5f;
+		door.transform.position = (entrance.transform.position + arena.transform.position) * 0.5f + Vector3.right * 2f;
 		door.transform.forward = Vector3.left;
 		BoxCollider doorVolume = door.AddComponent<BoxCollider>();
 		doorVolume.isTrigger = true;
@@ -96,10 +100,16 @@ public static partial class GameScene
 		doorVolume.center = new Vector3(0f, 0f, -3f);
 		BossDoorTrigger trigger = door.AddComponent<BossDoorTrigger>();
 		trigger.Settings = settings;
-		// Its gate: a row of spears across the doorway, down (open) until the intro raises them.
+		// Its gate, across the doorway: a row of spears, down (open) until the intro raises them, and
+		// the block the gate shows while it is closed, solid as the walls are.
 		trigger.Blocker = Child(door, "Blocker").AddComponent<Blocker>();
+		trigger.Blocker.transform.localPosition = Vector3.forward * 2f;
 		trigger.Blocker.OpenStyle = Blocker.eOpenStyle.MoveMulti;
 		trigger.Blocker.StartOpen = true;
+		trigger.Blocker.BlockMesh = Child(trigger.Blocker.gameObject, "BlockMesh");
+		BoxCollider block = trigger.Blocker.BlockMesh.AddComponent<BoxCollider>();
+		block.size = new Vector3(generator.GenerationSettings.HexSize, generator.ActualHexThickness + 3f, 1f);
+		block.center = new Vector3(0f, block.size.y * 0.5f, 0f);
 		trigger.Blocker.SpearPrefab = Prefab("Spear");
 		trigger.Blocker.LocatorLeftSpear = Child(trigger.Blocker.gameObject, "LocatorLeftSpear");
 		trigger.Blocker.LocatorLeftSpear.transform.localPosition = new Vector3(-(trigger.Blocker.SpearAmount - 1) * trigger.Blocker.SpearSpacing * 0.5f, generator.ActualHexThickness, 0f);
@@ -122,7 +132,7 @@ public static partial class GameScene
 		return screen;
 	}
 
-	static HexMetadata BossRoom(GameObject island, MapGenerator generator, string name, Vector2 axial)
+	static HexMetadata BossRoom(GameObject island, MapGenerator generator, string name, Vector2 axial, Wall walls)
 	{
 		GameObject room = Child(island, name);
 		room.transform.position = new Vector3(axial.x * 2f * generator.HexRadius, 0f, 0f);
@@ -132,6 +142,8 @@ public static partial class GameScene
 		room.AddComponent<MeshRenderer>();
 		HexMetadata md = room.AddComponent<HexMetadata>();
 		md.Axial = axial;
+		md.Walls = walls;
+		AddRoomWalls(md, generator);
 		return md;
 	}
 

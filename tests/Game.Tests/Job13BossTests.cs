@@ -38,11 +38,9 @@ public class Job13BossTests
 	}
 
 	/// <summary>
-	/// The jungle boss fought to the end by play: the hero waits between the door and the drop
-	/// zones, just beyond where the slam's shadow can follow him from the arena's middle, runs
-	/// from the shadow of the cannonball aimed at him, and slashes the pirate each time he lies
-	/// dazed after a slam, until the boss dies. The zone is then complete: the workbench lets him
-	/// leave, and the sail brings up the new zone's screen.
+	/// The jungle boss fought to the end by play (Fight): the hero slashes the pirate each time he
+	/// lies dazed after a slam, until the boss dies. The zone is then complete: the workbench lets
+	/// him leave, and the sail brings up the new zone's screen.
 	/// </summary>
 	[Fact]
 	public void TheHeroDodgesAndSlashesTheBossUntilItDiesThenSailsToTheNextZone()
@@ -50,35 +48,7 @@ public class Job13BossTests
 		using (var run = new GameRun(eStartUp.SkipToJungleBoss, 3))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
-			BossDoorTrigger door = Object.FindObjectOfType<BossDoorTrigger>();
-			run.WalkTo(door.transform.position + new Vector3(3f, 0f, 0f), 1f, 3000, () => run.Main.Island.IsBossRoomActive);
-			StateBossRoom boss = run.Main.Island.BossSettings;
-			BombCycle bombs = boss.Settings.GetComponent<BombCycle>();
-			BossLevelSettings.PirateBoss pirate = boss.Settings.PirateBossSettings;
-			Transform hero = run.Main.PlayerObject.transform;
-			Vector3 spot = boss.Settings.transform.position + Vector3.left * (pirate.ShadowTrackSpeed * pirate.ShadowTrackDuration + pirate.DamageRadius);
-			System.Func<bool> bombsFalling = () => bombs.State == BombCycle.eBombCycleState.GrowBombShadows || bombs.State == BombCycle.eBombCycleState.DropBombs;
-
-			string output = GameRun.Output(() =>
-			{
-				for (int i = 0; i < 8000 && run.Main.Island.IsBossRoomActive && run.Main.PlayerScript.Stats.Health > 0; i++)
-				{
-					if (bombsFalling())
-					{
-						// Away from the shadow at his feet, the way he was going (or toward the door).
-						Vector3 away = hero.position - boss.CanonballList[0].transform.position;
-						away.y = 0f;
-						run.WalkTo(hero.position + (away.magnitude < 0.3f ? Vector3.left : away.normalized) * 10f, 0f, 120, () => !bombsFalling());
-					}
-					else if (boss.BossIsVunerable && !boss.HasBossBeenHitThisTurn)
-					{
-						if (run.WalkTo(boss.Boss.transform, 2f, 1))
-							run.Hold(1, KeyCode.RightControl);
-					}
-					else if (run.WalkTo(spot, 1f, 1))
-						run.Frames(1);
-				}
-			});
+			string output = Fight(run, () => false);
 			Assert.Contains("Boss die cutscene.", output);
 			Assert.DoesNotContain("Exception", output);
 			Assert.True(run.Main.Island.Workbench.ZoneComplete);
@@ -91,5 +61,73 @@ public class Job13BossTests
 			Assert.True(run.RunUntil(() => run.Top == StateNewZone.Id, 600));
 			Assert.Equal(eZone.Desert, run.Main.JourneyData.Zone);
 		}
+	}
+
+	/// <summary>
+	/// The swamp boss's spin (Fight, until the spin cycle is over): the spinning boss bounces off the
+	/// arena's walls and the shut gate, staying in the arena, until his bounces are spent and he lies
+	/// dizzy; then he leaps back to his cannon and the next cycle starts.
+	/// </summary>
+	[Fact]
+	public void TheSwampBossSpinsOffTheArenasWallsUntilDizzy()
+	{
+		using (var run = new GameRun(eStartUp.SkipToSwampBoss))
+		{
+			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
+			SpinCycle spin = null;
+			float farthest = 0f;
+			string output = Fight(run, () =>
+			{
+				StateBossRoom boss = run.Main.Island.BossSettings;
+				spin = boss.Settings.GetComponent<SpinCycle>();
+				if (spin.State == SpinCycle.eSpinState.SpinBounce || spin.State == SpinCycle.eSpinState.FinalBounce)
+					farthest = Mathf.Max(farthest, (boss.Boss.transform.position - boss.Settings.transform.position).magnitude);
+				return spin.State == SpinCycle.eSpinState.Finished && farthest > 0f;
+			});
+			Assert.Equal(SpinCycle.eSpinState.Finished, spin.State);
+			// Within the arena's corners.
+			Assert.InRange(farthest, 1f, run.Main.MapGenerator.GenerationSettings.HexSize);
+			Assert.DoesNotContain("Exception", output);
+		}
+	}
+
+	/// <summary>
+	/// A boss fight by play, from the entrance until done holds (or the boss or the hero dies): the
+	/// hero walks through the boss door and waits by it, out of the reach of shooters on the drop
+	/// zones, runs from the shadow of the cannonball aimed at him (into the arena: the gate is shut
+	/// behind him), and slashes the boss each time it lies dazed. What the game printed.
+	/// </summary>
+	static string Fight(GameRun run, System.Func<bool> done)
+	{
+		BossDoorTrigger door = Object.FindObjectOfType<BossDoorTrigger>();
+		run.WalkTo(door.transform.position + new Vector3(3f, 0f, 0f), 1f, 3000, () => run.Main.Island.IsBossRoomActive);
+		StateBossRoom boss = run.Main.Island.BossSettings;
+		BombCycle bombs = boss.Settings.GetComponent<BombCycle>();
+		float shooterReach = boss.Settings.CritterSpawnSettings.PrefabShooter.GetComponent<Shooter>().FireRange;
+		Transform hero = run.Main.PlayerObject.transform;
+		Vector3 spot = boss.Settings.transform.position + Vector3.left * ((bombs.DropZoneDepth - 1) * bombs.DropZoneRadius + shooterReach + 1f);
+		System.Func<bool> bombsFalling = () => bombs.State == BombCycle.eBombCycleState.GrowBombShadows || bombs.State == BombCycle.eBombCycleState.DropBombs;
+
+		return GameRun.Output(() =>
+		{
+			for (int i = 0; i < 8000 && run.Main.Island.IsBossRoomActive && run.Main.PlayerScript.Stats.Health > 0 && !done(); i++)
+			{
+				if (bombsFalling())
+				{
+					// Away from the shadow at his feet, the way he was going (or into the arena).
+					Vector3 away = hero.position - boss.CanonballList[0].transform.position;
+					away.y = 0f;
+					away.x = Mathf.Max(away.x, 0f);
+					run.WalkTo(hero.position + (away.magnitude < 0.3f ? Vector3.right : away.normalized) * 10f, 0f, 120, () => !bombsFalling());
+				}
+				else if (boss.BossIsVunerable && !boss.HasBossBeenHitThisTurn)
+				{
+					if (run.WalkTo(boss.Boss.transform, 2f, 1))
+						run.Hold(1, KeyCode.RightControl);
+				}
+				else if (run.WalkTo(spot, 1f, 1))
+					run.Frames(1);
+			}
+		});
 	}
 }
