@@ -185,7 +185,7 @@ public static partial class GameScene
 		main.DebugSpawnOptions = eDebugSpawnOptions.Normal;
 		main.MapGenerator = generator;
 		main.PlayerObject = player;
-		SetPhysicsMasks(main, player);
+		SetPhysicsMasks(main, player, actorPoolObj.GetComponent<BulletManager>());
 		main.Menus = menus;
 		SetMenuColours(main);
 		// Crew loaded from a save are copies of the actor pool's crew member.

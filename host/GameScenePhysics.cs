@@ -20,17 +20,23 @@ public static partial class GameScene
 	/// The masks the casts read: hits (the hero's slash, the critters' slams and slashes) reach
 	/// the hit zones, which HitMeta puts on the Slashable layer; the ground is the floors' layer;
 	/// the critters' sight looks for the hero; the crew's traits and items, and the extra life a
-	/// crew member gives, count the crew near him.
+	/// crew member gives, count the crew near him. The critters' and crew's steering looks for the
+	/// walls (Default). The bullets (and the charges and the spin that read their mask) stop at the
+	/// walls and hit the hit zones, which the bullets' overlap finds too; not the floors (Terrain),
+	/// flush with every foot, which the probes reaching below a body's middle would take for walls.
 	/// The hero's hit zone is his HitMeta's. His body, the controller (an upright capsule to the stand-in),
 	/// is centred on his middle, where the critters' sight aims, and reaches from his foot to his head.
 	/// </summary>
-	static void SetPhysicsMasks(MainScript main, GameObject player)
+	static void SetPhysicsMasks(MainScript main, GameObject player, BulletManager bullets)
 	{
 		main.PlayerLocationMask = 1 << FloorLayer;
 		main.JumpHitMask = 1 << FloorLayer;
 		main.SightMask = Bit("Player");
 		main.SlamMask = Bit("Slashable");
 		main.CrewMask = Bit("Crew");
+		main.SteerMask = Bit("Default");
+		bullets.HitMask = Bit("Default") | Bit("Slashable");
+		bullets.HitMetaMask = Bit("Slashable");
 		player.GetComponent<PlayerScript>().ExtraLife.CrewMask = main.CrewMask;
 		player.GetComponentInChildren<Swipe>(true).Targets = Bit("Slashable");
 		CharacterController body = player.GetComponent<CharacterController>();

@@ -48,9 +48,10 @@ public class Job05PlayTests
 	}
 
 	/// <summary>
-	/// A bullet found for the first item slot is used with the d-pad's left: the hero draws the gun,
-	/// the shot's clip fires a bullet of his partway in, then he is back in control and the slot is
-	/// spent.
+	/// A bullet found for the first item slot is used with the d-pad's left: the hero, walked up to a
+	/// wall of the room by the ship, draws the gun, the shot's clip fires a bullet of his partway in,
+	/// and the wall stops the bullet far short of its range; then he is back in control and the slot
+	/// is spent.
 	/// </summary>
 	[Fact]
 	public void TheGunFromAnItemSlotFiresABullet()
@@ -59,6 +60,10 @@ public class Job05PlayTests
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
 			StateMachine actions = run.Main.PlayState.PlayerAction;
+			Transform room = run.Main.Island.AxialToRoom[run.Main.MapGenerator.EmbarkPoint.LandAxial].transform;
+			Transform wall = room.GetComponentsInChildren<BoxCollider>().First(b => b.name.StartsWith("Wall")).transform;
+			Assert.True(run.WalkTo(room.position, 2f));
+			Assert.True(run.WalkTo(wall.position - wall.right * 4f, 0.5f));
 			run.Main.PlayerScript.ItemSlotList[0].Fill(eItemType.Bullet);
 
 			run.Press(KeyCode.LeftArrow, 0);
@@ -69,6 +74,7 @@ public class Job05PlayTests
 			Assert.Empty(System.Linq.Enumerable.Where(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject));
 			Assert.True(run.RunUntil(() => System.Linq.Enumerable.Any(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject), 60));
 			Assert.Equal(StateShootGun.Id, actions.Current.IdForCompare);
+			Assert.True(run.RunUntil(() => !System.Linq.Enumerable.Any(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject), 60));
 			Assert.True(run.RunUntil(() => actions.Current.IdForCompare == StateFreeControl.Id, 120));
 			Assert.True(run.Main.PlayerScript.ItemSlotList[0].IsEmpty);
 			// Its notice has slid out after its time.

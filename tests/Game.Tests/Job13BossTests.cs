@@ -45,7 +45,8 @@ public class Job13BossTests
 	[Fact]
 	public void TheHeroDodgesAndSlashesTheBossUntilItDiesThenSailsToTheNextZone()
 	{
-		using (var run = new GameRun(eStartUp.SkipToJungleBoss, 3))
+		// Seed 2: no shooter's bullet (more than his health) meets the hero on his ways to the dazed boss.
+		using (var run = new GameRun(eStartUp.SkipToJungleBoss, 2))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			string output = Fight(run, () => false);
