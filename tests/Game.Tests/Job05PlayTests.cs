@@ -71,7 +71,7 @@ public class Job05PlayTests
 			// The item's notice slides in.
 			string notice = "Notice: " + Localisation.Get("ITEM_BULLET");
 			Assert.Contains(notice, run.Screen());
-			Assert.Empty(System.Linq.Enumerable.Where(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject));
+			Assert.DoesNotContain(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject);
 			Assert.True(run.RunUntil(() => System.Linq.Enumerable.Any(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject), 60));
 			Assert.Equal(StateShootGun.Id, actions.Current.IdForCompare);
 			Assert.True(run.RunUntil(() => !System.Linq.Enumerable.Any(Object.FindObjectsOfType<BulletScript>(), b => b.Owner == run.Main.PlayerObject), 60));

@@ -18,15 +18,44 @@ public class Job10WorkbenchTests
 	static bool Locked(UIUpgradeItem item) { return item.LockIcon.IsVisible; }
 
 	/// <summary>
-	/// On the first island the hero earns coins from a crate and XP from a critter he kills, walks
-	/// back to the workbench and uses it (the interact key): the XP buys the roll, whose row then
-	/// shows no cost when it is focused again, and the roll key rolls; the coins buy a ship upgrade.
+	/// Walks as walk does, given when to stop; a live critter that comes near on the way is fought
+	/// (the hero goes at it and slashes) until it dies, then the walk goes on. False if the hero dies
+	/// or the walk ends short of its point.
+	/// </summary>
+	static bool WalkFighting(GameRun run, System.Func<System.Func<bool>, bool> walk)
+	{
+		PlayerScript player = run.Main.PlayerScript;
+		Transform hero = run.Main.PlayerObject.transform;
+		System.Func<Brain> near = () => Object.FindObjectsOfType<Brain>().FirstOrDefault(b => b.Stats is CritterStats && b.gameObject.activeInHierarchy
+			&& b.Stats.Health > 0 && (b.transform.position - hero.position).magnitude < 6f);
+		for (int n = 0; n < 10 && player.Stats.Health > 0; n++)
+		{
+			if (walk(() => player.Stats.Health <= 0 || near() != null))
+				return true;
+			Brain critter = near();
+			if (critter == null)
+				return false;
+			for (int i = 0; i < 40 && critter.Stats.Health > 0 && player.Stats.Health > 0; i++)
+			{
+				run.WalkTo(critter.transform, 2f, 90);
+				run.Hold(2, run.KeysToward(critter.transform.position).Append(KeyCode.RightControl).ToArray());
+				run.Frames(30);
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// On the first island the hero walks through the rooms to the nearest crate, kills the critter
+	/// that comes at him on the way (its XP) and breaks the crate (its coins), walks back to the
+	/// workbench and uses it (the interact key): the XP buys the roll, whose row then shows no cost
+	/// when it is focused again, and the roll key rolls; the coins buy a ship upgrade.
 	/// </summary>
 	[Fact]
 	public void CoinsAndXPEarnedOnTheIslandBuyUpgradesAtTheWorkbench()
 	{
-		// Seeded so that the nearest critter is a dodo, which the hero kills before it kills him.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 8))
+		// Seeded so that a ratman meets the hero on his way to the crate and dies before he does.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 9))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			MainScript main = run.Main;
@@ -35,25 +64,14 @@ public class Job10WorkbenchTests
 			Assert.Equal(1, player.Stats.XP);
 
 			ContainerScript crate = Object.FindObjectsOfType<ContainerScript>().OrderBy(c => (c.transform.position - hero.position).magnitude).First();
-			Assert.True(run.WalkTo(crate.transform.position, 2f));
+			Assert.True(WalkFighting(run, stop => run.WalkThroughRooms(crate.transform.position, 2f, stop)));
 			run.Press(KeyCode.RightControl, 120);
 			int coins = player.Coins;
 			Assert.InRange(coins, 3, 5);
-
-			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>().Where(s => s.Trigger != null && s.Trigger.gameObject.activeSelf)
-				.OrderBy(s => (s.transform.position - hero.position).magnitude).First();
-			Brain critter = spawner.GetComponentInChildren<Brain>(true);
-			run.WalkTo(spawner.transform.position, 0f, 3000, () => critter.gameObject.activeSelf);
-			for (int i = 0; i < 40 && critter.Stats.Health > 0; i++)
-			{
-				run.WalkTo(critter.transform, 2f, 200);
-				run.Hold(2, run.KeysToward(critter.transform.position).Append(KeyCode.RightControl).ToArray());
-				run.Frames(30);
-			}
-			Assert.True(run.RunUntil(() => player.Stats.XP == 2, 300));
+			Assert.Equal(2, player.Stats.XP);
 
 			// Back by the workbench, its tip beside him, he uses it with the interact key.
-			Assert.True(run.WalkTo(main.Island.Workbench.transform.position, 2f));
+			Assert.True(WalkFighting(run, stop => run.WalkThroughRooms(main.Island.Workbench.transform.position, 2f, stop)));
 			Assert.Contains("LabelA: " + Localisation.Get("WORKBENCH_TRIGGER"), run.Screen());
 			run.Press(KeyCode.E, 30);
 			Assert.Equal(StateMenuWB.Id, run.Top);
