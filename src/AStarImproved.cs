@@ -78,13 +78,12 @@ public class AStarImproved<T> where T : FastPriorityQueueNode, IAStarNode<T>
                     ClearNode(n);
                 }
                 
-                // A new node's Cost is set to its path score plus heuristic and also serves as the
-                // queue priority.
+                // A new node's Cost is its step's cost, which G sums along the Parent chain; its
+                // path score plus heuristic is the queue priority.
                 if(!in_open_queue && !in_closed_set)
                 {
-                    tentative_gscore = G(n);
-                    n.Cost = G(n) + H(n, goal);
-                    _openQueue.Enqueue(n, n.Cost);
+                    n.Cost = MoveCost(current, n);
+                    _openQueue.Enqueue(n, tentative_gscore + H(n, goal));
                     n.Parent = current;
                 }
             }
