@@ -109,7 +109,7 @@ public class AcidScript : MonoBehaviour
                     // Walked backwards so entries can be removed during the loop without skipping
                     // any.
                     for (int i = _inners.Count - 1; i >= 0; --i) {
-                        if (_inners [i].gameObject == null) {
+                        if (_inners [i] == null) {
                             // Can't remove in OnTriggerExit because ontrigger->die->destroy->ontrigger remains
                             continue;
                         }
