@@ -40,6 +40,7 @@ public class ApproachRadius : MonoBehaviour
     }
 
     private LocationMonitor _monitor;
+    private bool _deregistered;
     public void Start()
     {
         // The monitor may already be set through ManualInitMonitor, so Start does not register the
@@ -51,6 +52,15 @@ public class ApproachRadius : MonoBehaviour
             {
                 ManualInitMonitor(monitor);
             }
+        }
+    }
+
+    public void OnEnable()
+    {
+        if (_deregistered && _monitor != null)
+        {
+            _deregistered = false;
+            _monitor.Register(this);
         }
     }
 
@@ -66,6 +76,7 @@ public class ApproachRadius : MonoBehaviour
         if (!Static && _monitor != null)
         {
             _monitor.Deregister(this);
+            _deregistered = true;
         }
 
         if (NavNode != null)

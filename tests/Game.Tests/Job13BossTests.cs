@@ -45,8 +45,8 @@ public class Job13BossTests
 	[Fact]
 	public void TheHeroDodgesAndSlashesTheBossUntilItDiesThenSailsToTheNextZone()
 	{
-		// Seed 2: no shooter's bullet (more than his health) meets the hero on his ways to the dazed boss.
-		using (var run = new GameRun(eStartUp.SkipToJungleBoss, 2))
+		// Seed 17: no shooter's bullet (more than his health) meets the hero on his ways to the dazed boss.
+		using (var run = new GameRun(eStartUp.SkipToJungleBoss, 17))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			string output = Fight(run, () => false);
