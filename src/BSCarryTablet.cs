@@ -133,7 +133,8 @@ public class BSCarryTablet : IState
             case eState.WaitForPickUpCallback:
 
                 Debug.Log("In wait for pickup callback");
-                if (Tablet.State != eTabletCarryState.Uncarried)
+                if (Tablet == null ||
+                    Tablet.State != eTabletCarryState.Uncarried)
                 {
                     Debug.Log("Aborting pick up because tablet in unexpected state.");
                     _tracker.Status = eActorStatus.Cooloff;
@@ -186,14 +187,17 @@ public class BSCarryTablet : IState
             _brain.Animator.ResetTrigger("tablet_pickup");
             _brain.Animator.ResetTrigger("tablet_drop");
 
-            Tablet.transform.parent = MainScript.Main.Island.gameObject.transform;
-            var v = _brain.gameObject.transform.position;
-            v.y = Tablet.transform.position.y;
-            Tablet.transform.LookAt(v);
+            if (Tablet != null && Tablet.State != eTabletCarryState.Carried)
+            {
+                Tablet.transform.parent = MainScript.Main.Island.gameObject.transform;
+                var v = _brain.gameObject.transform.position;
+                v.y = Tablet.transform.position.y;
+                Tablet.transform.LookAt(v);
 
 
-            Tablet.TurnOnTrigger();
-            MainScript.Main.TriggerSet.Add(Tablet);
+                Tablet.TurnOnTrigger();
+                MainScript.Main.TriggerSet.Add(Tablet);
+            }
             Tablet = null;
         }
         else if (_state == eState.WaitForPickUpAnimToFinish)
