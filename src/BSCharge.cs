@@ -370,6 +370,7 @@ public class BSCharge : IState
         _brain.ActorController.SteeringEnabled = false;
         _framesToEmission = -1;
         _animator.SetBool( AnimatorParamIds.ChargeOutId, false );
+        _animator.SetBool( AnimatorParamIds.ChargeInId, false );
         _tracker.Status = eActorStatus.Special;
         _timeCount = 0;
         _brain.StandStill();
@@ -415,6 +416,7 @@ public class BSCharge : IState
         _animator.speed = 1;
         // The actor controller is enabled here even though this state never disables it itself.
         _actorController.enabled = true;
+        _dustParticle.Stop();
         _animator.SetFloat(AnimatorParamIds.SpeedId, 0);
         _animator.SetBool( AnimatorParamIds.AlertId, false );
         _animator.SetBool( AnimatorParamIds.ChargeOutId, true );        
