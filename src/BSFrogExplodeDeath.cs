@@ -45,7 +45,15 @@ public class BSFrogExplodeDeath : IState
 	
 	public void Update()
 	{
-		if( _stopUpdate ) { return; }
+		if( _stopUpdate )
+		{
+			_decayTime -= Time.deltaTime;
+			if( _decayTime <= 0f && !_mesh.isVisible )
+			{
+				Despawn();
+			}
+			return;
+		}
 
 		// The hit flash fades out with an exponential ease of rate 5 per second.
 		if( _alpha > 0f )
@@ -61,7 +69,7 @@ public class BSFrogExplodeDeath : IState
 		// The charge animation speeds up from 1x to 1.8x over the 1.5 s fuse.
 		_animator.speed = U.LerpF( _explodeChargeCounter, 0f, 1.5f, 1f, 1.8f );
 
-		// This fires once. _stopUpdate makes all later frames return at the top. _decayTime is
+		// This fires once. _stopUpdate makes all later frames run only the despawn check. _decayTime is
 		// zeroed so the despawn check below can run at once.
 		if( _explodeChargeCounter > 1.5f )
 		{
