@@ -153,12 +153,14 @@ public class BSJumpAttack : IState {
 
                     RaycastHit hit;
                     // Ray length is twice the jump height so it still reaches the ground when the
-                    // landing spot is lower than the start; on a miss _landPos keeps its previous
-                    // value.
+                    // landing spot is lower than the start; on a miss the creature lands back at
+                    // its take-off height.
                     if (Physics.Raycast(_gameObject.transform.position, Vector3.down, out hit, _settings.JumpHeight * 2, (int)MainScript.Main.JumpHitMask)){
                         // The small lift keeps the creature from sinking into the ground it lands
                         // on.
                         _landPos = hit.point + Vector3.up * 0.05f;
+                    }else{
+                        _landPos = p - Vector3.up * _settings.JumpHeight;
                     }
                 }
             }
