@@ -21,6 +21,7 @@ public class BSLeadCharmedAway : IState
     private CritterStats _stats;
 
     private GameObject _thingRunningAwayFrom;
+    private float _previousAnimSpeed;
 
 
     // The worst crew can do is circle around the same point until it gets tired and teleports back. oh well i guess.
@@ -100,6 +101,7 @@ public class BSLeadCharmedAway : IState
 
         _actorController.Speed = _stats.MaxSpeed;
         _actorController.RunOverride = true;
+        _previousAnimSpeed = _animator.speed;
         _animator.speed = _stats.AttackAnimSpeedOverride;
 
         _settings.DeathCounter = 0;
@@ -112,6 +114,7 @@ public class BSLeadCharmedAway : IState
     {
         _actorController.Speed = _stats.DefaultSpeed;
         _actorController.RunOverride = false;
+        _animator.speed = _previousAnimSpeed;
 
         if(_settings.CharmTarget != null)
         {
