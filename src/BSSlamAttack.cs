@@ -240,9 +240,9 @@ public class BSSlamAttack : IState
             
             float dist = (_slamableObjects[i].transform.position - _slamPos).magnitude;
             var heightDiff = Mathf.Abs( _slamableObjects[i].transform.position.y - _slamPos.y);
-            // Hits need to be within SlamRadius and less than 2 units apart in height, and only
-            // while the height check flag is on.
-            if (dist < slamRadius && MainScript.Main.FlagDoHeightSlamCheck && heightDiff < 2f)
+            // Hits need to be within SlamRadius and, while the height check flag is on, less than
+            // 2 units apart in height.
+            if (dist < slamRadius && (!MainScript.Main.FlagDoHeightSlamCheck || heightDiff < 2f))
             {
                 PerformSlamOnObject(_slamableObjects[i]);
                 _alreadySlammed[i] = true;
