@@ -33,6 +33,7 @@ public class BSTunnel : IState
 	
 	private Vector3 _appearPos;
 	private float _delayCounter;
+	private bool _damageDealt;
     private float _effectCounter;
 	
 	enum eState
@@ -118,6 +119,7 @@ public class BSTunnel : IState
 	                _appearPos = _gameObject.transform.position;
 	                _gameObject.transform.position = ActorController.ResetPosition;
                     _delayCounter = 0f;
+                    _damageDealt = false;
 
                     if (_distanceToChar < SoundEffectManager.Instance.CritterSoundCutoff)
                     {
@@ -132,16 +134,17 @@ public class BSTunnel : IState
 			
 			case eState.BurrowOut:
                 _delayCounter += Time.deltaTime;
-                // The check repeats every frame after the delay, so targets in range are hit each
-                // frame until the out animation finishes; a collider without HitMeta here throws.
-                if (_delayCounter >= _settings.BurrowOutDamageDelay)
+                // Area damage is dealt once after the delay; a collider without HitMeta is skipped.
+                if (!_damageDealt && _delayCounter >= _settings.BurrowOutDamageDelay)
 					{
+					_damageDealt = true;
 					Collider[] colliders = Physics.OverlapSphere(_brain.gameObject.transform.position, _settings.AreaDamageRadius, (int)MainScript.Main.SlamMask);
 					for (int i = 0; i < colliders.Length; ++i)
 					{
 						if (colliders[i].gameObject)
 						{
 							HitMeta victim = colliders[i].gameObject.GetComponent<HitMeta>();
+							if (victim == null) continue;
 							Vector3 hitDir = victim.gameObject.transform.position - _brain.gameObject.transform.position;
 							hitDir.Normalize();
 							if (victim.CanBeHit)
