@@ -75,9 +75,8 @@ public class BSWanderSquare : IState
                     // walkDir back to its start.
                     walkDir = _rotator * walkDir;
                     _destination += walkDir * WalkDistance;
-                    // The raycast aims at the controller's current destination, not at the freshly
-                    // computed _destination.
-                    Vector3 vec = _actorController.Destination - _gameObject.transform.position;
+                    // The raycast aims at the freshly computed _destination.
+                    Vector3 vec = _destination - _gameObject.transform.position;
                     float distance = vec.magnitude;
                     vec.Normalize();
                     Vector3 rayOrigin = _gameObject.transform.position + _brain.Stats.BodyCenterOffset;
@@ -125,6 +124,7 @@ public class BSWanderSquare : IState
 				_abandonMove += Time.deltaTime;
                 if (_abandonMove >= AbandonTime)
                 {
+                    _abandonMove = 0.0f;
                     // Distance covered since the last sample, not a per-second speed.
                     float moveSpeed = Vector3.Distance(_lastPos, _gameObject.transform.position);
                     if (moveSpeed < MinDistMove)
