@@ -317,11 +317,10 @@ public class GeneratorEngine : ILandmass
 	{
 		Clear ();
 
-		// _landAmount still holds the previous run's value here, so hole spread is sized from
-		// that, not from landAmount.
+		// _landAmount is set before holes are picked, so hole spread is sized from landAmount.
+		_landAmount = landAmount;														//Reset landmass
 		yield return b.StartCoroutine (PickNullHexes ());
 
-		_landAmount = landAmount;														//Reset landmass
 		_perimeter.Add (new Vector2 (0, 0));									//Add perim to find tiles in MapGen
 		CreateNewLand (_perimeter [0], null, 0);							//Create land at perimeter in 0,0
 		yield return 0;																				//One frame pause
@@ -469,9 +468,8 @@ public class GeneratorEngine : ILandmass
 			{
 				int index = UnityEngine.Random.Range (0, possibleNullPool.Count);
 				Vector2 chosenPos = possibleNullPool [index];
-				// The pool can hold duplicates, so a removed position may still be drawn again and
-				// _map.Add would throw.
-				possibleNullPool.Remove (chosenPos);
+				// The pool can hold duplicates, so every copy of the chosen position is removed.
+				possibleNullPool.RemoveAll (x => x == chosenPos);
 
 				GameObject go = MonoBehaviour.Instantiate (_nullHex.gameObject, Vector3.zero, _nullHex.transform.rotation) as GameObject;
 
@@ -486,7 +484,7 @@ public class GeneratorEngine : ILandmass
 			{
 				int index = UnityEngine.Random.Range (0, possibleNullPool.Count);
 				Vector2 chosenPos = possibleNullPool [index];
-				possibleNullPool.Remove (chosenPos);
+				possibleNullPool.RemoveAll (x => x == chosenPos);
 
 				GameObject go = CreateTile ();
 

@@ -83,8 +83,8 @@ public class Job03ContinueTests
 	[Fact]
 	public void AJourneySavedWithAHiredCrewMemberContinuesWithHimOnTheShip()
 	{
-		// Seed 26 puts a crew member about 32 units from the ship.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 26))
+		// Seed 27 puts a crew member about 32 units from the ship.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 27))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			MainScript main = run.Main;

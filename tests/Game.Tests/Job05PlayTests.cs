@@ -8,7 +8,8 @@ public class Job05PlayTests
 	[Fact]
 	public void TypedKeysMoveTheHeroOnTheIslandAndTheAttackAndRollKeysEnterTheirStates()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		// Seed 13: an island whose room by the ship has its critter away from the hero's walks.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 13))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
 			StateMachine actions = run.Main.PlayState.PlayerAction;
@@ -56,7 +57,8 @@ public class Job05PlayTests
 	[Fact]
 	public void TheGunFromAnItemSlotFiresABullet()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland))
+		// Seed 13: an island whose room by the ship has its critter away from the hero's walks.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 13))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
 			StateMachine actions = run.Main.PlayState.PlayerAction;
@@ -92,8 +94,8 @@ public class Job05PlayTests
 	[Fact]
 	public void AKeyPickedUpInARoomOpensTheDoorItGuards()
 	{
-		// Seed 39: an island whose walks to the key and on to the door cross no ledge and no critter's reach.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 39))
+		// Seed 144: an island whose walks to the key and on to the door cross no ledge and no critter's reach.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 144))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			StateMachine actions = run.Main.PlayState.PlayerAction;
@@ -124,7 +126,8 @@ public class Job05PlayTests
 	[Fact]
 	public void AHealingTreeIsShakenWithTheInteractKeyAndDropsItsFruit()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
+		// Seed 13: an island whose nearest healing tree is reached on a walk that no critter meets.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 13))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			StateMachine actions = run.Main.PlayState.PlayerAction;

@@ -22,7 +22,7 @@ public class Job06CreaturesTests
 	[Fact]
 	public void CrittersSpawnedOnTheIslandWakeWhenTheHeroEntersAndAttackHim()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 7))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			SpawnerZoneCritter spawner = Object.FindObjectsOfType<SpawnerZoneCritter>()

@@ -13,8 +13,8 @@ public class Job07CrewTests
 	[Fact]
 	public void AStrandedCrewMemberIsHiredIntoTheHerosLine()
 	{
-		// Seed 26 puts a crew member about 32 units from the ship.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 26))
+		// Seed 185 puts a crew member about 29 units from the ship.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 185))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			Transform hero = run.Main.PlayerObject.transform;
@@ -65,7 +65,7 @@ public class Job07CrewTests
 	[Fact]
 	public void ACavemansSlamHurtsAHiredCrewMember()
 	{
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 26))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 185))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			Transform hero = run.Main.PlayerObject.transform;

@@ -16,7 +16,7 @@ public class Job08LootTests
 	public void ACrateBrokenOnTheIslandGivesCoinsAndATabletCarriedToTheMapTableRevealsACross()
 	{
 		// Seeded so that no woken critter stands between the hero and the crate, or hits him as he carries the tablet.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 4))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			PlayerScript player = run.Main.PlayerScript;

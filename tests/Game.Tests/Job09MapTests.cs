@@ -8,8 +8,8 @@ public class Job09MapTests
 	[Fact]
 	public void TheMapKeyOpensTheIslandMapFromPlayAndClosesIt()
 	{
-		// An island with crew on it.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 3))
+		// An island with crew on it, small enough that its map fits the frame.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 1))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 600));
 			run.Press(KeyCode.Tab, 5);

@@ -55,7 +55,7 @@ public class Job10WorkbenchTests
 	public void CoinsAndXPEarnedOnTheIslandBuyUpgradesAtTheWorkbench()
 	{
 		// Seeded so that a ratman meets the hero on his way to the crate and dies before he does.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 9))
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 32))
 		{
 			Assert.True(run.RunUntil(() => run.Top == StatePlay.Id, 2000));
 			MainScript main = run.Main;

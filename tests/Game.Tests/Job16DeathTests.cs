@@ -15,8 +15,8 @@ public class Job16DeathTests
 	public void AKillingBlowEndsTheRunAndItsStatsJoinTheLifetimeOnes()
 	{
 		PlayerPrefsMock.Clear();
-		// Seed 42 puts a crew member with the revive trait by the ship and a slashing caveman beyond her.
-		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 42))
+		// Seed 7 puts a crew member with the revive trait by the ship and a slashing caveman beyond her.
+		using (var run = new GameRun(eStartUp.SkipToFirstIsland, 7))
 		{
 			try
 			{
