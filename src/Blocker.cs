@@ -194,7 +194,7 @@ public class Blocker : MonoBehaviour
 
         _state = eState.Opening;
         _openTween = new Tween(0, 1, MoveTimeSeconds, Tween.EaseOutCirc);
-        for (int i = 0; i < SpearList.Length; ++i)
+        for (int i = 0; OpenStyle == eOpenStyle.MoveMulti && i < SpearList.Length; ++i)
         {
             // Each spear gets up to 0.5 s extra on top of its random delay, so they sink unevenly.
             SpearList[i].Tween = new Tween(0, 1,  MoveTimeSeconds + UnityEngine.Random.value * 0.5f);
@@ -221,7 +221,7 @@ public class Blocker : MonoBehaviour
 
         _state = eState.Closing;
         _openTween = new Tween(1, 0, MoveTimeSeconds, Tween.BounceEaseOut);
-        for (int i = 0; i < SpearList.Length; ++i)
+        for (int i = 0; OpenStyle == eOpenStyle.MoveMulti && i < SpearList.Length; ++i)
         {
             SpearList[i].Tween = new Tween(1, 0, MoveTimeSeconds, Tween.BounceEaseOut);
         }
