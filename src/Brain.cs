@@ -1586,12 +1586,12 @@ public class Brain : MonoBehaviour, IHitListener
 				HardCodedMiniBrain();
 				break;
 			case eCritterType.Dodo:
-				UpdateTracker();
 				if( _cStats.DodoAngered && Sight.CanSee && _stats.Health > 0 && _mesh.isVisible )
 				{
 					MainScript.Main.PlayerScript.AngrySighting++;
 				}
 				HardCodedDodoBrain( stats );
+				UpdateTracker();
 				break;
 			case eCritterType.Pigman:
 				UpdateTracker();
@@ -1799,6 +1799,7 @@ public class Brain : MonoBehaviour, IHitListener
 		if( MimicSettings != null )
 		{
 			_aiStates.Change( "mimic" );
+			_tracker.Status = eActorStatus.SpecialAlt;
 		}
 		else
 		{
@@ -2529,6 +2530,7 @@ public class Brain : MonoBehaviour, IHitListener
 			}
 		}
 		
+		mDir = preyPos - this.gameObject.transform.position;
 		mDir.y = 0;
 		mDir.Normalize();
 		
