@@ -79,10 +79,17 @@ public class Breadcrumbs
             return;
         }
 
+        // A path with fewer than two points has no length to travel along.
+        if (_distance <= 0)
+        {
+            TurnOffCrumb();
+            return;
+        }
+
         // Progress is capped at the path length, so the equality check below is exact at the end.
         _crumPos += _crumbSpeed * Time.deltaTime;
         _crumPos = Mathf.Min(_distance, _crumPos);
-        // If the path has fewer than two points, _distance is zero and this division gives NaN.
+        // _distance is positive here, so this division is well defined.
         var normalPos = _crumPos / _distance;
         var pos = _spline.GetPositionOnLine(normalPos);
         Crumb.transform.position = pos;
