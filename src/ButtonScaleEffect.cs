@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Scales a control toward zero or back to full size, relative to its size when this effect was
-/// created.
+/// Scales a control toward zero or back to full size, relative to its full size, found from its size
+/// when this effect was created and currentSize.
 /// </summary>
 public class ButtonScaleEffect
 {
@@ -17,7 +17,7 @@ public class ButtonScaleEffect
     public ButtonScaleEffect(dfControl button, float speed = 0.2f, ScaleDirection dir = ScaleDirection.Down, float currentSize = 1f)
     {
         _control = button;
-        _startSize = _control.Size;
+        _startSize = currentSize > 0f ? _control.Size / currentSize : _control.Size;
 
         if(dir == ScaleDirection.Down)
         {
