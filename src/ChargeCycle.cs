@@ -381,6 +381,13 @@ public class ChargeCycle : MonoBehaviour, IState, ICycle
         MainScript.Main.PlayerScript.HitMeta.gameObject.layer = Layer.Slashable;
     }
 
+    private void SetKnockbackAgainstHeading()
+    {
+        _knockbackOrigin = Boss.transform.position;
+        _knockbackDestination = _knockbackOrigin - Boss.transform.forward * this.KnockbackDistance;
+        _knockbackDestination.y = _knockbackOrigin.y;
+    }
+
     eCollisionType CheckForChargeCollisions()
     {
         eCollisionType type = eCollisionType.NothingToWorryAbout;
@@ -421,6 +428,10 @@ public class ChargeCycle : MonoBehaviour, IState, ICycle
                     _knockbackDestination = _knockbackOrigin + hit.normal * this.KnockbackDistance;
                     _knockbackDestination.y = _knockbackOrigin.y;
                 }
+                else
+                {
+                    SetKnockbackAgainstHeading();
+                }
                 type = eCollisionType.HitWall;
                 break;
             }
@@ -447,6 +458,7 @@ public class ChargeCycle : MonoBehaviour, IState, ICycle
 				else
 				{
 					// A hit meta that cannot be hit stops the charge as if it were a wall.
+					SetKnockbackAgainstHeading();
 					type = eCollisionType.HitWall;
 					break;
 				}
@@ -629,13 +641,12 @@ public class ChargeCycle : MonoBehaviour, IState, ICycle
         brain.DoBossDamage(attacker, damage);
         _roomState.CanTakeHit = false;
         // This is how long the boss has already been dazed. If that exceeds DazeDurationOnceHit,
-        // the counter is set to DazeDuration - DazeDurationOnceHit. For example, with DazeDuration
-        // 2, OnceHit 1 and a counter of 0.5, 1.5 s have passed, so the counter becomes 1.
+        // what is left of the daze is cut to at most DazeDurationOnceHit.
         float timeDazed = this.DazeDuration - _dazeCounter;
         
         if (timeDazed > _settings.PirateBossSettings.DazeDurationOnceHit)
         {
-            _dazeCounter = this.DazeDuration - _settings.PirateBossSettings.DazeDurationOnceHit;
+            _dazeCounter = Mathf.Min(_dazeCounter, _settings.PirateBossSettings.DazeDurationOnceHit);
         }
 
         MainScript.Main.PlayerLandHitScreenShake();
