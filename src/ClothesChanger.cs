@@ -37,9 +37,9 @@ public class ClothesChanger : MonoBehaviour
                     Destroy(SkinnedMeshRender.material);
                 }
 
-                // Reading .material on the source renderer also makes a copy, which this renderer
+                // A copy of the source renderer's shared material is made here, which this renderer
                 // then owns and OnDestroy releases.
-                SkinnedMeshRender.material = Avatars[i].AvatarObj.GetComponent<SkinnedMeshRenderer>().material;
+                SkinnedMeshRender.material = new Material(Avatars[i].AvatarObj.GetComponent<SkinnedMeshRenderer>().sharedMaterial);
                 Animator.SetBool(AnimatorParamIds.MaleId,Avatars[i].Gender == eGender.Male);
                 SkinnedMeshRender.material.SetColor("_FlashColor", Color.clear); //needs clearing here because where we get the material from has the material set to WHITE
             }
