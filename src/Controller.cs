@@ -78,6 +78,9 @@ public class Controller
             internal set;
         }
 
+        public bool ReleasedUp { get; internal set; }
+        public bool ReleasedDown { get; internal set; }
+
         public bool FlickLeftHeld { get { return X < 0f; } }
         public bool FlickRightHeld { get { return X > 0f; } }
         public bool FlickUpHeld { get { return Y > 0f; } }
@@ -428,6 +431,9 @@ public class Controller
                     this.FlickLeftRepeat = this.WasFlickedNegativeRepeat(X, dt);
                     break;
             }
+
+            this.ReleasedUp = (Y <= FlickThreshold) && (_prevAxisY > FlickThreshold);
+            this.ReleasedDown = (Y >= -FlickThreshold) && (_prevAxisY < -FlickThreshold);
 
             this.SetPrevAxis();
         }
@@ -865,8 +871,8 @@ public class Controller
     }
 
     /// <summary>
-    /// A release is the flick edge in the opposite direction from the press for the same half-axis
-    /// mode.
+    /// A release is the frame the value returns inside the threshold from the pressed side for the
+    /// same half-axis mode.
     /// </summary>
     public bool L2Released
     {
@@ -875,9 +881,9 @@ public class Controller
             switch (this.Scheme.L2AsAxis)
             {
                 case eAxisOrButton.HalfAxisMinus:
-                    return this.L2.FlickUp || Input.GetKeyUp(KeyboardScheme.L2);
+                    return this.L2.ReleasedDown || Input.GetKeyUp(KeyboardScheme.L2);
                 case eAxisOrButton.HalfAxisPlus:
-                    return this.L2.FlickDown || Input.GetKeyUp(KeyboardScheme.L2);
+                    return this.L2.ReleasedUp || Input.GetKeyUp(KeyboardScheme.L2);
                 case eAxisOrButton.Button:
                     return Input.GetButtonUp(Scheme.L2) || Input.GetKeyUp(KeyboardScheme.L2);
                 default:
