@@ -189,17 +189,17 @@ namespace CutSceneOps
 				{
 					if(_crew[j].gameObject.layer != Layer.Player )
 					{
-						// The path index i is also used to pick the crew member, so with a
-						// player-layer entry at j the crew at i is moved, not the one at j.
-						_crew[i].gameObject.transform.position = _paths[i].Nodes[0].transform.position;
+						// The path index i counts placed crew, while j picks the crew member being
+						// placed.
+						_crew[j].gameObject.transform.position = _paths[i].Nodes[0].transform.position;
 
 						// Each path needs at least two nodes: node 0 is the start and node 1 sets
 						// the facing.
 						Vector3		lookPos = _paths[i].Nodes[1].transform.position;
 						// Keeping the look target at the crew's own height turns the model only
 						// about the vertical axis.
-						lookPos.y = _crew[i].gameObject.transform.position.y;						
-						_crew[i].gameObject.transform.LookAt( lookPos );
+						lookPos.y = _crew[j].gameObject.transform.position.y;						
+						_crew[j].gameObject.transform.LookAt( lookPos );
 
 						i++;
 					}
