@@ -469,17 +469,17 @@ public class GunCycle : MonoBehaviour, IState, ICycle
 
       
 
-        // Each call with the player within 3 units multiplies TrackSpeed by 2.5 and keeps it, so
-        // the speed keeps growing on every Shoot frame while the player stays close.
+        // With the player within 3 units the boss turns 2.5 times faster for this frame only.
+        float turnSpeed = TrackSpeed;
         if(_distanceToPlayer < 3)
         {
 
-            TrackSpeed *= 2.5f;
+            turnSpeed *= 2.5f;
         }
 
 
         Boss.gameObject.transform.rotation = Quaternion.Slerp(Boss.gameObject.transform.rotation, Quaternion.LookRotation(_dirToPlayer)
-            , TrackSpeed* Time.deltaTime);
+            , turnSpeed* Time.deltaTime);
 
 
         
@@ -661,7 +661,7 @@ public class GunCycle : MonoBehaviour, IState, ICycle
         // the daze leaves the counter as it is.
         if (elapsed > _settings.PirateBossSettings.DazeDurationOnceHit)
         {
-            _dazeCounter = DazeDuration - _settings.PirateBossSettings.DazeDurationOnceHit;
+            _dazeCounter = Mathf.Min(_dazeCounter, _settings.PirateBossSettings.DazeDurationOnceHit);
            
         }
        
