@@ -237,9 +237,8 @@ public class Island : MonoBehaviour {
         critterPool.Clear();
         foreach ( KeyValuePair<eCrewType, GameObjectPool> kvp in actorPool.CrewPoolList ) {
             // Active buff crew are taken out of the live list before actorPool.Clear, so the pool
-            // does not reclaim them. The loop stops before index 0, so that entry is never
-            // checked.
-            for( int i=kvp.Value.LiveList.Count - 1; i > 0; --i ) {
+            // does not reclaim them. The loop checks every entry, index 0 included.
+            for( int i=kvp.Value.LiveList.Count - 1; i >= 0; --i ) {
                 CrewStats crewInLiveList = kvp.Value.LiveList[i].GetComponent<CrewStats>();
                 if (crewInLiveList != null && MainScript.Main.PlayerScript.BuffController.GetActiveCrew().Contains(crewInLiveList) ) {
                     kvp.Value.LiveList.RemoveAt(i);
