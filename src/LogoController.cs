@@ -88,15 +88,9 @@ public class LogoController : MonoBehaviour
                     gameObject.transform.position = Vector3.Lerp(_startWarp, _endWarp, value);
                     if(_inTween.IsFinished())
                     {
-                        // After sliding off, Bob still eases the logo back toward _startPos,
-                        // bringing it back on screen.
-                        if(Bob)
-                        {
-                            _catchUp = gameObject.transform.position;
-                            _state = eState.Bob;
-                        }
-                        else
-                            _state = eState.Hold;
+                        // After sliding off, the logo holds where it stopped, even when Bob is set,
+                        // so it stays off screen.
+                        _state = eState.Hold;
                     }
                 }
                 break;
