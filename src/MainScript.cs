@@ -391,9 +391,8 @@ public class MainScript : MonoBehaviour
 
 		DetectAndSetupLanguage();
 
-		// After detection, ZH_TW and KO_KR are replaced by EN_US. Start calls
-		// DetectAndSetupLanguage again without this step, so from then on Language is whatever the
-		// controller reports.
+		// After detection, ZH_TW and KO_KR are replaced by EN_US. DetectAndSetupLanguage applies
+		// the same step itself, so the later call in Start keeps this fallback.
 		if (Language == eLanguage.ZH_TW || Language == eLanguage.KO_KR)
 		{
 			Language = eLanguage.EN_US;
@@ -513,6 +512,10 @@ public class MainScript : MonoBehaviour
 	private void DetectAndSetupLanguage()
 	{
 		Language = EASSteamController.Instance.Language;
+		if (Language == eLanguage.ZH_TW || Language == eLanguage.KO_KR)
+		{
+			Language = eLanguage.EN_US;
+		}
 	}
 
 	void Start()
