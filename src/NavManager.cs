@@ -372,14 +372,15 @@ public class NavManager : MonoBehaviour
 	/// </summary>
 	internal void GetNeigbours(NavNode node, int depth, List<NavNode> output, int currentDepth = 0)
 	{
-		if (currentDepth == depth || output.Contains(node))
+		if (currentDepth == depth)
 			return;
 
-		output.Add(node);
+		if (!output.Contains(node))
+			output.Add(node);
 		for (int i = 0; i < node.Metadata.NeighbourCount; i++)
 		{
 			var neighbour = node.Metadata.NeighbourList[i].Node;
-			if (!output.Contains(neighbour))
+			if (currentDepth + 1 < depth)
 			{
 				GetNeigbours(neighbour, depth, output, currentDepth + 1);
 			}
