@@ -74,7 +74,7 @@ public class PathFollower
         Vector3 heightOffset = new Vector3(0, 0.5f, 0);
         Vector3 pos1H = pos1 + heightOffset;
         Vector3 pos2H = pos2 + heightOffset;
-        var dir = pos1H - pos2H;
+        var dir = pos2H - pos1H;
         Ray ray = new Ray(pos1H, dir);
         float dist = (pos1H - pos2H).magnitude;
         return !(Physics.Raycast(ray, dist));
