@@ -522,7 +522,7 @@ public class PlayerScript : MonoBehaviour, IHitListener, ILineMember, IInvListen
             return false;
         }
 
-        TakeDamage(hitter.transform.position, damage);
+        TakeDamage(hitter.transform.position, damage, hitType);
         return false;
     }
 
