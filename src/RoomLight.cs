@@ -29,7 +29,7 @@ public class RoomLight : MonoBehaviour
 			_light.enabled = true;
 		
 		
-		if (_light.intensity != _intensityTarget)
+		if (NightOnly && _light.intensity != _intensityTarget)
 			_light.intensity = Mathf.Lerp(_light.intensity, _intensityTarget, Time.deltaTime);
 		
 	}
