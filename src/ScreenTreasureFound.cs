@@ -217,6 +217,8 @@ public class StateTreasureFound : IState
         _screen.TreasureMesh.SetTreasure(TreasureToReveal);
 
         _holdCounter = 0f;
+        _revealPauseCount = 0f;
+        _state = eState.MenuIn;
         _main.PauseCritter = true;
         _main.PlayerScript.StandStill();
         // Counts toward the current journey on every entry to this state.
