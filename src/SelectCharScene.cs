@@ -397,13 +397,8 @@ public class SelectCharScene : MonoBehaviour {
                                                                               Quaternion.LookRotation(faceItVec),
                                                                               1.0f);
 
-        Vector3 qq = zz.eulerAngles;
-
-        Vector3 yy = EnteringPCGameObject.transform.rotation.eulerAngles;
-
-        // This compares the Euler triples as vectors, not the rotations themselves. With pitch and
-        // roll near zero it roughly tracks the yaw difference.
-        float angle = Vector3.Angle(qq, yy);
+        // This compares the rotations themselves, so a yaw away from the camera is measured in full.
+        float angle = Quaternion.Angle(zz, EnteringPCGameObject.transform.rotation);
 
         bool correctRotation = angle < 4.0f;
 
