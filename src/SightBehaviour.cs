@@ -120,9 +120,9 @@ public class SightBehaviour : MonoBehaviour
             }
         }
         
-        // A sighting is recorded only when the line-of-sight check is on. With CheckForLineOfSight
-        // false, nothing is ever recorded here.
-        if(isInRadius && CheckForLineOfSight && andLOS)
+        // A sighting is recorded when the line-of-sight check passes. With CheckForLineOfSight
+        // false, radius and field of view alone are enough.
+        if(isInRadius && (!CheckForLineOfSight || andLOS))
         {
             _lastSawTimeStamp = Time.time;
             _lastSawPos = MainScript.Main.PlayerObject.transform.position;
