@@ -293,12 +293,10 @@ public class SlamCycle : MonoBehaviour, IState, ICycle {
         _roomState.CanTakeHit = false;
 
         // A hit shortens what is left of the daze, e.g. with DazeDuration 5 and
-        // DazeDurationOnceHit 1, a hit after 2 s sets the counter to 4, so it ends at once on the
-        // next frame.
+        // DazeDurationOnceHit 1, a hit after 2 s sets the counter from 3 to 1.
         var dazeTime = _settings.PirateBossSettings.DazeDuration - _dazeCounter;
         if (dazeTime > _settings.PirateBossSettings.DazeDurationOnceHit) {
-            _dazeCounter = _settings.PirateBossSettings.DazeDuration -
-                           _settings.PirateBossSettings.DazeDurationOnceHit;
+            _dazeCounter = Mathf.Min(_dazeCounter, _settings.PirateBossSettings.DazeDurationOnceHit);
         }
 
         MainScript.Main.PlayerLandHitScreenShake();
