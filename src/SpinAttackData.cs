@@ -99,6 +99,7 @@ public class SpinAttackData : MonoBehaviour, ISpecialMove
 
       for (int i = 0; i < ParticleSystemCharged.Length; i++)
       {
+        ParticleSystemCharged[i].Stop(true);
         ParticleSystemCharged[i].Clear(true);
         ParticleSystemCharged[i].gameObject.SetActive(true);
         ParticleSystemCharged[i].enableEmission = true;
