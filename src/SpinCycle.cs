@@ -194,7 +194,7 @@ public class SpinCycle : MonoBehaviour, IState, ICycle
 		case eSpinState.FinalBounce:
 			float s1 = U.LerpF(_finalBounceCounter, 0, FinalBounceTime, 0, 1);
 			Boss.PirateSword.transform.position = Vector3.Lerp (Boss.PirateSwordInLocator.transform.position, Boss.PirateSwordOutLocator.transform.position, s1);
-			_swordActivate01 = 1 - s1;
+			_swordActivate01 = s1;
 			// Spin effect alpha is tied to _swordActivate01, even with NoSword, so the effect
 			// fades with the sword value.
 			var c2 = Boss.PirateSpinRenderer.material.GetColor("_TintColor");
@@ -603,11 +603,11 @@ public class SpinCycle : MonoBehaviour, IState, ICycle
 
 		_roomState.CanTakeHit = false;
 
-		// Buff daze
+		// Shorten daze
 		float timeAlreadyDazed = DazeDuration - _dazeCounter;
 		if(timeAlreadyDazed > _settings.PirateBossSettings.DazeDurationOnceHit)
 		{
-			_dazeCounter = DazeDuration - _settings.PirateBossSettings.DazeDurationOnceHit;
+			_dazeCounter = Mathf.Min(_dazeCounter, _settings.PirateBossSettings.DazeDurationOnceHit);
 		}
 
 		// Camera impact
