@@ -420,7 +420,7 @@ public class StateChooseIsland:IState
 			}
 			U.Shuffle(range);
 		}
-		var uniqueRange = new[] { 2, 3, 4 };
+		var uniqueRange = new[] { start, start + 1, start + 2 };
 		if (MainScript.Main.JourneyData.BossTablet)
 		{
 			uniqueRange = new int[3];
