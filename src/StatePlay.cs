@@ -282,15 +282,13 @@ public class StatePlay : IState
 		Vector3 playerPos = MainScript.Main.CameraController.Camera.WorldToViewportPoint(_player.transform.position);
 		Vector3 playerToTargetPos = MainScript.Main.CameraController.Camera.WorldToViewportPoint(_player.transform.position + playerToTarget);
 
-		Vector3 playerScreenPos = playerPos;
-		MainScript.Main.Menus.UICamera.ViewportToWorldPoint(playerPos);
-		Vector3 playerScreenToTargetPos = playerToTargetPos;
-		MainScript.Main.Menus.UICamera.ViewportToWorldPoint(playerToTargetPos);
+		Vector3 playerScreenPos = MainScript.Main.Menus.UICamera.ViewportToWorldPoint(playerPos);
+		Vector3 playerScreenToTargetPos = MainScript.Main.Menus.UICamera.ViewportToWorldPoint(playerToTargetPos);
 		 
 		playerScreenToTargetPos.z = 1f;
 		playerScreenPos.z = 1f;
 		
-		// The direction is built from the player's viewport point and the viewport point one world
+		// The direction is built from the player's UI-space point and the UI-space point one world
 		// unit toward the target. Both are flattened to z = 1, so only the on-screen angle
 		// matters.
 		var playerToTargetScreenDir = playerScreenPos - playerScreenToTargetPos;
