@@ -486,9 +486,9 @@ public class StateSettingsGraphics : IState {
 						_items[iIndex].SetFocus(false);
 					}
 					
-					int qualityLevel = QualitySettings.GetQualityLevel();
-					// The current quality level is used as an index with no clamp, unlike
-					// RefreshSettingsView, so it has to be within 0..4 here.
+					int qualityLevel = Mathf.Clamp(QualitySettings.GetQualityLevel(), 0, _items.Length - 1);
+					// The current quality level is clamped to the listed entries, as in
+					// RefreshSettingsView, before it is used as an index.
 					_items[qualityLevel].SetFocus(true);
 
 					
