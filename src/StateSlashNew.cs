@@ -101,10 +101,10 @@ public class StateSlashNew : IState
     HitMeta[] metas = new HitMeta[cols.Length];
     for (int i = 0; i < cols.Length; i++)
     {
-      // GetComponent returns null when a collider on the target layers has no HitMeta, and the
-      // transform access on the next line relies on it being present.
+      // GetComponent returns null when a collider on the target layers has no HitMeta, so the
+      // transform access on the next line checks for it first.
       metas[i] = cols[i].gameObject.GetComponent<HitMeta>();
-      if (metas[i].transform.parent)
+      if (metas[i] && metas[i].transform.parent)
       {
         GameObject parent = metas[i].transform.parent.gameObject;
         Brain brain = parent.GetComponent<Brain>();
