@@ -206,7 +206,7 @@ public class StateTabletCarry : IState
         {
           _player.UseItem(_player.ItemSlotList[2]);
         }
-        else if (_controller.Dpad.FlickLeft)
+        else if (_controller.Dpad.FlickDown)
         {
           _player.UseItem(_player.ItemSlotList[3]);
         }
@@ -425,7 +425,7 @@ public class StateTabletCarry : IState
     Tablet.gameObject.transform.parent = _player.PickupAttachPoint.transform;
     _state = eCarryTabletState.Carrying;
     Tablet.Animator.Play(Tablet.AnimTabletMoveId);
-    if (MainScript.Main.JourneyData.IsTutorial)
+    if (MainScript.Main.JourneyData != null && MainScript.Main.JourneyData.IsTutorial)
     {
       MainScript.Main.Island.TryFireTabletTutorialTip();
     }
