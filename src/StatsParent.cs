@@ -586,9 +586,9 @@ public class Slash
             Array.Sort(_cloneHitSpheres, HitMetaSorterComparison);
 
             Vector3 hitOutVector = new Vector3();
-            for (int j = 0; j < count; ++j)
+            for (int j = 0; j < count && j < MaxHitSphere; ++j)
             {
-                // Reads past MaxHitSphere if a collider has more hit zones than that.
+                // Hit zones beyond MaxHitSphere on a collider are not checked.
                 bool b = this.InSlashZone(_cloneHitSpheres[j].Position, _cloneHitSpheres[j].Radius, out hitOutVector);
                 if (b)
                 {
