@@ -353,7 +353,7 @@ public class TriggerFool : MonoBehaviour, IHitListener, IPlayerTrigger, ITutoria
 
         MainScript.Main.Cutscene.Cutscene = new CutSceneOps.CutScene(new ICutSceneOp[]
         {
-            new CutSceneOps.SoftPause(false),
+            new CutSceneOps.SoftPause(true),
 
             // Make the camera play nice, and look at the fool
             new CutSceneOps.OverrideCamera(true),

@@ -63,7 +63,10 @@ public class Job02NewGameTests
 			}
 			Assert.True(critter.Stats.IsDead());
 			Assert.Equal(StateRunCutscene.Id, run.Top);
+			// The death scene holds the hero and the critters still, and lets them go at its end.
+			Assert.True(run.RunUntil(() => run.Main.PlayerScript.Paused && run.Main.PauseCritter, 30));
 			Assert.True(AcceptUntil(run, () => run.Top == StatePlay.Id));
+			Assert.False(run.Main.PlayerScript.Paused);
 
 			// At the dock the guide can be talked to; the talk brings out the assistant.
 			IPlayerTrigger guide = Object.FindObjectOfType<TriggerFool>();
