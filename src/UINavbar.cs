@@ -300,8 +300,8 @@ public class UINavbar : MonoBehaviour
     public bool IsOn { get { return SlideIn.IsOut || SlideIn.IsMovingOut; } }
 
     /// <summary>
-    /// Stores only the visible state of the labels and buttons; RestoreState does not read those
-    /// lists back.
+    /// Stores only the visible state of the labels and buttons; RestoreState reads those lists
+    /// back.
     /// </summary>
     public NavbarState SaveState()
     {
@@ -340,7 +340,22 @@ public class UINavbar : MonoBehaviour
         this.gameObject.transform.position = s.Position;
         Legend.Text = s.LegendText;
         SlideIn.State = s.Slidestate;
-        // An inactive navbar only gets its position, legend and slide state back.
+        for (int i = 0; i < Labels.Length; i++)
+        {
+            Labels[i].IsVisible = s.Labels[i].Active;
+            Labels[i].Color = s.Labels[i].Color;
+            Labels[i].RelativePosition = s.Labels[i].RelativePosition;
+            Labels[i].Text = s.Labels[i].Text;
+        }
+        for (int i = 0; i < Buttons.Length; i++)
+        {
+            Buttons[i].IsVisible = s.Buttons[i].Active;
+            Buttons[i].Color = s.Buttons[i].Color;
+            Buttons[i].SpriteName = s.Buttons[i].SpriteName;
+            Buttons[i].Invalidate();
+            Buttons[i].RelativePosition = s.Buttons[i].RelativePosition;
+        }
+        // An inactive navbar only gets its position, legend, tips and slide state back.
         if (s.Active == false) return;
 
         // Slide them in so it doesn't dissappear on restore
