@@ -52,12 +52,18 @@ public class UISlideIn : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    public void OnEnable()
+    {
+        // Hidden until now: the real-time delta starts from this reactivation.
+        _previousTime = Time.realtimeSinceStartup;
+    }
+
     public void Update()
     {
         float deltaTime = Time.deltaTime;
 
-        // Ignores time scale when IgnorePause is set; the first frame's delta is measured from 0
-        // and can be large.
+        // Ignores time scale when IgnorePause is set; the delta is measured from the previous frame
+        // or from reactivation.
         if (IgnorePause)
         {
             _currentTime = Time.realtimeSinceStartup;
