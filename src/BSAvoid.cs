@@ -83,6 +83,7 @@ public class BSAvoid : IState
     {
         _actorController.Speed = _stats.DefaultSpeed;
         _actorController.RunOverride = false;
+        _animator.speed = 1f;
     }
 
     public void OnTop()
