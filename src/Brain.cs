@@ -1853,12 +1853,12 @@ public class Brain : MonoBehaviour, IHitListener
 		
 		this.gameObject.SetActive( true );
 					
-		CollisionReporterCritter csithr = this.gameObject.GetComponentInChildren<CollisionReporterCritter>();
-		if( csithr != null )
+		CollisionReporterCritter collisionReporter = this.gameObject.GetComponentInChildren<CollisionReporterCritter>();
+		if( collisionReporter != null )
 		{
-			csithr.enabled = true;
-			csithr.gameObject.layer = Layer.Critter;
-			csithr.gameObject.tag = "enemy";
+			collisionReporter.enabled = true;
+			collisionReporter.gameObject.layer = Layer.Critter;
+			collisionReporter.gameObject.tag = "enemy";
 		}
 		
 		SphereCollider[] scList = this.gameObject.GetComponentsInChildren<SphereCollider>();
@@ -1888,13 +1888,13 @@ public class Brain : MonoBehaviour, IHitListener
 		this.gameObject.layer = Layer.Default;
 		this.gameObject.tag = "Untagged";
 		
-		CollisionReporterCritter csithr = this.gameObject.GetComponentInChildren<CollisionReporterCritter>();
-		if( csithr != null )
+		CollisionReporterCritter collisionReporter = this.gameObject.GetComponentInChildren<CollisionReporterCritter>();
+		if( collisionReporter != null )
 		{
-			csithr.gameObject.SetActive( false );
-			csithr.enabled = false;
-			csithr.gameObject.layer = Layer.Default;
-			csithr.gameObject.tag = "Untagged";
+			collisionReporter.gameObject.SetActive( false );
+			collisionReporter.enabled = false;
+			collisionReporter.gameObject.layer = Layer.Default;
+			collisionReporter.gameObject.tag = "Untagged";
 		}
 		
 		

@@ -336,7 +336,7 @@ public class NavManager : MonoBehaviour
 		int apex = 0;
 		int cap = edgeList.Count; // The point where we must pop 
 
-		Vector3 tanUnityPunityStartToEnd = start;
+		Vector3 lineStart = start;
 		// Funnel pass: from the apex, shrink cap until a straight line crosses every remaining
 		// edge, snap those path points onto the line, then restart from the edge where the line
 		// stopped.
@@ -346,7 +346,7 @@ public class NavManager : MonoBehaviour
 			cap = edgeList.Count;
 
 			Vector3 endPoint = end;
-			while (!CanFitLine(edgeList, apex, cap, tanUnityPunityStartToEnd, endPoint))
+			while (!CanFitLine(edgeList, apex, cap, lineStart, endPoint))
 			{
 				cap--;
 				// The line now ends at the center of the first edge it could not pass, so that
@@ -356,12 +356,12 @@ public class NavManager : MonoBehaviour
 
 			for (int i = apex; i < cap; i++)
 			{
-				path[i+1] = EdgeIntersect(edgeList[i], tanUnityPunityStartToEnd, endPoint);
+				path[i+1] = EdgeIntersect(edgeList[i], lineStart, endPoint);
 			}
 
 			apex = cap;
 			if (apex < edgeList.Count)
-				tanUnityPunityStartToEnd = edgeList[apex].Center;
+				lineStart = edgeList[apex].Center;
 		} while (cap != edgeList.Count);
 
 		return true;

@@ -113,12 +113,12 @@ public class RumbleTest : MonoBehaviour
   private void OnGUI()
   {
     const int y = 25;
-    int dy = 96;
+    int sliderX = 96;
     const int lineHeight = 36;
     const int sliderWidth = 256;
 
     // The value label sits 6 pixels right of where the slider ends, at 96 + 256 + 6 = 358.
-    int tging = dy + sliderWidth + 6;
+    int valueLabelX = sliderX + sliderWidth + 6;
 
     GUIStyle selectedStyle = new GUIStyle();
     GUIStyle unSelectedStyle = new GUIStyle();
@@ -126,28 +126,28 @@ public class RumbleTest : MonoBehaviour
     unSelectedStyle.normal.textColor = Color.white;
 
     const int x = 3;
-    int dx = 128;
+    int labelWidth = 128;
     int height = 32;
 
-    GUI.Label( new Rect( x, y, dx, height ), "Duration", _menuIndex == 0 ? selectedStyle : unSelectedStyle );
+    GUI.Label( new Rect( x, y, labelWidth, height ), "Duration", _menuIndex == 0 ? selectedStyle : unSelectedStyle );
     // Sliders also write back into the fields, so mouse input and pad input share the same values.
-    _duration = GUI.HorizontalSlider( new Rect( dy, y, sliderWidth, height ), _duration, 0f, 2f );
-    GUI.Label( new Rect( tging, y, dx, height ), _duration.ToString( "00.00" ), _menuIndex == 0 ? selectedStyle : unSelectedStyle );
+    _duration = GUI.HorizontalSlider( new Rect( sliderX, y, sliderWidth, height ), _duration, 0f, 2f );
+    GUI.Label( new Rect( valueLabelX, y, labelWidth, height ), _duration.ToString( "00.00" ), _menuIndex == 0 ? selectedStyle : unSelectedStyle );
 
     int rowY = y + lineHeight;
-    GUI.Label( new Rect( x, rowY, dx, height ), "Falloff", _menuIndex == 1 ? selectedStyle : unSelectedStyle );
-    _fallOff = GUI.HorizontalSlider( new Rect( dy, rowY, sliderWidth, height ), _fallOff, 0f, MaxFallOff );
-    GUI.Label( new Rect( tging, rowY, dx, height ), _fallOff.ToString( "00.00" ), _menuIndex == 1 ? selectedStyle : unSelectedStyle );
+    GUI.Label( new Rect( x, rowY, labelWidth, height ), "Falloff", _menuIndex == 1 ? selectedStyle : unSelectedStyle );
+    _fallOff = GUI.HorizontalSlider( new Rect( sliderX, rowY, sliderWidth, height ), _fallOff, 0f, MaxFallOff );
+    GUI.Label( new Rect( valueLabelX, rowY, labelWidth, height ), _fallOff.ToString( "00.00" ), _menuIndex == 1 ? selectedStyle : unSelectedStyle );
 
     rowY = y + ( lineHeight * 2 );
-    GUI.Label( new Rect( x, rowY, dx, height ), "Small Motor", _menuIndex == 2 ? selectedStyle : unSelectedStyle );
-    _vibrateSmall = Mathf.FloorToInt( GUI.HorizontalSlider( new Rect( dy, rowY, sliderWidth, height ), _vibrateSmall, 0f, 255f ) );
-    GUI.Label( new Rect( tging, rowY, dx, height ), _vibrateSmall.ToString(), _menuIndex == 2 ? selectedStyle : unSelectedStyle );
+    GUI.Label( new Rect( x, rowY, labelWidth, height ), "Small Motor", _menuIndex == 2 ? selectedStyle : unSelectedStyle );
+    _vibrateSmall = Mathf.FloorToInt( GUI.HorizontalSlider( new Rect( sliderX, rowY, sliderWidth, height ), _vibrateSmall, 0f, 255f ) );
+    GUI.Label( new Rect( valueLabelX, rowY, labelWidth, height ), _vibrateSmall.ToString(), _menuIndex == 2 ? selectedStyle : unSelectedStyle );
 
     rowY = y + ( lineHeight * 3 );
-    GUI.Label( new Rect( x, rowY, dx, height ), "Big Motor", _menuIndex == 3 ? selectedStyle : unSelectedStyle );
-    _vibrateBig = Mathf.FloorToInt( GUI.HorizontalSlider( new Rect( dy, rowY, sliderWidth, height ), _vibrateBig, 0f, 255f ) );
-    GUI.Label( new Rect( tging, rowY, dx, height ), _vibrateBig.ToString(), _menuIndex == 3 ? selectedStyle : unSelectedStyle );
+    GUI.Label( new Rect( x, rowY, labelWidth, height ), "Big Motor", _menuIndex == 3 ? selectedStyle : unSelectedStyle );
+    _vibrateBig = Mathf.FloorToInt( GUI.HorizontalSlider( new Rect( sliderX, rowY, sliderWidth, height ), _vibrateBig, 0f, 255f ) );
+    GUI.Label( new Rect( valueLabelX, rowY, labelWidth, height ), _vibrateBig.ToString(), _menuIndex == 3 ? selectedStyle : unSelectedStyle );
 
   }
 }

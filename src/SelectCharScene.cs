@@ -393,12 +393,12 @@ public class SelectCharScene : MonoBehaviour {
         faceItVec.y = 0.0f;
         faceItVec.Normalize();
         // A slerp with t = 1 is exactly the target rotation, the yaw that faces the camera.
-        Quaternion zz = Quaternion.Slerp(EnteringPCGameObject.gameObject.transform.rotation,
+        Quaternion facingRotation = Quaternion.Slerp(EnteringPCGameObject.gameObject.transform.rotation,
                                                                               Quaternion.LookRotation(faceItVec),
                                                                               1.0f);
 
         // This compares the rotations themselves, so a yaw away from the camera is measured in full.
-        float angle = Quaternion.Angle(zz, EnteringPCGameObject.transform.rotation);
+        float angle = Quaternion.Angle(facingRotation, EnteringPCGameObject.transform.rotation);
 
         bool correctRotation = angle < 4.0f;
 

@@ -33,7 +33,7 @@ public class StateBalance : IState
 
 	public void Update()
 	{
-		bool dontResetGauge = false;
+		bool processInput = false;
 		
 		// Trigger must be set before this state runs; it is read on every update.
 		Vector3 dir = this.Trigger.transform.forward;
@@ -48,7 +48,7 @@ public class StateBalance : IState
 		}
 		Debug.Log(angle);
 		
-		_cameraControlScript.UpdateCameraControls(dontResetGauge, false, false);
+		_cameraControlScript.UpdateCameraControls(processInput, false, false);
 	}
 
 	public void OnEnter(object data = null)

@@ -509,10 +509,10 @@ public class StateMenuUpgrades : IState
 
 			// Holds the player's balance, not a price: coins for ship upgrades, XP for player
 			// upgrades.
-			int cost = _player.Coins;
+			int playerCurrency = _player.Coins;
 			if (_upgradeType == eUpgradeType.Player)
 			{
-				cost = _player.Stats.XP;
+				playerCurrency = _player.Stats.XP;
 			}
 
 			// Unmet prerequisites take priority, so a locked upgrade shows as a mystery even if
@@ -525,7 +525,7 @@ public class StateMenuUpgrades : IState
 			{
 				item.SetState(eUpgradeState.Unlocked);
 			}
-			else if ( _dataSource[i].GetCost(_upgradeType) <= cost)
+			else if ( _dataSource[i].GetCost(_upgradeType) <= playerCurrency)
 			{
 				item.SetState(eUpgradeState.CanUnlock);
 			}
@@ -633,24 +633,21 @@ public class StateMenuUpgrades : IState
 		_screen.DebugPanel.Position = pos;
 	}
 
-	/// <summary>
-	/// The parameter shadows the field of the same name, so callers pass the index explicitly.
-	/// </summary>
-	void SetFocus(int _menuIndex)
+	void SetFocus(int index)
 	{
-		int cost = _dataSource[_menuIndex].GetCost( _upgradeType );
+		int cost = _dataSource[index].GetCost( _upgradeType );
 		
-		int pCost = _player.Coins;
-		if (_upgradeType == eUpgradeType.Player) pCost = _player.Stats.XP;
-		bool canAfford = ( _dataSource[_menuIndex].GetCost(_upgradeType) <= pCost );
+		int playerCurrency = _player.Coins;
+		if (_upgradeType == eUpgradeType.Player) playerCurrency = _player.Stats.XP;
+		bool canAfford = ( _dataSource[index].GetCost(_upgradeType) <= playerCurrency );
 
-		bool isUnlocked = _player.HasUpgrade(_dataSource[_menuIndex].Upgrade);
+		bool isUnlocked = _player.HasUpgrade(_dataSource[index].Upgrade);
 		
-		_screen.OnFocus(cost, pCost, isUnlocked, _upgradeType);
+		_screen.OnFocus(cost, playerCurrency, isUnlocked, _upgradeType);
 		
 		// Accept is enabled only for an upgrade that is not owned, has its prerequisites met and
 		// is affordable, matching the CanUnlock state.
-		if ( isUnlocked || !RequirementsMet(_player, _dataSource[_menuIndex]) || !canAfford)
+		if ( isUnlocked || !RequirementsMet(_player, _dataSource[index]) || !canAfford)
 		{
 			_screen.Navbar.SetTip(1, eControlIcon.Accept, "UPGRADE", false);
 		}
@@ -659,9 +656,9 @@ public class StateMenuUpgrades : IState
 			_screen.Navbar.SetTip(1, eControlIcon.Accept, "UPGRADE", true);
 		}
 
-		_screen.DescriptionText = Localisation.Get(UpgradeToKey[_dataSource[_menuIndex].Upgrade].DescriptionKey);
+		_screen.DescriptionText = Localisation.Get(UpgradeToKey[_dataSource[index].Upgrade].DescriptionKey);
 		
-		_items[_menuIndex].SetFocus(true);
+		_items[index].SetFocus(true);
 	}
 
 	void DestroyUpgradeIcons()

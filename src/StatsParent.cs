@@ -404,7 +404,7 @@ public class Slash
     const int MaxHitSphere = 6;
 
     bool _alive;
-    float _halfRadius;
+    float _halfAngle;
     float _swipeAngle;
     float _swipeRadius;
 
@@ -459,12 +459,12 @@ public class Slash
         _hitCrew = true;
 
         _swipeAngle = swipe.SwipeAngle;
-        // Half the arc, despite the name; the sweep runs from -half to +half around forward.
-        _halfRadius = _swipeAngle * 0.5f;
+        // Half the arc; the sweep runs from -half to +half around forward.
+        _halfAngle = _swipeAngle * 0.5f;
         _swipeRadius = _swipe.SwipeRadius;
         _forward = swipe.gameObject.transform.forward;
 
-        Quaternion slashStart = Quaternion.AngleAxis(-_halfRadius, swipe.gameObject.transform.up);
+        Quaternion slashStart = Quaternion.AngleAxis(-_halfAngle, swipe.gameObject.transform.up);
         _blade = slashStart * _forward;
         _startSlashPos = _blade;
     }
@@ -481,11 +481,11 @@ public class Slash
 
         // A full circle, starting directly behind the swiper.
         _swipeAngle = 360f;
-        _halfRadius = _swipeAngle * 0.5f;
+        _halfAngle = _swipeAngle * 0.5f;
         _swipeRadius = _swipe.SwipeRadius * areaMultplier;
         _forward = swipe.gameObject.transform.forward;
 
-        Quaternion slashStart = Quaternion.AngleAxis(-_halfRadius, swipe.gameObject.transform.up);
+        Quaternion slashStart = Quaternion.AngleAxis(-_halfAngle, swipe.gameObject.transform.up);
         _blade = slashStart * _forward;
         _startSlashPos = _blade;
     }
@@ -509,7 +509,7 @@ public class Slash
         _slashTween.Update(Time.deltaTime);
 
         // The blade angle runs from -half to +half of the arc as the tween goes from 0 to 1.
-        Quaternion slashMoved = Quaternion.AngleAxis(-_halfRadius + (_swipeAngle * _slashTween.Value), _swipe.gameObject.transform.up);
+        Quaternion slashMoved = Quaternion.AngleAxis(-_halfAngle + (_swipeAngle * _slashTween.Value), _swipe.gameObject.transform.up);
         _blade = slashMoved * _forward;
         _blade.Normalize();
         var fxForward = Vector3.Cross(_blade, Vector3.up);
@@ -651,11 +651,11 @@ public class Slash
         Vector3 diffNorm = differential;
         diffNorm.Normalize();
 
-        // True when the target is behind the swiper, despite the name.
-        bool frontOfMe = Vector3.Dot(diffNorm, _swipe.gameObject.transform.forward) < 0f;
+        // True when the target is behind the swiper.
+        bool behindMe = Vector3.Dot(diffNorm, _swipe.gameObject.transform.forward) < 0f;
 
         float fromStart = Vector3.Angle(differential, _startSlashPos);
-        if (frontOfMe)
+        if (behindMe)
         {
             // Angle gives only 0..180, so targets behind are mirrored into 180..360; one 100° from
             // start becomes 260°.

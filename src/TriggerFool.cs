@@ -137,8 +137,8 @@ public class TriggerFool : MonoBehaviour, IHitListener, IPlayerTrigger, ITutoria
                 float currMoveSpeed = this.MoveSpeed;
                 // Nodes[0] is the path start, not the end; within 3 units of it the guide walks at
                 // full speed whatever the player's distance.
-                Vector3 lastNodePos = this._path.Nodes[0].transform.position;
-                if(U.DistanceXZ(lastNodePos, this._fullFool.transform.position) >= 3f)
+                Vector3 pathStartPos = this._path.Nodes[0].transform.position;
+                if(U.DistanceXZ(pathStartPos, this._fullFool.transform.position) >= 3f)
                 {
                     // Bands with WalkRadius 10: past 10 it stops, 8.5-10 half speed, 7.5-8.5
                     // three-quarter speed, closer is full speed.

@@ -15,13 +15,13 @@ public class TutorialCritterNearFoolSpawner : MonoBehaviour,
     public void Start()
     {
         this._navNode = this.GetComponent<NavNode>();
-        GameObject mi = MainScript.Main.CritterPool.Get(this.CritterToSpawn);
-        mi.transform.parent = MainScript.Main.Island.gameObject.transform;
-        mi.SetActive(true);
+        GameObject critter = MainScript.Main.CritterPool.Get(this.CritterToSpawn);
+        critter.transform.parent = MainScript.Main.Island.gameObject.transform;
+        critter.SetActive(true);
         // OnSpawn runs before the position is set, so it sees the pooled position.
-        mi.GetComponent<Brain>().OnSpawn(this);
-        mi.transform.position = this.gameObject.transform.position;
-        this._critterThatSpawned = mi;
+        critter.GetComponent<Brain>().OnSpawn(this);
+        critter.transform.position = this.gameObject.transform.position;
+        this._critterThatSpawned = critter;
     }
 
     public void Go() { }

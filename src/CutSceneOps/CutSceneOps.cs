@@ -130,12 +130,12 @@ namespace CutSceneOps
 			{
 				// hack to make sure all crew have CrewRun SFX so that when they start to run you will not get the reverb issue, because if they did not have the SFX before they run it might cause a double sound.
 				List<CrewStats>		_crew = MainScript.Main.Island.BossSettings.CrewList;
-				bool				isFridayPlayed = false;
-				bool				isThurPlayedA = false;
+				bool				isMaleRun1Played = false;
+				bool				isMaleRun2Played = false;
 				// Only the first two crew of each gender get a run sound; later crew of that
 				// gender play nothing here.
-				bool				isThurPlayedB = false;
-				bool				isFriPlayed = false;
+				bool				isFemaleRun2Played = false;
+				bool				isFemaleRun1Played = false;
 
 				for( int i = 0; i < _crew.Count; ++i )
 				{
@@ -143,31 +143,31 @@ namespace CutSceneOps
 					{
 						if( _crew[i].Gender == eGender.Male )
 						{
-							if(!isFridayPlayed)
+							if(!isMaleRun1Played)
 							{
 								SoundEffectManager.Instance.Play2DSound( SoundEffectManager.Instance.BossSFX.CrewRunMale1 );
-								isFridayPlayed = true;
+								isMaleRun1Played = true;
 							}
 							else
-							if(!isThurPlayedA)
+							if(!isMaleRun2Played)
 							{
 								SoundEffectManager.Instance.Play2DSound( SoundEffectManager.Instance.BossSFX.CrewRunMale2 );
-								isThurPlayedA = true;
+								isMaleRun2Played = true;
 							}
 						}
 						else
 						if( _crew[i].Gender == eGender.Female)
 						{
-							if(!isFriPlayed)
+							if(!isFemaleRun1Played)
 							{
 								SoundEffectManager.Instance.Play2DSound( SoundEffectManager.Instance.BossSFX.CrewRunFemale1 );
-								isFriPlayed = true;
+								isFemaleRun1Played = true;
 							}
 							else
-							if(!isThurPlayedB)
+							if(!isFemaleRun2Played)
 							{
 								SoundEffectManager.Instance.Play2DSound( SoundEffectManager.Instance.BossSFX.CrewRunFemale2 );
-								isThurPlayedB = true;
+								isFemaleRun2Played = true;
 							}
 
 						}
