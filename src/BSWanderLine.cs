@@ -86,9 +86,7 @@ public class BSWanderLine : IState
 
     public void ResetIdleSoundCounter()
     {
-        // The lower bound is the literal 5.0, not IdleSoundMin, so changing IdleSoundMin has no
-        // effect here.
-        _idleCountDown = UnityEngine.Random.Range(5.0f,IdleSoundMax);
+        _idleCountDown = UnityEngine.Random.Range(IdleSoundMin,IdleSoundMax);
     }
 
     public void Update()

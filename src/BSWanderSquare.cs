@@ -108,8 +108,7 @@ public class BSWanderSquare : IState
 
     public void ResetIdleSoundCounter()
     {
-        // The lower bound is the literal 5.0, not IdleSoundMin.
-        _idleCountDown = UnityEngine.Random.Range(5.0f,IdleSoundMax);
+        _idleCountDown = UnityEngine.Random.Range(IdleSoundMin,IdleSoundMax);
     }
 
     public void Update()

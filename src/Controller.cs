@@ -661,10 +661,10 @@ public class Controller
     {
         // Right.Y can exceed 1 when keyboard input adds to the stick, so the clamp keeps Zoom
         // inside its range.
-        this.Zoom = Mathf.Clamp(SuperPower(Right.Y, ZoomExponent), (float)ZoomMin, (float)ZoomMax);
+        this.Zoom = Mathf.Clamp(SuperPower(Right.Y, ZoomExponent), ZoomMin, ZoomMax);
         this.RightAxisX = Mathf.Clamp(SuperPower(Right.X, RightAxisXExponent), RightAxisXMin, RightAxisXMax);
         // Rotation uses the raw value without RotationExponent, unlike Zoom and RightAxisX.
-        this.Rotation = Mathf.Clamp(Right.X, (float)RotationMin, (float)RotationMax);
+        this.Rotation = Mathf.Clamp(Right.X, RotationMin, RotationMax);
 
         // Right is not updated here, so its flick flags never change.
         this.UpdateAxisFlicks(dt);

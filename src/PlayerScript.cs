@@ -1505,7 +1505,7 @@ public class PlayerScript : MonoBehaviour, IHitListener, ILineMember, IInvListen
         {
             if (HasUpgrade(eUpgrade.Player_Leadership_III))
             {
-                return 4;
+                return MaxPartySize;
             }
 
             if (HasUpgrade(eUpgrade.Player_Leadership_II))

@@ -95,9 +95,8 @@ public class PoolScript : MonoBehaviour
 	{
 		GameObject go = XPResource.Get();
 		
-		SimpleResource s = go.GetComponent<SimpleResource>();
 		// Looks on the root first and falls back to children, like TurnOffSimpleResource.
-		s = go.GetComponent<SimpleResource>();
+		SimpleResource s = go.GetComponent<SimpleResource>();
 		
 		if (s == null)
 		s = go.GetComponentInChildren<SimpleResource>();

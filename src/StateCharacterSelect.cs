@@ -215,7 +215,7 @@ public class StateCharacterSelect : IState
 
             Icons.Add(icon);
             // determine left pos not center
-            int x = (int)(centerView + (i * iconSize) + (iconSpacing * i) - (totalWidth / 2));
+            int x = centerView + (i * iconSize) + (iconSpacing * i) - (totalWidth / 2);
             icon.Position = new Vector3(x, -_screen.Control.Height * 0.725f, 0);
         }
         

@@ -77,7 +77,7 @@ public class StateMenuWB : StateMenuParent, IState
         if (CanLeaveIsland)
         {
             float t = Mathf.Abs(Mathf.Sin(Time.time * _screen.TextScaleSpeed));
-            _menuOptions[3].Label.gameObject.transform.localScale = Vector3.one + Vector3.one * t * _screen.TextScaleIncrease;
+            _menuOptions[LeaveIsland].Label.gameObject.transform.localScale = Vector3.one + Vector3.one * t * _screen.TextScaleIncrease;
             // The colour pulse is skipped while the option is focused so the focus colour shows;
             // with FlashColor off, t = 1 holds it at the full leave colour.
             if (_menuIndex != LeaveIsland)
@@ -86,7 +86,7 @@ public class StateMenuWB : StateMenuParent, IState
                 {
                     t = 1;
                 }
-                _menuOptions[3].Label.Color = Color.Lerp(MainScript.Main.ButtonLabelDefault, _screen.LeaveIslandColor, t);
+                _menuOptions[LeaveIsland].Label.Color = Color.Lerp(MainScript.Main.ButtonLabelDefault, _screen.LeaveIslandColor, t);
             }
         }
 
@@ -257,7 +257,7 @@ public class StateMenuWB : StateMenuParent, IState
             MainScript.Main.Island.TutorialVisitedWorkbench = true;
         }
 
-        _menuOptions[3].Label.gameObject.transform.localScale = Vector3.one; // the label is scaled up while flashing, so make sure it's put back to normal
+        _menuOptions[LeaveIsland].Label.gameObject.transform.localScale = Vector3.one; // the label is scaled up while flashing, so make sure it's put back to normal
     }
 
     private bool CanLeaveIsland

@@ -85,7 +85,7 @@ public class StateSettings : IState
     void IState.Update()
     {
 		// Cache
-		_currentTime						= (float)Time.realtimeSinceStartup;
+		_currentTime						= Time.realtimeSinceStartup;
 		
 		// Calculate change in time between consecutive calls to this method
 		float			deltaTime			= _currentTime - _previousTime ;

@@ -74,7 +74,7 @@ public class StateSettingsGraphics : IState {
 	#region IState implementation
 
 	void IState.Update() {
-		_currentTime						= (float)Time.realtimeSinceStartup;
+		_currentTime						= Time.realtimeSinceStartup;
 		
 		// Calculate change in time between consecutive calls to this method
 		float			deltaTime			= _currentTime - _previousTime ;
