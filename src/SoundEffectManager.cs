@@ -1,791 +1,1365 @@
-
-
-
-using System.Collections.Generic;
 using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+public class SoundEffectManager : MonoBehaviour
+{   
+    private const float FadeSpeed = 1f;
+    private const float TimeBeforeReplay = 0.25f; // used for the out of power sounds; how much time between plays you need
+
+    private MusicController _musicController;
+
+    public MusicController MusicController { get { return _musicController; } }
+
+	public Menu MenuSFX = null;
+	public EnvSound EnvironmentSFX = null;
 
 
-#region composition classes
 
-/// <summary>
-/// Crossfades music as a state machine: FadeOut, then FadeIn, then Playing, or back to Silence.
-/// _nextState holds the state to enter when the current fade ends.
-/// </summary>
-public class MusicController {
+	public AudioSource AmbientLava = null;
+	public AudioSource AmbientGraveyard = null;
+    public AudioSource AmbientWaterfall = null;
+    public AudioSource AmbientBridge = null;
+    
+    public BossSFX BossSFX = null;
+    public AudioSource BossDaze = null;
+    public AudioSource BossSpin = null;
+    public AudioSource Rain = null;
 
-    private enum eState {
-
-        FadeOut,
-        FadeIn,
-        Silence,
-        Playing,
-        SpecalCaseCredits
-
-    }
-
-    public bool Active = true;
-    private eState _state = eState.Silence;
-    private eMusicTrack _stateParam = eMusicTrack.FrontEnd;
-
-    private eState _nextState = eState.Silence;
-    private eMusicTrack _nextStateParam = eMusicTrack.FrontEnd;
-
-    private SoundEffectManager _sfxManager;
-    private Tween _fadeTween01;
-    private float _nextStateFadeDur;
-
-    public MusicController(SoundEffectManager sfxManager) {
-        _sfxManager = sfxManager;
-    }
-
-    public float TweenValue {
-        get {
-            if (_fadeTween01 == null) return 0f;
-            return _fadeTween01.Value;
-        }
-    }
-
-    public string State {
-        get {
-            return _state.ToString();
-        }
-    }
-
-    public string NextState {
-        get {
-            return _nextState.ToString();
-        }
-    }
-
-    /// <summary>
-    /// Must be called once per frame by the owner; nothing changes while Active is false, so fades
-    /// freeze in place.
-    /// </summary>
-    public void ManualUpdate() {
-
-        if (!Active) return;
-
-        
-
-        switch (_state) {
-
-            case eState.FadeIn: {
-
-                    _fadeTween01.Update(Time.deltaTime);
-
-                    float faderAlpha = _fadeTween01.Value;
-                    float volume = faderAlpha * _sfxManager.MasterMusicVolume;
-                    
-                    // Only the target track gets the faded volume and every other track is forced
-                    // silent, so a track left over from an earlier fade cannot bleed through.
-                    foreach (eMusicTrack key in _sfxManager.MusicTracks.Keys) {
-                        if (key == _stateParam) _sfxManager.MusicTracks[key].Source.volume = volume;
-                        else _sfxManager.MusicTracks[key].Source.volume = 0;
-                    }
-
-                    // SilenceToFadeIn always sets _nextState to Playing, so this normally lands in
-                    // Playing.
-                    if (_fadeTween01.IsFinished()) {
-                        _state = _nextState;
-                        _nextState = eState.Playing;
-                    }
-
-                    break;
-                }
-
-            case eState.FadeOut: {
-
-                    _fadeTween01.Update(Time.deltaTime);
-
-                    float faderAlpha = _fadeTween01.Value;
-                    float volume = faderAlpha * _sfxManager.MasterMusicVolume;
-                    foreach (eMusicTrack key in _sfxManager.MusicTracks.Keys) {
-                        _sfxManager.MusicTracks[key].Source.volume = volume;
-                    }
-
-                    // Music stops only after the fade reaches zero, then the queued request runs:
-                    // a new fade-in, or Silence.
-                    if (_fadeTween01.IsFinished()) {
-                        _sfxManager.StopAllMusic();
-
-                        if (_nextState == eState.FadeIn) {
-                            eMusicTrack newTrack = _nextStateParam;
-                            SilenceToFadeIn(newTrack, _nextStateFadeDur);
-                        } else if (_nextState == eState.Silence) {
-                            _state = eState.Silence;
-                            _nextState = eState.Silence;
-                        }
-                    }
-
-                    break;
-                }
-
-            case eState.Silence:
-
-                break;
-
-            // Playing reapplies the master volume every frame, so volume changes take effect while
-            // music plays.
-            case eState.Playing:
-                foreach (var k in _sfxManager.MusicTracks.Keys) {
-                    if (_sfxManager.MusicTracks[k].Source.enabled) {
-                        _sfxManager.MusicTracks[k].Source.volume = _sfxManager.MasterMusicVolume;
-                    }
-                }
-                break;
-
-        }
-
-    }
-
-    /// <summary>
-    /// Also stops music mid-fade and drops any queued fade-in.
-    /// </summary>
-    public void Stop() {
-
-        if (_state == eState.Silence) return;
-
-        _state = eState.Silence;
-        _nextState = eState.Silence;
-        _sfxManager.StopAllMusic();
-
-    }
-
-    public void FadeIn(eMusicTrack id) {
-        FadeIn(id, _sfxManager.MusicFadeDuration, _sfxManager.MusicFadeDuration);
-    }
+	public MusicTrack BgBoss;
+	public MusicTrack BgJungle;
+	public MusicTrack BgSwamp;
+	public MusicTrack BgDesert;
+    public MusicTrack BgSnow;
+    public MusicTrack BgAtlantis;
+    public MusicTrack BgFrontEnd;
+    public MusicTrack BgChooseIsland;
+    public MusicTrack BgTutorial;
+    public MusicTrack BgBossDefeated;
+    public MusicTrack BgCredits;
+    
 
 
-    public void FadeIn(eMusicTrack id, float fadeOutDuration, float fadeInDuration) {
+    public AudioSource HeroChargeUp = null;
 
-        switch (_state) {
+	
 
-            case eState.Silence: {
-                    SilenceToFadeIn(id);
-                    break;
-                }
 
-            // A fade-out from mid fade-in starts at the current level. Its length is (1 - value) *
-            // fadeOutDuration: at value 0.25 with 2s that is 1.5s, so a nearly full track fades
-            // fastest.
-            case eState.FadeIn:
+	public CritterSoundEffects Caveman = null;
+	public CritterSoundEffects Dodo = null;
+	public AdjustableSoundEffect OnAngrySFX;
+	public CritterSoundEffects Frog = null;
+	public CritterSoundEffects Gillman = null;
+	public AdjustableSoundEffect OnGillmanSpit;
+	public CritterSoundEffects Mini = null;
+    public CritterSoundEffects Pigman = null;
+	public CritterSoundEffects Plant = null;
+	public AdjustableSoundEffect SporeLandSFX;
+	public CritterSoundEffects Ratman = null;
+	public AdjustableSoundEffect TunnelInSFX;
+	public AdjustableSoundEffect TunnelOutSFX;
 
-                _state = eState.FadeOut;
-                _fadeTween01 = new Tween(_fadeTween01.Value, 0, (1 - _fadeTween01.Value) * fadeOutDuration);
-                _nextState = eState.FadeIn;
+	public CritterSoundEffects CavemanSlash = null;
+	public CritterSoundEffects CavemanThrow = null;
 
-                _nextStateParam = id;
-                _nextStateFadeDur = fadeInDuration;
-                break;
+    public CritterSoundEffects DodoCall = null;
+    public AdjustableSoundEffect CallSFX;
+    public CritterSoundEffects DodoEgg = null;
+    public AdjustableSoundEffect LayEggSFX;
 
-            case eState.Playing:           
-                _state = eState.FadeOut;
-                _fadeTween01 = new Tween(1f, 0f, fadeOutDuration);
-                _nextState = eState.FadeIn;
+	public CritterSoundEffects FrogBomb = null;
+	public CritterSoundEffects FrogAcid = null;
 
-                _nextStateParam = id;
-                _nextStateFadeDur = fadeInDuration;
-                break;
+	public CritterSoundEffects GillmanKidnap = null;
+	public CritterSoundEffects GillmanMimic = null;
 
-            // The fade-out already running continues; only the queued track and its fade-in length
-            // change, so the last request wins.
-            case eState.FadeOut:
-                _nextState = eState.FadeIn;
+	public CritterSoundEffects MiniCloak = null;
+	public CritterSoundEffects MiniTail = null;
 
-                _nextStateParam = id;
-                _nextStateFadeDur = fadeInDuration;
-                break;
+	public CritterSoundEffects PigmanAngry = null;
+	public CritterSoundEffects PigmanRetreat = null;
 
-        }
+	public CritterSoundEffects PlantMine = null;
+	public CritterSoundEffects PlantScatter = null;
 
-    }
 
-	void SilenceToFadeIn( eMusicTrack id )
+	public CritterSoundEffects RatmanDodge = null;
+	public AdjustableSoundEffect RatmanDodgeFX;
+	public CritterSoundEffects RatmanThief = null;
+
+	public CritterSoundEffects Shooter;
+
+	public CritterSoundEffects CavemanPirate;
+
+	public CrewSoundEffects CrewMale;
+	public AudioSource MaleWounded;
+	public AudioSource MaleBalance;
+
+	public CrewSoundEffects CrewFemale;
+	public AudioSource FemaleWounded;
+	public AudioSource FemaleBalance;
+
+	public HeroUniversal HeroUniversal = null;
+	public HeroSoundEffects HeroMale = null;
+	public HeroSoundEffects HeroFemale = null;
+
+	public GameObject SoundPointPrefab = null;
+
+    public int RingBufferSize		= 10;
+	
+	private int _ringBufferIndex	= 0;
+	private GameObject[] _ringBuffer = null;
+
+	private Dictionary<eMusicTrack, MusicTrack> _musicTracks = new Dictionary<eMusicTrack, MusicTrack>();
+	public Dictionary<eMusicTrack, MusicTrack> MusicTracks
 	{
-		SilenceToFadeIn( id, _sfxManager.MusicFadeDuration );
+		get { return _musicTracks; }
+	}
+
+	private LoopingSound[] _loopingSounds = new LoopingSound[(int)eLoopingSound.Count];
+
+	[NonSerialized]
+	private Dictionary<eCritterType, CritterSoundEffects> _critterEffectsMap;
+
+	private float _musicVolumeMaster = 0.5f;
+	public float MasterMusicVolume { get { return _musicVolumeMaster; } }
+	private float _sfxVolumeMaster = 0.5f;
+	public float MasterSfxVolume { get { return _sfxVolumeMaster; } }
+
+	public float CritterSoundCutoff = 30;
+
+	public float MusicFadeDuration = 5f;
+	
+	public void ApplyMusicVolume(float volume)
+	{
+		_musicVolumeMaster = volume;
+
+		Debug.Log("MUSIC VOLUME:" + volume);
+
+		_musicController.ApplyVolume(volume);
+		
+	}
+	public void ApplySoundEffectVolume(float volume)
+	{
+		_sfxVolumeMaster = volume;
+
+		// Ring buffer sources get the raw master volume here. Each play then overwrites it with
+		// master times the per-call volume.
+		for (int i = 0; i < RingBufferSize; ++i)
+		{
+			AudioSource source = _ringBuffer[i].GetComponent<AudioSource>();
+			source.volume = volume;
+		}
+
+		if (MainScript.Main && MainScript.Main.PlayerScript)
+		{
+			// This refreshes the dock ambient level so it picks up the new master volume.
+			MainScript.Main.PlayerScript.UpdateDockAmbient(100);
+		}
+
+		for (int i = 0; i < _loopingSounds.Length; ++i)
+		{
+			_loopingSounds[i].SetVolume(volume);
+		}
+	}
+
+	private void IncrementRingBufferIndex()
+	{
+		// Pre-increment then modulo keeps the index in 0..RingBufferSize-1. With size 10 and index
+		// 9 the next value is 0, so the oldest pooled source is reused and whatever it was playing
+		// is cut off.
+		_ringBufferIndex = ++_ringBufferIndex % RingBufferSize;
+	}
+
+	public static SoundEffectManager Instance { get; set; }
+
+	public void Awake()
+	{
+		// This is a single global instance. A second SoundEffectManager that wakes later replaces
+		// this reference.
+		SoundEffectManager.Instance = this;
+
+		_musicController = new MusicController(this);
+
+        // Every eCritterType passed to the Play* critter methods must have an entry here.
+        // CritterTypeForSound may map several critters onto these keys.
+        _critterEffectsMap = new Dictionary<eCritterType, CritterSoundEffects>
+        {
+            { eCritterType.Caveman, 	Caveman 	},
+            { eCritterType.Dodo,		Dodo		},
+            { eCritterType.Frog,		Frog		},
+            { eCritterType.Gillman, 	Gillman		},
+            { eCritterType.Mini,		Mini		},
+            { eCritterType.Pigman,		Pigman		},
+            { eCritterType.Plant,		Plant		},
+			{ eCritterType.Ratman,		Ratman		},
+			
+			{ eCritterType.CavemanSlash,	CavemanSlash	},
+			{ eCritterType.CavemanThrow,	CavemanThrow	},
+
+			{ eCritterType.DodoCall,		DodoCall	},
+			{ eCritterType.DodoEgg,			DodoEgg		},
+            
+			{ eCritterType.FrogBomb,		FrogBomb	},
+			{ eCritterType.FrogAcid,		FrogAcid	},
+            
+			{ eCritterType.GillmanKidnap,	GillmanKidnap	},
+			{ eCritterType.GillmanMimic,	GillmanMimic	},
+
+			{ eCritterType.MiniCloak,		MiniCloak	},
+			{ eCritterType.MiniTail,		MiniTail	},
+
+			{ eCritterType.PigmanAngry,		PigmanAngry		},
+			{ eCritterType.PigmanRetreat,	PigmanRetreat	},
+			{ eCritterType.PlantSmallMine,		PlantMine		},
+			{ eCritterType.PlantSmallScatter,PlantScatter	},
+            
+			{ eCritterType.RatmanBurrow,	RatmanDodge		},
+			{ eCritterType.RatmanThief,		RatmanThief		},
+
+			{ eCritterType.CavemanPirate,	CavemanPirate	},
+			{ eCritterType.Shooter,			Shooter	}
+		};
+
+
+        // Awake sizes the pool from RingBufferSize. Changing that value at runtime leaves the
+        // array length out of step with the modulo in IncrementRingBufferIndex and with the loop
+        // in ApplySoundEffectVolume.
+        _ringBuffer = new GameObject[RingBufferSize];
+
+		for (int i = 0; i < RingBufferSize; ++i)
+		{
+			_ringBuffer[i] = GameObject.Instantiate(SoundPointPrefab) as GameObject;
+			_ringBuffer[i].gameObject.transform.parent = this.gameObject.transform;
+		}
+
+		_musicTracks.Add(eMusicTrack.Atlantis, 		BgAtlantis);
+		_musicTracks.Add(eMusicTrack.Jungle,		BgJungle);
+		_musicTracks.Add(eMusicTrack.Snow, 			BgSnow);
+		_musicTracks.Add(eMusicTrack.Swamp, 		BgSwamp);
+		_musicTracks.Add(eMusicTrack.Desert,		BgDesert);
+        _musicTracks.Add(eMusicTrack.Tutorial,      BgTutorial);
+        _musicTracks.Add(eMusicTrack.FrontEnd,      BgFrontEnd);
+        _musicTracks.Add(eMusicTrack.ChooseIsland,  BgChooseIsland);
+        _musicTracks.Add(eMusicTrack.Credits,       BgCredits);
+        _musicTracks.Add(eMusicTrack.Victory,       BgBossDefeated);
+		_musicTracks.Add(eMusicTrack.Boss,			BgBoss);
+
+        // All music sources start disabled. The music controller is expected to enable whichever
+        // track it fades in.
+        foreach (eMusicTrack key in _musicTracks.Keys)
+        {
+            _musicTracks[key].Source.enabled = false;
+        }
+
+		// Two-source loops hold a male and a female variant, chosen by gender in TurnOn. Every
+		// slot up to eLoopingSound.Count must be filled here, because Update and the volume loops
+		// call into every element.
+		_loopingSounds[(int)eLoopingSound.PlayerBalance]	= new LoopingSound(MaleBalance,		FemaleBalance);
+		_loopingSounds[(int)eLoopingSound.ChargeUp]			= new LoopingSound(HeroChargeUp);
+		_loopingSounds[(int)eLoopingSound.WoundedPant]		= new LoopingSound(MaleWounded,		FemaleWounded);
+		_loopingSounds[(int)eLoopingSound.BridgeOpen]		= new LoopingSound(AmbientBridge);
+		_loopingSounds[(int)eLoopingSound.Graveyard]		= new LoopingSound(AmbientGraveyard);
+		_loopingSounds[(int)eLoopingSound.Lava]				= new LoopingSound(AmbientLava);
+		_loopingSounds[(int)eLoopingSound.Waterfall]		= new LoopingSound(AmbientWaterfall);
+        _loopingSounds[(int)eLoopingSound.BossDaze]         = new LoopingSound(BossDaze, null);
+        _loopingSounds[(int)eLoopingSound.BossSpin]         = new LoopingSound(BossSpin, null);
+        _loopingSounds[(int)eLoopingSound.Rain]             = new LoopingSound(Rain, null);
+
+
+        // This seeds the coin chime window. A coin collected right after load is therefore treated
+        // as following a recent chime and gets the raised pitch and delay.
+        EnvironmentSFX.CoinLastCollectTimeStamp = Time.time;
+
+        // Music starts muted. The real music volume has to be applied later through
+        // ApplyMusicVolume.
+        ApplyMusicVolume(0);
+
+		CrewMale.Init();
+		CrewFemale.Init();
+	}
+
+    public void Update()
+    {
+		// Do not continue updates while paused
+		if(!MainScript.Main.IsPaused)
+		{
+			for (int i = 0; i < _loopingSounds.Length; ++i)
+			{
+				_loopingSounds[i].Update();
+			}
+		}
+
+        _musicController.ManualUpdate();
+    }
+
+	AudioSource PlayOverController(AdjustableSoundEffect sound, Vector3 point, float pitch = 1.0f, float volume = 1.0f)
+	{
+		if (sound == null)
+		{
+			return null;
+		}
+		if (sound.Clip == null)
+		{
+			return null;
+		}
+
+		// Advancing before use means the first sound after Awake plays on slot 1, not slot 0. Slot
+		// 0 is first used after a full lap.
+		IncrementRingBufferIndex();
+		
+		GameObject spot = _ringBuffer[_ringBufferIndex];
+
+		spot.transform.position = point;
+
+		AudioSource source = spot.GetComponent<AudioSource>();
+
+        source.pitch = pitch;
+        source.volume = (_sfxVolumeMaster * volume);
+        source.clip = sound.Clip;
+        // A spatialBlend of 0 makes the sound fully 2D, so the position set above does not change
+        // how loud it is. Distance attenuation for critters comes only from the explicit cutoff
+        // and volume.
+        source.spatialBlend = 0.0f;
+
+
+        // The source is also handed to the controller so it can play the sound itself, and then it
+        // is played locally as well.
+        MainScript.Main.Controller.PlaySound(source);
+
+        source.Play();	
+
+		return source;
+	}
+	/// <summary>
+	/// Unlike PlayOverController, this does not check for a null sound or clip. A null
+	/// AdjustableSoundEffect throws here, while a null clip just plays nothing on the reused
+	/// source.
+	/// </summary>
+	AudioSource PlayAtPoint(AdjustableSoundEffect sound, Vector3 point, float pitch = 1.0f, float volume = 1.0f)
+	{
+		IncrementRingBufferIndex();
+		
+		GameObject spot = _ringBuffer[_ringBufferIndex];
+
+		spot.transform.position = point;
+
+		AudioSource source = spot.GetComponent<AudioSource>();
+
+        source.pitch = pitch;
+        source.volume = (_sfxVolumeMaster * volume);
+        source.clip = sound.Clip;
+        source.spatialBlend = 0.0f;
+
+        source.Play();
+
+		return source;
+	}
+
+	/// <summary>
+	/// This ignores any per-call volume and always uses the master SFX volume.
+	/// </summary>
+	void PlayAtPointDelay(AdjustableSoundEffect sound, Vector3 point, float delay = 0.0f, float pitch = 1.0f)
+	{
+		IncrementRingBufferIndex();
+
+		GameObject spot = _ringBuffer[_ringBufferIndex];
+
+		spot.transform.position = point;
+
+		AudioSource source = spot.GetComponent<AudioSource>();
+
+		source.pitch = pitch;
+		source.volume = _sfxVolumeMaster; 
+		source.clip = sound.Clip;
+        source.spatialBlend = 0.0f;
+
+        source.PlayDelayed(delay);
+	}
+
+	internal void PlayLeft(eGender g)
+	{
+		PlayAtPoint(GetCrew(g).Move, this.gameObject.transform.position, 1.0f, 1.0f);
+	}
+
+	internal void PlayRight(eGender g)
+	{
+		PlayAtPoint(GetCrew(g).MoveAlt, this.gameObject.transform.position, 1.0f, 1.0f);
+	}
+
+	internal void PlaySwipe()
+	{
+		PlayAtPoint(
+			SoundEffectManager.Instance.HeroUniversal.MacheteSwing, 
+			this.gameObject.transform.position, 1.0f, 1.0f
+		);
+	}
+
+	public void PlayDeath(GameObject go, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		// The indexer throws KeyNotFoundException for any type missing from _critterEffectsMap. If
+		// a type is in the map but its inspector field is unassigned, the null entry fails here as
+		// well.
+		AdjustableSoundEffect effect = _critterEffectsMap[type].Death;
+		// When the specific variant has no clip, the parent type's effect is used instead. The
+		// fallback goes only one level and does not check whether the parent has a clip either.
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].Death;
+		}
+
+		if (effect == null)
+		{
+			return;
+		}
+		PlayAtPoint(effect, go.transform.position);
+	}
+	internal void PlayTakeDamage(GameObject go, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		eCritterType type = stats.CritterTypeForSound();
+		
+		AdjustableSoundEffect effect = _critterEffectsMap[type].TakeDamage;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].TakeDamage;
+		}
+		
+		
+		if (effect == null)
+		{
+			return;
+		}
+		PlayAtPoint(effect, go.transform.position);
+
+
+
+
+	}
+
+	internal void PlayIdle(GameObject go, CritterStats stats, float playerDist)
+	{
+	}
+	internal void PlayMove(GameObject go, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+		// Footstep volume falls linearly from 1 at distance 0 to 0 at CritterSoundCutoff. For
+		// example, with the default cutoff of 30, a critter at 15 plays at half volume, and that
+		// is then scaled by the master SFX volume.
+		float volume = U.LerpF(playerDist, 0, CritterSoundCutoff, 1f, 0f);
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		AdjustableSoundEffect effect = _critterEffectsMap[type].Move;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].Move;
+		}
+
+
+		if (effect == null)
+		{
+			return;
+		}
+
+		PlayAtPoint(effect, go.transform.position, 1.0f, volume);
+
+	}
+	internal void PlayMoveAlt(GameObject go, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		float volume = U.LerpF(playerDist, 0, CritterSoundCutoff, 1f, 0f);
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		AdjustableSoundEffect effect = _critterEffectsMap[type].MoveAlt;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].MoveAlt;
+		}
+
+		if (effect == null)
+		{
+			return;
+		}
+
+		PlayAtPoint(effect, go.transform.position, 1.0f, volume);
+	
+	}
+
+	internal AudioSource Play2DSound(AdjustableSoundEffect sound)
+	{
+		return PlayAtPoint(sound, this.gameObject.transform.position, 1.0f, 1.0f);
+	}
+	internal void Play2DSound(AdjustableSoundEffect sound, float pitch)
+	{
+		PlayAtPoint(sound, this.gameObject.transform.position, pitch, 1.0f);
+	}
+
+	internal void Play2DSoundDelay(AdjustableSoundEffect sound, float delay, float pitch = 1f)
+	{
+		PlayAtPointDelay(sound, this.gameObject.transform.position, delay, pitch);
+	}
+
+	internal void OnMenuNavigate()
+	{
+		Play2DSound(MenuSFX.OnNavigate);
+	}
+
+	internal void OnMenuAccept()
+	{
+		Play2DSound(MenuSFX.OnAccept);
+	}
+
+	internal void OnMenuNo()
+	{
+		if (MenuSFX.OnCannotSelect.Clip != null)
+			Play2DSound(MenuSFX.OnCannotSelect);
+		else
+			Debug.Log("> MENU FAIL SOUND NOT SET UP! BUT IT WOULD PLAY NOW");
 	}
 
 
-    /// <summary>
-    /// The duration argument is unused; the fade always lasts MusicFadeDuration. The track starts
-    /// at just above zero volume, about 0.0001, so it is audible from the first frame.
-    /// </summary>
-    void SilenceToFadeIn(eMusicTrack id, float duration) {
-        _state = eState.FadeIn;
-        _nextState = eState.Playing;
+	internal void OnMenuDecline()
+	{
+		Play2DSound(MenuSFX.OnCancel);
+	}
 
-        _stateParam = id;
-        _fadeTween01 = new Tween(0f, 1f, _sfxManager.MusicFadeDuration);
+	internal void OnMenuBack()
+	{
+		Play2DSound(MenuSFX.OnBack);
+	}
 
-        var track = _sfxManager.MusicTracks[ _stateParam ];
-        track.NewTrack( _fadeTween01.Value + 0.0001f );
+	internal void OnMenuCloseMap ()
+	{
+		Play2DSound(MenuSFX.OnMapClose);
+	}
+	internal void OnMenuOpenMap ()
+	{
+		Play2DSound(MenuSFX.OnMapOpen);
+	}
+    internal void OnWorkbenchOpen()
+    {
+        Play2DSound(MenuSFX.OnWorkbenchOpen);
     }
-
-    public void FadeOut() {
-
-        float fade = _sfxManager.MusicFadeDuration;
-        FadeOut(fade);
+    internal void OnWorkbenchClose()
+    {
+        Play2DSound(MenuSFX.OnWorkbenchClose);
     }
-
-    public void FadeOut( float duration ) {
-
-        switch (_state) {
-
-            case eState.Silence:
-                break;
-
-            case eState.FadeOut:
-
-                _nextState = eState.Silence;
-
-                break;
-
-            // Fading out from mid fade-in scales the time by the current level: value 0.5 with 2s
-            // gives 1s.
-            case eState.FadeIn:
-
-                _state = eState.FadeOut;
-                _nextState = eState.Silence;
-                _fadeTween01 = new Tween(_fadeTween01.Value, 0, duration * _fadeTween01.Value);
-
-                break;
-
-            case eState.Playing:
-                _state = eState.FadeOut;
-                _nextState = eState.Silence;
-                _fadeTween01 = new Tween(1f, 0f, duration);
-                break;
-
-        }
-
+    public void OnBuyUpgrade()
+	{
+		Play2DSound(MenuSFX.OnBuyAbility);
+	}
+	public void OnPauseOn()
+	{
+		Play2DSound(MenuSFX.OnPauseMenuOpen);
+	}
+    public void OnPauseOff()
+    {
+        Play2DSound(MenuSFX.OnPauseMenuClose);
     }
+	public void OnIslandSelect()
+	{
+		Play2DSound(MenuSFX.OnIslandSelect);
+	}
+	public void OnNavigateIsland()
+	{
+		Play2DSound(MenuSFX.OnNavigateChooseIsland);
+	}
 
-    /// <summary>
-    /// True only while the track is playing or fading in toward Playing; a track that is fading out
-    /// counts as not playing.
-    /// </summary>
-    public bool IsPlaying(eMusicTrack track) {
+	public void OnWorkbenchLeaveIsland()
+	{
+		Play2DSound(MenuSFX.OnWorkbencLeaveIsland);
+	}
+	public void OnNavigateUpgrade()
+	{
+		Play2DSound(MenuSFX.OnNavigateUpgrade);
+	}
+	public void OnIslandArrive()
+	{
+		Play2DSound(MenuSFX.OnIslandArrive);
+	}
 
-        if (_state != eState.Playing && !(_state == eState.FadeIn && _nextState == eState.Playing)) return false;
+	public void OnFindItem()
+	{
+		Play2DSound(EnvironmentSFX.OnFindItem);
+	}
+	public void OnMeetFool()
+	{
+		Play2DSound(EnvironmentSFX.OnMeetFool);
+	}
+	public void OnCollectXP()
+	{
+		Play2DSound(EnvironmentSFX.OnCollectXP);
+	}
+	
+	public void OnHPRestored()
+	{
+		Play2DSound(EnvironmentSFX.OnGainHPNotHealthPack);
+	}
 
-        foreach (eMusicTrack key in _sfxManager.MusicTracks.Keys) {
-            if (key == track) {
-                var source = _sfxManager.MusicTracks[key].Source;
-                if (source.enabled) return true;
-            }
-        }
+	public void OnDig()
+	{
+		Play2DSound(EnvironmentSFX.OnDig);
+	}
 
-        return false;
+	public void OnHammer()
+	{
+		Play2DSound(EnvironmentSFX.OnHammer);
+	}
+
+	public void OnBridgePiecePlaced()
+    {
+		Play2DSound(EnvironmentSFX.OnBridgePieceAppear);
+	}
+    public void OnGenericExplode()
+    {
+        Play2DSound(EnvironmentSFX.OnExplodeGeneric);
     }
-
-    public eMusicTrack DebugStateParam {
-        get { return _stateParam; }
+    public void OnBossBattleExplode()
+    {
+        Play2DSound(BossSFX.OnBombsExplode);
     }
+	public void OnTriggerTrap()
+	{
+		if (EnvironmentSFX.OnTriggerTrap.Clip != null)
+			Play2DSound(EnvironmentSFX.OnTriggerTrap);
+		else
+			Debug.Log("> NO TRIGGER TRAP SOUND BUT IT WOULD PLAY HERE");
+	}
 
-    /// <summary>
-    /// Volume is applied only in Playing; during a fade ManualUpdate sets it from the tween every
-    /// frame anyway.
-    /// </summary>
-    internal void ApplyVolume( float volume ) {
-        if( _state == eState.Playing ) {
-            foreach (eMusicTrack key in _sfxManager.MusicTracks.Keys) {
-                if (_sfxManager.MusicTracks[key].Source.enabled) {
-                    _sfxManager.MusicTracks[key].Source.volume = volume;
-                }
-            }
-        }
+	public void PlayYetiThrow()
+	{
+		Play2DSound(_critterEffectsMap[eCritterType.CavemanThrow].SpecialAttackII);
+	}
+
+	public void OnVikingSlash()
+	{
+		Play2DSound(_critterEffectsMap[eCritterType.CavemanSlash].SpecialAttackII);
+	}
+
+	public void OnCollectCoin()
+	{
+		// Collects that come within CoinSFXIgnoreCooldown of the last played chime are dropped
+		// entirely, so a burst of coins does not stack many sources on the ring buffer.
+		float secsSinceLastCollect = Time.time - EnvironmentSFX.CoinLastPlayTimeStamp;
+		if (secsSinceLastCollect <= EnvironmentSFX.CoinSFXIgnoreCooldown)
+		{
+			return;
+		}
+		EnvironmentSFX.CoinLastPlayTimeStamp = Time.time;
+
+
+		// This gap is measured from the last chime that actually played, because ignored collects
+		// return before either timestamp is updated.
+		float secsSinceCoinChime = Time.time - EnvironmentSFX.CoinLastCollectTimeStamp;
+
+		// Pitch climbs by CoinPitchIncrease per chime while chimes stay within the window, and is
+		// capped at CoinMaxPitch. For example, with an increase of 0.1 and a max of 1.5, five
+		// quick chimes give 1.1, 1.2, 1.3, 1.4, 1.5, and the pitch stays at 1.5 after that. A
+		// pause longer than the window resets it to 1.
+		if (secsSinceCoinChime > EnvironmentSFX.CoinPitchWindowSecs)
+		{
+			EnvironmentSFX.CoinPitch = 1f;
+		}
+		else
+		{
+			EnvironmentSFX.CoinPitch = Mathf.Min(
+				EnvironmentSFX.CoinPitch + EnvironmentSFX.CoinPitchIncrease,
+				EnvironmentSFX.CoinMaxPitch
+			);
+		}
+
+		// The delay grows the same way, using its own window. This spaces out the chimes of rapid
+		// pickups, up to CoinMaxDelay.
+		if (secsSinceCoinChime > EnvironmentSFX.CointDelayWindowSecs)
+		{
+			EnvironmentSFX.CoinDelay = 0f;
+		}
+		else
+		{
+			EnvironmentSFX.CoinDelay = Mathf.Min(
+				EnvironmentSFX.CoinDelay + EnvironmentSFX.CoinDelayIncrease,
+				EnvironmentSFX.CoinMaxDelay
+			);
+		}
+
+
+		EnvironmentSFX.CoinLastCollectTimeStamp = Time.time;
+		EnvironmentSFX.CoinLastPlayTimeStamp = Time.time;
+
+		Play2DSoundDelay(EnvironmentSFX.OnCollectCoin, EnvironmentSFX.CoinDelay, EnvironmentSFX.CoinPitch);
+	}
+
+	
+	public void OnDestroyCrate()
+	{
+		Play2DSound(EnvironmentSFX.OnDestroyCrate);
+	}
+	
+	public void OnDestroyBush()
+	{
+		Play2DSound(EnvironmentSFX.OnDestroyBush);
+	}
+
+	public void OnDestroyFence()
+	{
+		Play2DSound(EnvironmentSFX.OnDestroyFence);
+	}
+
+	public void OnDestroyWreck()
+	{
+		Play2DSound(EnvironmentSFX.OnDestroyWreck);
+	}
+	public void OnHitWreck()
+	{
+		Play2DSound(EnvironmentSFX.OnHitWreck);
+	}
+	public void OnFruitHeal()
+	{
+		Play2DSound(EnvironmentSFX.OnFruitHeal);
+	}
+	public void OnFruitExpire()
+	{
+		Play2DSound(EnvironmentSFX.OnFruitExpire);
+	}
+
+	public void OnTabletIntoTable()
+	{
+		Play2DSound(EnvironmentSFX.OnTabletIntoMapTable);
+	}
+
+	public void OnDoorOpen()
+	{
+		Play2DSound(EnvironmentSFX.OnDoorOpen);
+	}
+
+
+	public CrewSoundEffects GetCrew(eGender gender)
+	{
+		if (gender == eGender.Male)
+		{
+			return CrewMale;
+		}
+
+		return CrewFemale;
+	}
+	public HeroSoundEffects GetHero(eGender gender)
+	{
+		if (gender == eGender.Male)
+		{
+			return HeroMale;
+		}
+
+		return HeroFemale;
+	}
+	public void OnPlayerHurt(eGender g)
+	{
+		Play2DSound(GetHero(g).OnHeroHurt);
+	}
+	public void OnPlayerJump(eGender g)
+	{
+		Play2DSound(GetHero(g).OnJump);
+	}
+	public void OnPlayerLand(eGender g)
+	{
+		Play2DSound(GetHero(g).OnLand);
+	}
+	public void OnPlayerPickUpTablet(eGender g)
+	{
+		Play2DSound(GetHero(g).OnPickupTablet);
+	}
+	public void OnPlayerDropTablet(eGender g)
+	{
+		Play2DSound(GetHero(g).OnDropTablet);
+	}
+	public void OnPlayerShootGun()
+	{
+		Play2DSound(this.HeroUniversal.ShootGun);
+	}
+
+	public AudioSource OnPlayerYawn(eGender g)
+	{
+		return Play2DSound(GetHero(g).OnHeroYawn);
+	}
+
+	public void OnPlayerDie(eGender g)
+	{
+		Play2DSound(GetHero(g).OnHeroDie);
+	}
+
+	
+
+	
+	public void OnPlayerLeftStep()
+	{
+		Play2DSound(HeroUniversal.Move);
+	}
+    public void OnPlayerRightStep()
+    {
+        Play2DSound(HeroUniversal.MoveAlt);
+        
     }
+	public void OnRoll()
+	{
+		Play2DSound(HeroUniversal.OnRoll);
+	}
 
-	public void Activate() {
+	public void OnSpin()
+	{
+		Play2DSound(HeroUniversal.OnSpin);
+	}
 
-        Active = true;
+	public void OnDash()
+	{
+		Play2DSound(HeroUniversal.OnDash);
+	}
 
-        foreach (var key in _sfxManager.MusicTracks.Keys) {
-            var track = _sfxManager.MusicTracks[key];
-            if (track.WasEnabled) {
-                track.Source.Play();
-            }
-        }
+	   
+
+	public void OnPlayerMacheteSwing()
+	{
+		// This gives a pitch offset spread evenly over ±RandomPitchVariationSwing. For example,
+		// with a variation of 0.1, the pitch falls between 0.9 and 1.1.
+		float range = EnvironmentSFX.RandomPitchVariationSwing * 2 * UnityEngine.Random.value - EnvironmentSFX.RandomPitchVariationSwing;
+
+		if ((EnvironmentSFX.RandomlyPlayBackSlash) && (UnityEngine.Random.value < 0.5f))
+		{
+			Play2DSound(HeroUniversal.MacheteBackSlash, 1f + range);
+		}
+		else
+		{
+			Play2DSound(HeroUniversal.MacheteSwing, 1f + range);
+		}
+	}
+
+	public void OnPlayerGrunt(eGender g)
+	{
+		// Grunts are rate limited first. The timestamp is updated even when the random roll below
+		// skips the grunt, so a skipped grunt still starts a new spacing interval.
+		float secsSinceLastPlay = Time.time - EnvironmentSFX.LastGruntTimeStamp;
+		if (secsSinceLastPlay < EnvironmentSFX.MinGruntSpacingSecs)
+		{
+			return;
+		}
+
+		EnvironmentSFX.LastGruntTimeStamp = Time.time;
+		// A grunt plays only when the roll is at or above GruntChance, so a higher GruntChance
+		// means fewer grunts. At 0 a grunt always plays, and at 1 it never does.
+		if (UnityEngine.Random.value < EnvironmentSFX.GruntChance)
+		{
+			return;
+		}
+
+		float range = EnvironmentSFX.RandomPitchVariationGrunt * 2 * UnityEngine.Random.value - EnvironmentSFX.RandomPitchVariationGrunt;
+		Play2DSound(GetHero(g).OnMacheteGrunt, 1f + range);
+	}
+
+	public void OnCrewPickUpTablet(eGender gender)
+	{
+		Play2DSound(GetCrew(gender).OnPickupTablet);
+		
+	}
+	public void OnCrewMeet(eGender gender)
+	{
+		Play2DSound(GetCrew(gender).OnMeet);
+	}
+	public void OnCrewHire(eGender gender)
+	{
+		Play2DSound(GetCrew(gender).OnHire);
+	}
+	public void OnCrewDismiss(eGender gender)
+	{
+		Play2DSound(GetCrew(gender).OnDismiss);
+	}
+	public void OnCrewChooseCharacter(eGender gender)
+	{
+		Play2DSound(GetCrew(gender).OnHire);
+	}
+
+	static public eMusicTrack ZoneToMusicTrack(eZone zone)
+	{
+		switch (zone)
+		{
+			case eZone.Atlantis:
+				return eMusicTrack.Atlantis;
+			case eZone.Desert:
+				return eMusicTrack.Desert;
+			case eZone.Jungle:
+				return eMusicTrack.Jungle;
+			case eZone.Snow:
+				return eMusicTrack.Snow;
+			case eZone.Swamp:
+				return eMusicTrack.Swamp;
+            case eZone.Tutorial:
+                return eMusicTrack.Tutorial;
+			// Any zone not listed here falls back to jungle music.
+			default:
+				return eMusicTrack.Jungle;
+		}
+	}
+
+
+    internal void PlayPlayerTakeDamage(eGender gender, Vector3 pos)
+    {
+		PlayAtPoint(GetHero(gender).OnHeroHurt, pos);
     }
+	
+	internal void PlayShout(eGender  g, Vector3 pos)
+	{
+		PlayAtPoint(GetHero(g).OnShout, pos);
+	}
+	internal void PlayWhistle(eGender g, Vector3 pos)
+	{
+		PlayAtPoint(GetHero(g).OnWhistle, pos);
+	}
 
-    /// <summary>
-    /// Remembers which sources were enabled so Activate can resume only those; Pause keeps their
-    /// position.
-    /// </summary>
-    public void Deactivate() {
+	internal void PlayTakeDamageCrew(eGender gender, Vector3 pos)
+	{
+		PlayAtPoint(GetCrew(gender).TakeDamage, pos);
+	}
 
-        Active = false;
+	internal void PlayDeathCrew(eGender gender, Vector3 pos)
+	{
+		PlayAtPoint(GetCrew(gender).Death, pos);
+	}
 
-        foreach (var key in _sfxManager.MusicTracks.Keys) {
-            var track = _sfxManager.MusicTracks[key];
-            track.WasEnabled = false;
-            if (track.Source.enabled) {
-                track.WasEnabled = true;
-                track.Source.Pause();
-            }
-        }
+	internal void PlayDeathPlayer(eGender gender, Vector3 pos)
+	{
+			Play2DSound(GetHero(gender).OnHeroDie);
 
 	}
 
-}
-#endregion
-
-#region SFX classes
-[System.Serializable]
-public class AdjustableSoundEffect{
-    public AudioClip Clip;
-    
-}
-
-[System.Serializable]
-public class CritterSoundEffects{
-    [ShowFor("USER-PROGRAMMER")]
-    public bool HasParent;
-    [ShowFor("USER-PROGRAMMER")]
-    public eCritterType Parent = eCritterType.Caveman;
-
-    //SFX
-    public AdjustableSoundEffect Death;
-    public AdjustableSoundEffect Move;
-    public AdjustableSoundEffect MoveAlt;
-    public AdjustableSoundEffect TakeDamage;
-    public AdjustableSoundEffect SpecialAttack;
-    public AdjustableSoundEffect SpecialAttackII;
-    public AdjustableSoundEffect Attack;
-    public AdjustableSoundEffect Stagger;
-    public AdjustableSoundEffect CavemanStartSlam;
-}
-
-[System.Serializable]
-public class CrewSoundEffects{
-    public AdjustableSoundEffect Death;
-    public AdjustableSoundEffect Move;
-    public AdjustableSoundEffect MoveAlt;
-    public AdjustableSoundEffect Yawn;
-    public AdjustableSoundEffect TakeDamage;
-    public AdjustableSoundEffect YayJump;
-    public AdjustableSoundEffect OnMeet;
-    public AdjustableSoundEffect OnHire;
-    public AdjustableSoundEffect OnDismiss;
-    public AdjustableSoundEffect OnPickupTablet;
-    public AdjustableSoundEffect OnConfirmOrder;
-
-    public float YawnLengthSecs { get; set; }
-
-    /// <summary>
-    /// Must run after Yawn is assigned; a missing clip throws here.
-    /// </summary>
-    internal void Init() {
-        YawnLengthSecs = Yawn.Clip.length;
-    }
-}
-
-[System.Serializable]
-public class HeroUniversal{
-    //LANTERN
-    public AdjustableSoundEffect LanternOut;
-    public AdjustableSoundEffect LanternAway;
-	public AdjustableSoundEffect MacheteOut;
-	public AdjustableSoundEffect MacheteAway;
-
-
-    // ATTACK
-    public AdjustableSoundEffect MacheteSwing;
-    public AdjustableSoundEffect MacheteBackSlash;
-    public AdjustableSoundEffect Move;
-    public AdjustableSoundEffect MoveAlt;
-    public AdjustableSoundEffect OnDash;
-    public AdjustableSoundEffect OnRoll;
-    public AdjustableSoundEffect OnSpin;
-    public AdjustableSoundEffect ShootGun;
-    public AdjustableSoundEffect OnInsufficientStamina;
-    public AdjustableSoundEffect Whistle;
-    
-}
-
-[System.Serializable]
-public class HeroSoundEffects{
-    public AdjustableSoundEffect OnShout;
-    public AdjustableSoundEffect OnWhistle;
-    public AdjustableSoundEffect OnHeroDie;
-    public AdjustableSoundEffect OnHeroYawn;
-    public AdjustableSoundEffect OnMacheteGrunt;
-    public AdjustableSoundEffect OnHeroHurt;
-    public AdjustableSoundEffect OnJump;
-    public AdjustableSoundEffect OnLand;
-    public AdjustableSoundEffect OnPickupTablet;
-    public AdjustableSoundEffect OnDropTablet;
-}
-
-/// <summary>
-/// Each track holds alternative sources; Source is the one at SourceIndex, and NewTrack moves to
-/// another at random.
-/// </summary>
-[System.Serializable]
-public class MusicTrack {
-    public AudioSource[] SourceList;
-
-    public int SourceIndex { get; set; }
-    public AudioSource Source {
-        get { return SourceList[SourceIndex]; }
-    }
-
-    public bool IsOn() {
-        return Source.enabled;
-    }
-
-    public eMusicTrack Id;
-
-    private Tween _tween;
-
-    private bool _fadeOut;
-
-    public bool WasEnabled;
-
-    #region track rotation
-
-    private int _lastTrack = -1;
-
-    public MusicTrack() {
-        SourceIndex = 0;
-    }
-
-    /// <summary>
-    /// With one source the index is always 0. With more, the last one played is left out, so the
-    /// same variation never plays twice in a row. An empty list gives index 0, and Source would
-    /// then throw.
-    /// </summary>
-    internal void ChooseRandom() {
-
-        if( SourceList.Length <= 1 ) {
-            SourceIndex = Random.Range( 0, SourceList.Length );
-            _lastTrack = SourceIndex;
-            return;
-        }
-
-        List<int> available = new List<int>();
-        for( int e = 0; e < SourceList.Length; e++ ) {
-            if( e != _lastTrack ) available.Add( e );
-        }
-
-        SourceIndex = U.Pick( available );
-        _lastTrack = SourceIndex;
-
-    }
-
-    /// <summary>
-    /// The old source is silenced and disabled before the switch, so only the new choice stays
-    /// enabled; p becomes its starting volume.
-    /// </summary>
-    public void NewTrack( float p ) {
-        Source.enabled = false;
-        Source.volume = 0;
-
-        ChooseRandom();
-
-        Source.enabled = true;
-        Source.volume = p;
-    }
-
-    #endregion
-}
-
-[System.Serializable]
-public class Menu {
-
-    //  MENU
-    public AdjustableSoundEffect OnNavigate;
-    public AdjustableSoundEffect OnBack;
-    public AdjustableSoundEffect OnAccept;
-    public AdjustableSoundEffect OnCancel;
-    public AdjustableSoundEffect OnBuyAbility;
-    public AdjustableSoundEffect OnMapOpen;
-    public AdjustableSoundEffect OnMapClose;
-    public AdjustableSoundEffect OnWorkbenchOpen;
-    public AdjustableSoundEffect OnWorkbenchClose;
-    public AdjustableSoundEffect OnPauseMenuOpen;
-    public AdjustableSoundEffect OnPauseMenuClose;
-    public AdjustableSoundEffect OnIslandSelect;
-    public AdjustableSoundEffect OnNavigateUpgrade;
-    public AdjustableSoundEffect OnNavigateChooseIsland;
-
-    public AdjustableSoundEffect OnIslandArrive;
-    public AdjustableSoundEffect OnWorkbencLeaveIsland;
-    public AdjustableSoundEffect OnCannotSelect;
-}
-
-[System.Serializable]
-public class BossSFX {
-
-    public AdjustableSoundEffect OnGateUp;
-
-    public AdjustableSoundEffect OnCannonFire;
-
-    public AdjustableSoundEffect OnCannonFireMine;
-
-    public AdjustableSoundEffect OnCanonExplode;
-    public AdjustableSoundEffect OnBombsDrop;
-    public AdjustableSoundEffect OnBombsExplode;
-
-    //INTRO
-    public AdjustableSoundEffect DanceIntroJungle;
-    public AdjustableSoundEffect DanceIntroDesert;
-    public AdjustableSoundEffect DanceIntroSwamp;
-    public AdjustableSoundEffect DanceIntroSnow;
-    public AdjustableSoundEffect DanceIntroAtlantis;
-
-    public AdjustableSoundEffect Angry01;
-    public AdjustableSoundEffect Angry02;
-    public AdjustableSoundEffect Jump;
-    public AdjustableSoundEffect JumpOutOfArena;
-    public AdjustableSoundEffect Taunt;
-    public AdjustableSoundEffect Idle;
-    public AdjustableSoundEffect Getup;
-    public AdjustableSoundEffect Win;
-    public AdjustableSoundEffect JumpAttack;
-    public AdjustableSoundEffect Death;
-    public AdjustableSoundEffect HitPlayer;    
-    public AdjustableSoundEffect HitWall;
-    public AdjustableSoundEffect[] Shoot;
-    public AdjustableSoundEffect RockKick;
-    public AdjustableSoundEffect PortalOn;
-    public AdjustableSoundEffect CrowdToPortal;
-    public AdjustableSoundEffect HeroThroughPortal;
-    public AdjustableSoundEffect CrewRunMale1;
-    public AdjustableSoundEffect CrewRunMale2;
-    public AdjustableSoundEffect CrewRunFemale1;
-    public AdjustableSoundEffect CrewRunFemale2;
-}
-
-[System.Serializable]
-public class EnvSound {
-
-    public AdjustableSoundEffect OnFindItem;
-    public AdjustableSoundEffect OnMeetFool;
-    public AdjustableSoundEffect OnCollectCoin;
-    public AdjustableSoundEffect OnCollectXP;
-
-    public AdjustableSoundEffect OnDestroyCrate;
-    public AdjustableSoundEffect OnDestroyBush;
-    public AdjustableSoundEffect OnDestroyFence;
-    public AdjustableSoundEffect OnHitWreck;
-    public AdjustableSoundEffect OnDestroyWreck;
-    public AdjustableSoundEffect OnFruitHeal;
-    public AdjustableSoundEffect OnFruitShake;
-    public AdjustableSoundEffect OnFruitExpire;
-    public AdjustableSoundEffect OnTabletIntoMapTable;
-    public AdjustableSoundEffect OnDoorOpen;
-    public AdjustableSoundEffect OnGainHPNotHealthPack;
-    public AdjustableSoundEffect OnWakeUp;
-    public AdjustableSoundEffect OnDig;
-    public AdjustableSoundEffect OnChestOpen;
-    public AdjustableSoundEffect OnHammer;
-    public AdjustableSoundEffect OnBridgePieceAppear;
-    public AdjustableSoundEffect OnExplodeGeneric;
-    public AdjustableSoundEffect OnFoolScream;
-
-    public AdjustableSoundEffect OnItemUse;
-
-    public AdjustableSoundEffect OnTreasureItem;
-
-    public AdjustableSoundEffect OnMinisaurusClang;
-
-    public AdjustableSoundEffect OnTriggerTrap;
-    public AdjustableSoundEffect OnBulletExplodeScatter;
-    public AdjustableSoundEffect OnBulletExplode;
-
-    public AdjustableSoundEffect OnBulletOutOfRange;
-
-    public float CoinMaxPitch = 2f;
-	public float CoinPitchIncrease = 0.2f;
-	public float CoinPitchWindowSecs = 0.4f;
-	public float CoinMaxDelay = 1f;
-	public float CoinDelayIncrease = 0.03f;
-	public float CointDelayWindowSecs = 0.2f;
-    public float CoinSFXIgnoreCooldown = 0.382f;
-
-    [Range(0, 1)]
-    public float RandomPitchVariationSwing = 0.1f;
-    [Range(0, 1)]
-    public float RandomPitchVariationGrunt = 0.1f;
-    [Range(0, 1)]
-    public float GruntChance = 0.5f;
-    public bool RandomlyPlayBackSlash = true;
-
-    public float MinGruntSpacingSecs = 1.5f;
-    public float CoinLastPlayTimeStamp { get; set; }
-    public float CoinLastCollectTimeStamp { get; set; }
-
-    public float CoinPitch { get; set; }
-    public float CoinDelay { get; set; }
-    public float LastGruntTimeStamp { get; set; }
-}
-
-#endregion
-
-/// <summary>
-/// A looping sound with optional male and female sources; only _currentSound fades in or out.
-/// </summary>
-public class LoopingSound {
-
-    private AudioSource _soundMale;
-    private AudioSource _soundFemale;
-
-    private AudioSource _currentSound;
-
-    public LoopingSound(AudioSource soundM, AudioSource soundF = null) {
-        _soundMale = soundM;
-        _soundFemale = soundF;
-        _currentSound = soundM;
-    }
-
-    private bool _forceRestart;
-
-    private bool _wasActive;
-
-    private eLoopState _state = eLoopState.Ignore;
-
-    public bool IsActive {
-        get {
-            if (_currentSound == null) return false;
-            return _currentSound.enabled;
-        }
-    }
-
-    public void Update() {
-        Update(Time.deltaTime);
-    }
-    private void Update(float dt) {
-
-        switch (_state) {
-
-            case eLoopState.Ignore:
-
-                break;
-
-            case eLoopState.In:
-                // This lerp only nears the master volume, so the == 1 check ends the fade only
-                // when master volume is 1; otherwise In keeps lerping, which does no harm.
-                _currentSound.volume = Mathf.Lerp(_currentSound.volume, SoundEffectManager.Instance.MasterSfxVolume, dt * 5);
-
-                if (_currentSound.volume == 1) {
-                    _state = eLoopState.Ignore;
-                }
-
-                break;
-
-            case eLoopState.Out:
-                // The volume only nears zero, so the source is disabled once it rounds to exactly
-                // 0 and not before.
-                _currentSound.volume = Mathf.Lerp(_currentSound.volume, 0, dt * 20);
-
-                if (_currentSound.volume == 0) {
-                    _currentSound.enabled = false;
-                    _state = eLoopState.Ignore;
-                }
-
-                break;
-
-        }
-
-    }
-
-    /// <summary>
-    /// While fading, the volume is only capped here, so a fade in progress is never pushed louder
-    /// than the new setting.
-    /// </summary>
-    public void SetVolume(float volume) {
-
-        switch (_state) {
-
-            case eLoopState.Ignore:
-                _soundMale.volume = volume;
-                if (_soundFemale != null) _soundFemale.volume = volume;
-                break;
-
-            case eLoopState.In:
-                if (_currentSound.volume > volume)
-                    _currentSound.volume = volume;
-                break;
-
-            case eLoopState.Out:
-
-                if (_currentSound.volume > volume)
-                    _currentSound.volume = volume;
-
-                break;
-
-        }
-
-        // Steps one frame of about 1/60 s right away so the capped volume takes effect without
-        // waiting for Update.
-        Update(0.0166f);
-    }
-
-    public void TurnOn(bool forceRestart = false) {
-        if (_soundFemale) _soundFemale.enabled = false;
-        _currentSound = _soundMale;
-
-        _currentSound.enabled = true;
-        _state = eLoopState.In;
-
-        // This tests the _forceRestart field, which is never set; the forceRestart parameter is
-        // ignored.
-        if (_forceRestart) {
-            _currentSound.Stop();
-            _currentSound.time = 0;
-        }
-
-        _currentSound.Play();
-    }
-
-    public void TurnOn(eGender gender, float delay, bool forceRestart = false) {
-        if (gender == eGender.Male) {
-            _soundFemale.enabled = false;
-            _currentSound = _soundMale;
-        } else {
-            _soundMale.enabled = false;
-            _currentSound = _soundFemale;
-        }
-
-        _currentSound.enabled = true;
-        _state = eLoopState.In;
-
-        if (_forceRestart) {
-            _currentSound.Stop();
-            _currentSound.time = 0;
-        }
-
-        if (!_currentSound.isPlaying) {
-            // The delay is converted to samples at 44100 Hz: 0.5s gives 22050. Playback is only
-            // started if the source is not already playing, so a running loop is not restarted.
-            _currentSound.Play((ulong)Mathf.FloorToInt(44100 * delay));
-        }
-    }
-
-    public void TurnOff() {
-        _state = eLoopState.Out;
-    }
-
-    /// <summary>
-    /// Remembers whether the sound was audibly playing, so Activate resumes only sounds that were
-    /// playing.
-    /// </summary>
-    public void Deactivate() {
-
-        if( _currentSound == null ) {
-            _wasActive = false;	
-            return;
-        }
-
-        _wasActive = IsActive && _currentSound.isPlaying;
-        _currentSound.enabled = false;
+	public void PlayRoger(eGender g)
+	{
+		AdjustableSoundEffect sound = GetCrew(g).OnConfirmOrder;
+		if (sound.Clip == null)
+		{
+			Debug.Log("> Confirm sound for crew is missing");
+		}
+		else
+		{
+			Play2DSound(sound);
+		}
+		
 	}
 
-	public void Activate() {
-        if(_wasActive) {
-            _currentSound.enabled = true;
-            _currentSound.Play();
+	internal AudioSource PlayYawn(eGender gender, Vector3 pos)
+	{
+		return PlayAtPoint(GetCrew(gender).Yawn, pos);
+	}
+
+	 
+	internal void PlayLanternAway(Vector3 pos)
+	{
+		PlayAtPoint(HeroUniversal.LanternAway, pos);
+	}
+	
+	internal void PlayLanternOut(Vector3 pos)
+	{
+		PlayAtPoint(HeroUniversal.LanternOut, pos);
+	}
+
+	internal void PlayMacheteAway(Vector3 pos)
+	{
+		if (MainScript.Main.MacheteAwaySoundEnabled)
+			PlayAtPoint(HeroUniversal.MacheteAway, pos);
+	}
+
+	internal void PlayMacheteOut(Vector3 pos)
+	{
+		PlayAtPoint(HeroUniversal.MacheteOut, pos);
+	}
+	
+	internal void PlayJump(eGender gender, Vector3 pos)
+	{
+		PlayAtPoint(GetCrew(gender).YayJump, pos);
+	}
+	
+	
+	public void OnRatmanDodge(float playerDist)
+	{
+
+        // The cutoff is checked only when a clip is assigned. With no clip the method does nothing
+        // either way.
+        if (RatmanDodgeFX.Clip != null)
+        {
+            if (playerDist > CritterSoundCutoff)
+            {
+                return;
+            }
+            Instance.Play2DSound(RatmanDodgeFX);
         }
     }
+
+    public void OnDodoLayEgg(float playerDist)
+    {
+        if (LayEggSFX.Clip != null)
+        {
+            if (playerDist > CritterSoundCutoff)
+            {
+                return;
+            }
+            Instance.Play2DSound(LayEggSFX);
+        }
+    }
+
+    public void PlaySpecialAttack(Vector3 pos, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		AdjustableSoundEffect effect = _critterEffectsMap[type].SpecialAttack;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].SpecialAttack;
+		}
+
+		if (effect == null)
+		{
+			return;
+		}
+		PlayAtPoint(effect, pos);
+	}
+
+	public void PlaySpecialAttack2(Vector3 pos, CritterStats stats, float playerDist)
+	{
+		
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		AdjustableSoundEffect effect = _critterEffectsMap[type].SpecialAttackII;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].SpecialAttackII;
+		}
+
+		if (effect == null)
+		{
+			return;
+		}
+
+		Debug.Log("Played special attack");
+
+		PlayAtPoint(effect, pos);
+
+
+	}
+
+	public void PlayAttack(Vector3 pos, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		AdjustableSoundEffect effect = _critterEffectsMap[type].Attack;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].Attack;
+		}
+
+
+		if (effect == null)
+		{
+			return;
+		}
+		PlayAtPoint(effect, pos);
+	}
+	public void PlaySlamStart(Vector3 pos, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		AdjustableSoundEffect effect = _critterEffectsMap[type].CavemanStartSlam;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].CavemanStartSlam;
+		}
+
+		if (effect == null)
+		{
+			return;
+		}
+		PlayAtPoint(effect, pos);
+	}
+
+	public void PlayKnockback(Vector3 pos, CritterStats stats, float playerDist)
+	{
+		if (playerDist > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		eCritterType type = stats.CritterTypeForSound();
+
+		AdjustableSoundEffect effect = _critterEffectsMap[type].Stagger;
+		if (effect.Clip == null && _critterEffectsMap[type].HasParent)
+		{
+			eCritterType parentType = _critterEffectsMap[type].Parent;
+			effect = _critterEffectsMap[parentType].Stagger;
+		}
+
+
+		if (effect == null)
+		{
+			return;
+		}
+		PlayAtPoint(effect, pos);
+	}
+
+	public void PlayCharge()
+	{
+		// The charge-up loop is started from volume 0, so LoopingSound can bring it up from
+		// silence.
+		Instance.HeroChargeUp.volume = 0;
+		_loopingSounds[(int)eLoopingSound.ChargeUp].TurnOn(true);
+	}
+
+	public void PlayWoundedPant(eGender gender, float delay)
+	{
+		_loopingSounds[(int)eLoopingSound.WoundedPant].TurnOn(gender, delay);
+		
+	}
+
+	public void PlayBalance(eGender gender)
+	{
+		_loopingSounds[(int)eLoopingSound.PlayerBalance].TurnOn(gender, 0f, true);
+	}
+
+    public void StopBalance()
+    {
+        _loopingSounds[(int)eLoopingSound.PlayerBalance].TurnOff();
+    }
+
+	public void StopWoundedPant()
+	{
+		_loopingSounds[(int)eLoopingSound.WoundedPant].TurnOff();
+
+	}
+
+	public void StopCharge()
+	{
+		_loopingSounds[(int)eLoopingSound.ChargeUp].TurnOff();
+		
+	}
+
+    public void PlayMusic(eZone zone)
+    {
+
+        eMusicTrack track = ZoneToMusicTrack(zone);
+
+        _musicController.FadeIn(track);
+    }
+
+	public void PlayBossMusic(eZone zone)
+	{
+		eMusicTrack track = eMusicTrack.Boss;
+
+		_musicController.FadeIn(track);
+	}
+
+	/// <summary>
+	/// Stops every registered track at once, with no fade.
+	/// </summary>
+	public void StopAllMusic()
+	{
+		foreach (eMusicTrack track in _musicTracks.Keys)
+		{
+			// Tracks are silenced and disabled directly, without a fade, and the controller is not
+			// told about it.
+			_musicTracks[track].Source.volume = 0;
+			_musicTracks[track].Source.enabled = false;
+		}
+	}
+
+	public void PlayLoop(eLoopingSound Sound)
+	{		
+		_loopingSounds[(int)Sound].TurnOn();
+	}
+
+	public void StopLoop(eLoopingSound Sound)
+	{		
+		_loopingSounds[(int)Sound].TurnOff();
+	}
+
+	public void OnItemUse()
+	{
+        Play2DSound(Instance.EnvironmentSFX.OnItemUse);
+	}
+
+	internal void OnTreasureFound()
+	{
+        Play2DSound(Instance.EnvironmentSFX.OnTreasureItem);
+	}
+
+	internal void OnSwipeDeflect()
+	{
+		Play2DSound(Instance.EnvironmentSFX.OnMinisaurusClang);
+	}
+
+	/// <summary>
+	/// This forwards to every looping sound slot, so all slots filled in Awake must be non-null.
+	/// </summary>
+	internal void ActivateLoopingSounds()
+	{
+		for ( int i = 0; i < _loopingSounds.Length; ++i )
+		{
+			_loopingSounds[i].Activate();
+		}
+	}
+
+	internal void DeactivateLoopingSounds()
+	{
+		for (int i = 0; i < _loopingSounds.Length; ++i)
+		{
+			_loopingSounds[i].Deactivate();
+		}
+	}
+
+	/// <summary>
+	/// Starting at float.MinValue makes the first elapsed-time check pass, so the first
+	/// out-of-stamina sound always plays.
+	/// </summary>
+	private float _timeSinceStaminaOutDash = float.MinValue;
+	private float _timeSinceStaminaOutSpin = float.MinValue;
+	
+	internal void TryPlayNoStaminaDash()
+	{
+		// Real time is used, so the TimeBeforeReplay spacing is still measured when Time.timeScale
+		// is zero or scaled.
+		float currentTime = Time.realtimeSinceStartup;
+		if (currentTime - _timeSinceStaminaOutDash < TimeBeforeReplay)
+		{
+			return;
+		}
+
+		_timeSinceStaminaOutDash = currentTime;
+
+		Debug.Log("Play sound for out of dash power");
+		if (SoundEffectManager.Instance.HeroUniversal.OnInsufficientStamina != null)
+			SoundEffectManager.Instance.Play2DSound(SoundEffectManager.Instance.HeroUniversal.OnInsufficientStamina);
+	}
+
+	internal void TryPlayNoStaminaSpin()
+	{
+		float currentTime = Time.realtimeSinceStartup;
+		if (currentTime - _timeSinceStaminaOutSpin < TimeBeforeReplay)
+		{
+			return;
+		}
+
+		_timeSinceStaminaOutSpin = currentTime;
+		Debug.Log("Play sound for out of spin power");
+		if (SoundEffectManager.Instance.HeroUniversal.OnInsufficientStamina != null)
+			SoundEffectManager.Instance.Play2DSound(SoundEffectManager.Instance.HeroUniversal.OnInsufficientStamina);
+		
+	}
+
+	internal void OnPlayerWhistle()
+	{
+		if (HeroUniversal.Whistle != null)
+			SoundEffectManager.Instance.Play2DSound(HeroUniversal.Whistle);
+	}
+
+	public void OnBulletHit(Vector3 pos, eBulletType type)
+	{
+		// The distance is measured on the XZ plane only, so height differences do not count
+		// against the cutoff. This needs a player object to exist.
+		if (U.DistanceXZ(pos, MainScript.Main.PlayerObject.transform.position) > CritterSoundCutoff)
+		{
+			Debug.Log("Not close enough to player");
+			return;
+		}
+
+		if (type == eBulletType.Scatter)
+		{
+			if (EnvironmentSFX.OnBulletExplodeScatter.Clip != null)
+			{
+				Play2DSound(EnvironmentSFX.OnBulletExplodeScatter);
+			}
+		}
+		else
+		{
+			if (EnvironmentSFX.OnBulletExplode.Clip != null)
+			{
+				Play2DSound(EnvironmentSFX.OnBulletExplode);
+			}
+		}
+	}
+
+	public void OnBulletDie(Vector3 pos)
+	{ 
+	}
+
+	public void OnCallIn(Vector3 pos)
+	{
+		if (U.DistanceXZ(pos, MainScript.Main.PlayerObject.transform.position) > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		Play2DSound(CallSFX);
+	}
+
+	public void PlayDodoAngry(Vector3 pos)
+	{
+		if (U.DistanceXZ(pos, MainScript.Main.PlayerObject.transform.position) > CritterSoundCutoff)
+		{
+			return;
+		}
+
+		Play2DSound(OnAngrySFX);
+
+	}
+
+	internal void PlaySpit(float dist)
+	{
+		if (dist > CritterSoundCutoff)
+		{
+			return;
+		}
+		Play2DSound(OnGillmanSpit);
+	}
 }
