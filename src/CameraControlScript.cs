@@ -446,17 +446,17 @@ public class CameraControlScript : MonoBehaviour {
         float zoomX = 0;
         if (processInput) zoomX = Controller.RightAxisX;
 
-        Vector2 zoomer2 = new Vector2(zoomX, zoom);
+        Vector2 zoomInput = new Vector2(zoomX, zoom);
 
-        zoom = Mathf.Clamp(zoomer2.magnitude*-1f, -1f, 0f);
+        zoom = Mathf.Clamp(zoomInput.magnitude*-1f, -1f, 0f);
 
         // A zoom of 0 maps to the minimum distance and elevation, and a zoom of -1 maps to the
         // maximum.
-        float dtemp = U.LerpF(zoom, 0f, -1f, IsoCamera.DistanceMin, IsoCamera.DistanceMax);
-        float elvtemp = U.LerpF(zoom, 0f, -1f, IsoCamera.ElevationMin, IsoCamera.ElevationMax);
+        float targetDistance = U.LerpF(zoom, 0f, -1f, IsoCamera.DistanceMin, IsoCamera.DistanceMax);
+        float targetElevation = U.LerpF(zoom, 0f, -1f, IsoCamera.ElevationMin, IsoCamera.ElevationMax);
 
-        IsoCamera.Distance = Mathf.SmoothStep(IsoCamera.Distance, dtemp, ZoomSpeed*Time.deltaTime);
-        IsoCamera.Elevation = Mathf.SmoothStep(IsoCamera.Elevation, elvtemp, ZoomSpeed*Time.deltaTime);
+        IsoCamera.Distance = Mathf.SmoothStep(IsoCamera.Distance, targetDistance, ZoomSpeed*Time.deltaTime);
+        IsoCamera.Elevation = Mathf.SmoothStep(IsoCamera.Elevation, targetElevation, ZoomSpeed*Time.deltaTime);
     }
 
     internal void GravityOnlyUpdate() {

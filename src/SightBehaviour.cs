@@ -81,9 +81,9 @@ public class SightBehaviour : MonoBehaviour
         // do not block it.
         Vector3 targetPos = MainScript.Main.PlayerObject.transform.position + Vector3.up;
 
-        Vector3 vovec = targetPos - transform.position;
+        Vector3 toTarget = targetPos - transform.position;
 
-        float distToPlayer = vovec.magnitude;
+        float distToPlayer = toTarget.magnitude;
 
         bool isInRadius = distToPlayer < Radius;
 
@@ -94,7 +94,7 @@ public class SightBehaviour : MonoBehaviour
             return;
         }
 
-        Vector3 norm = Vector3.Normalize(vovec);
+        Vector3 norm = Vector3.Normalize(toTarget);
 
         if(CheckFieldOfView)
         {

@@ -272,10 +272,10 @@ public class StatePlay : IState
 		// the compass is active.
 		_main.Menus.HUD.CompassMiscIcon.transform.position = ActorController.ResetPosition;
 	
-		GameObject togetto = _player.CompassTarget.gameObject;
+		GameObject compassTarget = _player.CompassTarget.gameObject;
 		GameObject compass = _main.Menus.HUD.Compass.gameObject;
 		
-		var playerToTarget = togetto.transform.position - MainScript.Main.PlayerObject.transform.position;
+		var playerToTarget = compassTarget.transform.position - MainScript.Main.PlayerObject.transform.position;
 		playerToTarget.y = 0.0f;
 		playerToTarget.Normalize();
 		
@@ -302,7 +302,7 @@ public class StatePlay : IState
 	
 	private Vector3 CalcCompassPosition(GameObject itemToTrack)
 	{
-		GameObject togetto = _player.CompassTarget.gameObject;
+		GameObject compassTarget = _player.CompassTarget.gameObject;
 		GameObject compass = _main.Menus.HUD.Compass.gameObject;
 		
 		Vector3 playerPos = MainScript.Main.CameraController.Camera.WorldToViewportPoint(_player.transform.position);

@@ -186,21 +186,21 @@ public class StateSettingsGraphics : IState {
 			// Only the visible scroller's children are removed, and _items is cleared so this can
 			// be called again safely.
 			if (_screen.OptionScrollerParent.active) {
-				GameObject lObjectTransform = _screen.OptionsScroller.gameObject;
+				GameObject scroller = _screen.OptionsScroller.gameObject;
 
 				// Children are destroyed from last to first so the remaining indices stay valid
 				// during the loop.
-				for (int iIndex = (lObjectTransform.transform.childCount - 1); iIndex >= 0; iIndex--) {
-					Transform lChild = lObjectTransform.gameObject.transform.GetChild(iIndex);
+				for (int iIndex = (scroller.transform.childCount - 1); iIndex >= 0; iIndex--) {
+					Transform lChild = scroller.gameObject.transform.GetChild(iIndex);
 					UnityEngine.Object.Destroy(lChild.gameObject);
 				}
 			}
 			
 			if (_screen.ResolutionScrollerParent.active) {
-				GameObject lObjectTransform = _screen.ResolutionScroller.gameObject;
+				GameObject scroller = _screen.ResolutionScroller.gameObject;
 				//STEP 1: Destroy all children
-				for (int iIndex = (lObjectTransform.transform.childCount - 1); iIndex >= 0; iIndex--) {
-					Transform lChild = lObjectTransform.gameObject.transform.GetChild(iIndex);
+				for (int iIndex = (scroller.transform.childCount - 1); iIndex >= 0; iIndex--) {
+					Transform lChild = scroller.gameObject.transform.GetChild(iIndex);
 					UnityEngine.Object.Destroy(lChild.gameObject);
 				}
 			}

@@ -88,7 +88,7 @@ public class TriggerSet
     }
 
     /// <summary>
-    /// Returns the closest active trigger; a HasPriority trigger sets max to -1, so after it only
+    /// Returns the closest active trigger; a HasPriority trigger sets nearestDist to -1, so after it only
     /// another priority trigger can replace it.
     /// </summary>
     public PlayerTrigger CalcNearest()
@@ -97,21 +97,21 @@ public class TriggerSet
 
         Vector3 pos = MainScript.Main.PlayerScript.transform.position;
         PlayerTrigger nearest = null;
-        float max = float.MaxValue;
+        float nearestDist = float.MaxValue;
 
         for(int i = 0; i < this._triggerList.Count; i++)
         {
             if(this._triggerList[i].Owner.IsActive)
             {
                 float dist = (this._triggerList[i].Owner.TriggerPosition - pos).magnitude;
-                if(dist < max || this._triggerList[i].Owner.HasPriority)
+                if(dist < nearestDist || this._triggerList[i].Owner.HasPriority)
                 {
-                    max = dist;
+                    nearestDist = dist;
                     nearest = this._triggerList[i];
 
                     if(this._triggerList[i].Owner.HasPriority)
                     {
-                        max = -1f;
+                        nearestDist = -1f;
                     }
                 }
             }
