@@ -389,14 +389,8 @@ public class MainScript : MonoBehaviour
 			Time.timeScale = 1.0f;
 		}
 
+		// Detection replaces ZH_TW and KO_KR by EN_US, here and in the later call in Start.
 		DetectAndSetupLanguage();
-
-		// After detection, ZH_TW and KO_KR are replaced by EN_US. DetectAndSetupLanguage applies
-		// the same step itself, so the later call in Start keeps this fallback.
-		if (Language == eLanguage.ZH_TW || Language == eLanguage.KO_KR)
-		{
-			Language = eLanguage.EN_US;
-		}
 
 		if (TrophyManager == null)
 		{
