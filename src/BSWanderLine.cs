@@ -145,9 +145,6 @@ public class BSWanderLine : IState
         PointA = (_gameObject.transform.position + (_gameObject.transform.right * _lineDistance));
         PointB = (_gameObject.transform.position + (_gameObject.transform.right * -_lineDistance));
         
-        // The walk is ordered before PointA is shortened by the raycast, so the first trip heads
-        // to the unshortened PointA.
-        State = eWanderLineState.WalkToA;
         Vector3 vec = PointA - _gameObject.transform.position;
         float distance = vec.magnitude;
         vec.Normalize();
@@ -169,6 +166,7 @@ public class BSWanderLine : IState
         {
             PointB = rayOrigin + (vec * (hit.distance - _brain._approachRadius.Radius));
         }
+        State = eWanderLineState.WalkToA;
     }
 
     public void OnExit()

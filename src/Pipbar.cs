@@ -203,6 +203,7 @@ public class Pipbar : MonoBehaviour
 
         //then the middle
         _bars[0].SetFill01( mainBarClipped, mainBarClippedMid );
+        _pipTransition.ManualUpdate();
         // Recounted from the active bars every frame, so pips that are still shrinking are
         // included.
         _displayedPips = 0;
@@ -230,8 +231,6 @@ public class Pipbar : MonoBehaviour
 
             _bars[i + 1].SetFill01(value, valueMid);
         }
-
-        _pipTransition.ManualUpdate();
 
         //PIP ADDED
         if( Pips > _displayedPips )
